@@ -1,0 +1,2 @@
+using ZenmeNia;
+using UnityEngine;

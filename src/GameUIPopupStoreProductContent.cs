@@ -1,0 +1,39 @@
+using UnityEngine;
+
+[AddComponentMenu("Game/UI/Popup StoreProduct - Content")]
+public class GameUIPopupStoreProductContent : MonoBehaviour 
+{
+	public UITexture previewTexture;
+	public UILabel titleLabel;
+	
+	/// <summary>
+	/// Write-only; the first set finds a child UITexture if none was assigned, and the preview
+	/// takes the texture's native size.
+	/// </summary>
+	public Texture ContentTexture 
+	{
+		set 
+		{
+			if (previewTexture == null) 
+			{
+				previewTexture = GetComponentInChildren<UITexture>();
+			}
+			
+			previewTexture.mainTexture = value;
+			previewTexture.MakePixelPerfect();
+        }
+    }
+	
+	public string ContentTitle 
+	{
+		set 
+		{
+			if (titleLabel == null) 
+			{
+				titleLabel = GetComponentInChildren<UILabel>();
+			}
+			
+			titleLabel.text = value;
+        }
+    }
+}
