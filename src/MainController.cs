@@ -40,6 +40,313 @@ internal class GameTransitionData
 	}
 }
 
+// 游戏主控制器
+[AddComponentMenu("Game/Global/Main Controller")]
+public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
+{
+	#region 游戏设定-可配置参数
+	// 场景各层的根节点
+	public Transform screenRootTrans;
+	public Transform sceneRootTrans;
+	public Transform sceneBackgroundRootTrans;
+	public Transform sceneUIRootTrans;
+	public Transform sceneCharacterRootTrans;
+	public Transform sceneCharacterTrans;
+	public string characterName = "doll";
+
+	// 游戏启动后的第一个场景
+	public GameSceneId firstSceneId = GameSceneId.Main;
+	#endregion
+
+	private static GameMainController mSharedController;
+
+	// 场景表：每个场景的管理器在Resources中的名称
+	private Dictionary<GameSceneId, GameSceneData> mSceneDatas = new Dictionary<GameSceneId, GameSceneData>();
+	private GameTransitionData mTransitionData = new GameTransitionData("common_scene_transition", "transition_in", "transition_idle", "transition_out");
+
+	private GameSceneId mCurSceneId = GameSceneId.None;
+	private GameSceneId mNextSceneId = GameSceneId.None;
+	private GameSceneManagerBase mCurSceneManager;
+	private GameObject mTransitionObject;
+	private bool mSceneSwitchTransitionFinished;
+	private bool mSceneSwitchTransitionCovered;
+
+	private AudioSource mBgMusicSource;
+
+	public static GameMainController SharedController
+	{
+		get { return mSharedController; }
+	}
+
+	#region 初始化
+	void Awake()
+	{
+		mSharedController = this;
+		DontDestroyOnLoad(gameObject);
+
+		AddSceneData(new GameSceneData(GameSceneId.Main, "GameMainSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Map, "GameMapSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Dress, "GameDressSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Dress01, "GameSeniorDressSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Makeup, "GameMakeUpSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Spa, "GameSpaSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Role, "GameRoleSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.PetHouse, "GamePetDressSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.Photo, "GamePhotoSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.GroomDress, "GameDanceSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.PlayerChoose, "GamePlayerChooseSceneManager"));
+
+		mBgMusicSource = gameObject.AddComponent<AudioSource>();
+		mBgMusicSource.playOnAwake = false;
+
+		// 创建没有其他对象创建的全局单例
+		CreateSingleton<GamePluginManager>(GamePluginManager.ShareManager);
+		CreateSingleton<GameStoreController>(GameStoreController.SharedController);
+		CreateSingleton<GamePetController>(GamePetController.ShareController);
+		CreateSingleton<TallenorDressController>(TallenorDressController.SharedController);
+		CreateSingleton<TallenorPetDressController>(TallenorPetDressController.SharedController);
+		TallenorDressController.SharedController.SetDressCharacter(sceneCharacterTrans, characterName);
+	}
+
+	void Start()
+	{
+		TallenorAdRewardController.SharedController.InitAdReward();
+		StartCoroutine(SwitchScene(firstSceneId));
+	}
+
+	private void AddSceneData(GameSceneData pSceneData)
+	{
+		mSceneDatas[pSceneData.sceneId] = pSceneData;
+	}
+
+	private void CreateSingleton<T>(T pInstance) where T : Component
+	{
+		if (pInstance == null) {
+			new GameObject(typeof(T).Name).AddComponent<T>();
+		}
+	}
+	#endregion
+
+	#region 场景切换
+	public GameSceneId CurSceneId
+	{
+		get { return mCurSceneId; }
+	}
+
+	public GameSceneManagerBase CurSceneManager
+	{
+		get { return mCurSceneManager; }
+	}
+
+	public string CurSceneName
+	{
+		get
+		{
+			string sceneName;
+			if (GameData.SharedData.mSceneName.TryGetValue(mCurSceneId, out sceneName)) {
+				return sceneName;
+			}
+			return mCurSceneId.ToString();
+		}
+	}
+
+	public bool SceneSwitchTransitionFinished
+	{
+		get { return mSceneSwitchTransitionFinished; }
+	}
+
+	// 预先设定下一个场景，当前场景结束后切换过去，期间播放转场动画
+	public void WillSwitchNextScene(GameSceneId pSceneId)
+	{
+		mNextSceneId = pSceneId;
+		mSceneSwitchTransitionFinished = false;
+		StartCoroutine(PlayTransitionIn());
+	}
+
+	// 当前场景结束
+	public void OnSceneManagerEnded(TallenorSceneManagerBase pSceneManager)
+	{
+		Destroy(pSceneManager.gameObject);
+		if (pSceneManager == mCurSceneManager) {
+			mCurSceneManager = null;
+		}
+		StartCoroutine(SwitchScene(mNextSceneId));
+	}
+
+	private IEnumerator PlayTransitionIn()
+	{
+		mSceneSwitchTransitionCovered = false;
+		GameObject transitionPrefab = TallenorPrefabLoader.LoadPrefab(mTransitionData.nameInResources);
+		if (transitionPrefab != null && mTransitionObject == null) {
+			mTransitionObject = TallenorGlobalDefs.AddChild(screenRootTrans.gameObject, transitionPrefab);
+			yield return StartCoroutine(PlayTransitionAnimation(mTransitionData.inAnimationName));
+			StartCoroutine(PlayTransitionAnimation(mTransitionData.idleAnimationName));
+		}
+		mSceneSwitchTransitionCovered = true;
+	}
+
+	private IEnumerator PlayTransitionAnimation(string pAnimationName)
+	{
+		Animation anim = mTransitionObject != null ? mTransitionObject.GetComponent<Animation>() : null;
+		if (anim != null) {
+			anim.Play(pAnimationName);
+			yield return new WaitForSeconds(anim[pAnimationName].length);
+		}
+	}
+
+	private IEnumerator SwitchScene(GameSceneId pSceneId)
+	{
+		while (mTransitionObject != null && !mSceneSwitchTransitionCovered) {
+			yield return null;
+		}
+		RequestCleanAssets();
+
+		GameSceneData sceneData;
+		GameObject managerPrefab = null;
+		if (mSceneDatas.TryGetValue(pSceneId, out sceneData)) {
+			managerPrefab = TallenorPrefabLoader.LoadPrefab(sceneData.managerNameInResources);
+		}
+		if (managerPrefab == null) {
+			Debug.LogError("GameMainController: the scene " + pSceneId + " has no manager in Resources");
+			yield break;
+		}
+
+		GameObject managerObject = Instantiate(managerPrefab) as GameObject;
+		mCurSceneId = pSceneId;
+		mCurSceneManager = managerObject.GetComponent<GameSceneManagerBase>();
+		mCurSceneManager.SceneId = pSceneId;
+		mCurSceneManager.MainController = this;
+
+		if (mTransitionObject != null) {
+			yield return StartCoroutine(PlayTransitionAnimation(mTransitionData.outAnimationName));
+			Destroy(mTransitionObject);
+			mTransitionObject = null;
+		}
+		mSceneSwitchTransitionFinished = true;
+	}
+
+	public void RequestCleanAssets()
+	{
+		TallenorGlobalDefs.CleanUnusedAssets();
+	}
+	#endregion
+
+	#region 场景根节点
+	public Transform ScreenRootTrans
+	{
+		get { return screenRootTrans; }
+	}
+
+	public Transform SceneRootTrans
+	{
+		get { return sceneRootTrans; }
+	}
+
+	public Transform SceneBackgroundRootTrans
+	{
+		get { return sceneBackgroundRootTrans; }
+	}
+
+	public Transform SceneUIRootTrans
+	{
+		get { return sceneUIRootTrans; }
+	}
+
+	public Transform SceneCharacterRootTrans
+	{
+		get { return sceneCharacterRootTrans; }
+	}
+
+	public Transform SceneCharacterTrans
+	{
+		get { return sceneCharacterTrans; }
+	}
+	#endregion
+
+	#region 声音
+	// 音乐开关，保存在PlayerPrefs中，下次启动时依然有效
+	public bool MusicIsOn
+	{
+		get { return TallenorGlobalDefs.Settings_MusicIsOn; }
+		set
+		{
+			TallenorGlobalDefs.Settings_MusicIsOn = value;
+			if (value) {
+				ResumeBgMusic();
+			}
+			else {
+				PauseBgMusic();
+			}
+			if (mCurSceneManager != null) {
+				mCurSceneManager.SwitchSceneSound(value);
+			}
+		}
+	}
+
+	public string BgMusicName
+	{
+		get { return mBgMusicSource.clip != null ? mBgMusicSource.clip.name : string.Empty; }
+	}
+
+	public bool BgMusicIsPlaying
+	{
+		get { return mBgMusicSource.isPlaying; }
+	}
+
+	public void PlayBgMusic(string pResourceName, bool pLoop)
+	{
+		AudioClip clip = Resources.Load(pResourceName, typeof(AudioClip)) as AudioClip;
+		if (mBgMusicSource.clip != clip) {
+			mBgMusicSource.Stop();
+			if (mBgMusicSource.clip != null) {
+				Resources.UnloadAsset(mBgMusicSource.clip);
+			}
+			mBgMusicSource.clip = clip;
+		}
+		mBgMusicSource.loop = pLoop;
+		if (MusicIsOn && !mBgMusicSource.isPlaying) {
+			mBgMusicSource.Play();
+		}
+	}
+
+	public void PauseBgMusic()
+	{
+		mBgMusicSource.Pause();
+	}
+
+	public void ResumeBgMusic()
+	{
+		if (MusicIsOn && mBgMusicSource.clip != null && !mBgMusicSource.isPlaying) {
+			mBgMusicSource.Play();
+		}
+	}
+	#endregion
+
+	#region 广告
+	public void ShowOrHideAppShelf(bool pShow)
+	{
+		if (pShow) {
+			TallenorAdRewardController.SharedController.AppShelfShow();
+		}
+		else {
+			TallenorAdRewardController.SharedController.AppShelfClose();
+		}
+	}
+	#endregion
+
+	#region 返回按钮
+	// 场景没有处理返回按钮时退出游戏
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape) && mCurSceneManager != null) {
+			if (!mCurSceneManager.ProcessBackEvent()) {
+				Application.Quit();
+			}
+		}
+	}
+	#endregion
+}
+
 // 游戏主场景
 [AddComponentMenu("Game/Global/Scene Manager - Main")]
 public class GameMainSceneManager : GameSceneManagerBase
@@ -229,9 +536,9 @@ public class GameMainSceneManager : GameSceneManagerBase
 		}
 		
 		// Back quits the game only on the idle title screen; while the parental gate or the scene
-		// exit is running, returning false leaves the back press unhandled.
+		// exit is running, the back press is swallowed.
 		if (mPlayStatus != PlayStatus.Play) {
-			return false;
+			return true;
 		}
 		
 		Application.Quit ();

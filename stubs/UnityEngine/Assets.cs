@@ -196,6 +196,7 @@ namespace UnityEngine
 		public TextAsset(byte[] bytes) { mBytes = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }
 		public byte[] bytes { get { return mBytes; } }
+		public override string ToString() { return text; }
 	}
 
 	public class AudioClip : Object

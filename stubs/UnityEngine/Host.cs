@@ -32,14 +32,15 @@ namespace UnityEngine
 
 		#region The host's part
 
-		/// <summary>Destroys every object and forgets all state, as a new start of the player.</summary>
+		/// <summary>Destroys every object and forgets the engine's state, as a new start of the player; PlayerPrefs are kept, as on a device.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in sSceneObjects.ToArray()) DestroyNow(go);
 			sSceneObjects.Clear(); sBehaviours.Clear(); sCoroutines.Clear(); sInvokes.Clear(); sDestroyQueue.Clear();
 			sRegistered.Clear(); sScenes.Clear(); Exceptions.Clear();
 			sPendingLevel = null; QuitRequested = false; onMissingLevel = null;
-			Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Application.ResetLevel();
+			Time.Reset(); Input.Reset(); Application.ResetLevel();
+			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset();
 		}
 
 		/// <summary>Registers a prefab or asset under the name that Resources.Load asks for. A GameObject leaves the scene and becomes a prefab.</summary>
@@ -320,7 +321,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Host).Assembly;
-					if (serialized && !f.IsInitOnly && !f.IsNotSerialized) f.SetValue(target, Remap(f.GetValue(source), map));
+					if (serialized && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0) f.SetValue(target, Remap(f.GetValue(source), map));
 				}
 			}
 		}

@@ -148,15 +148,15 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		/// <summary>Off by default; the host turns the game's log on to print it.</summary>
+		/// <summary>Off by default; the host turns the game's log on to print it. Errors are always printed.</summary>
 		public static bool Enabled { get; set; }
 
 		public static void Log(object message) { Write("Log", message); }
 		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning", message); }
-		public static void LogError(object message) { Write("Error", message); }
-		public static void LogError(object message, Object context) { Write("Error", message); }
+		public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine("[Exception] " + e); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }

@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using TabTale.Plugins.PSDK;
+
+/// <summary>
+/// The device's and the ad service's features that the scenes call: the parental gate, the For
+/// Parents and contest pages, and the more-apps button.
+/// </summary>
+public class GamePluginManager : MonoBehaviour
+{
+	// 家长关卡
+	public bool parentalGateEnabled = true;
+	// 家长页面与比赛页面
+	public string forParentsUrl = "for_parents";
+	public string contestUrl = "contest";
+
+	private static GamePluginManager mShareManager;
+
+	public static GamePluginManager ShareManager
+	{
+		get { return mShareManager; }
+	}
+
+	void Awake()
+	{
+		mShareManager = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	public bool IsParentalGateEnabled
+	{
+		get { return parentalGateEnabled; }
+	}
+
+	// 显示家长关卡，结束后回报是否通过
+	public IEnumerator ShowParentalGate(Action<bool> pResultAction)
+	{
+		IPsdkParentalGate parentalGate = PSDKMgr.Instance.GetParentalGateService();
+		bool passed = false;
+		if (parentalGate.Show()) {
+			while (parentalGate.IsShowing) {
+				yield return null;
+			}
+			passed = parentalGate.Passed;
+		}
+		pResultAction(passed);
+	}
+
+	public void ShowForParents()
+	{
+		DeviceWebView.Show(forParentsUrl);
+	}
+
+	public void WebViewShowContest()
+	{
+		DeviceWebView.Show(contestUrl);
+	}
+
+	// 更多游戏按钮，由广告服务显示
+	public void ShowMoreApps(bool pShow)
+	{
+		IPsdkLocationManagerService locationManager = PSDKMgr.Instance.GetLocationManagerService();
+		if (pShow && locationManager.IsLocationReady("moreApps")) {
+			locationManager.Show("moreApps");
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace RenreRia.GlobalCommon
+{
+	/// <summary>
+	/// Settings that differ by device: resources made for the screen's size.
+	/// </summary>
+	public static class TallenorPlatformSpecialSettings
+	{
+		/// <summary>
+		/// Resources of a device class stand beside the common one with its suffix; this screen
+		/// takes the common one.
+		/// </summary>
+		public static string DeviceResourceSuffix
+		{
+			get { return string.Empty; }
+		}
+
+		public static T LoadResourceMatchDevice<T>(string pResourceName) where T : Object
+		{
+			T resource = null;
+			if (DeviceResourceSuffix.Length > 0) {
+				resource = Resources.Load(pResourceName + DeviceResourceSuffix, typeof(T)) as T;
+			}
+			if (resource == null) {
+				resource = Resources.Load(pResourceName, typeof(T)) as T;
+			}
+			return resource;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace ZenmeNia
+{
+	/// <summary>
+	/// How urgent a popup message is.
+	/// </summary>
+	public enum PopupMessagePriority
+	{
+		Default = 0
+	}
+}

@@ -1,0 +1,81 @@
+// Stand-in for NGUI's input side: UICamera sends press and click to the widget touched, as the
+// messages OnPress(bool) and OnClick; UIPlaySound and NGUITools as the game calls them. There is
+// no screen: the host's part names the object touched.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	/// <summary>The object under the current touch, while NGUI sends it an event.</summary>
+	public static GameObject hoveredObject;
+	public static GameObject selectedObject;
+	public static Vector2 lastTouchPosition;
+	public bool useTouch = true;
+	public bool useMouse = true;
+
+	/// <summary>The host's part: a finger pressed on the object, then lifted: OnPress(true), OnPress(false), OnClick.</summary>
+	public static void Click(GameObject pTarget)
+	{
+		Press(pTarget, true);
+		Press(pTarget, false);
+		Send(pTarget, "OnClick", null);
+	}
+
+	/// <summary>The host's part: a finger pressed on the object or lifted from it.</summary>
+	public static void Press(GameObject pTarget, bool pIsDown)
+	{
+		Send(pTarget, "OnPress", pIsDown);
+	}
+
+	static void Send(GameObject pTarget, string pMessage, object pValue)
+	{
+		if (pTarget == null || !pTarget.activeInHierarchy) return;
+		hoveredObject = pTarget;
+		pTarget.SendMessage(pMessage, pValue, SendMessageOptions.DontRequireReceiver);
+		hoveredObject = null;
+	}
+}
+
+/// <summary>Plays its clip on click; the stand-in plays no sound.</summary>
+public class UIPlaySound : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
+
+	public AudioClip audioClip;
+	public Trigger trigger = Trigger.OnClick;
+	public float volume = 1f;
+	public float pitch = 1f;
+}
+
+public static class NGUITools
+{
+	/// <summary>The first camera whose culling mask holds the layer.</summary>
+	public static Camera FindCameraForLayer(int layer)
+	{
+		foreach (Object o in Object.FindObjectsOfType(typeof(Camera)))
+		{
+			Camera c = (Camera)o;
+			if ((c.cullingMask & (1 << layer)) != 0) return c;
+		}
+		return Camera.main;
+	}
+
+	public static GameObject AddChild(GameObject parent, GameObject prefab = null)
+	{
+		GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject("GameObject");
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+			go.layer = parent.layer;
+		}
+		if (prefab != null)
+		{
+			go.name = prefab.name;
+			go.transform.localPosition = prefab.transform.localPosition;
+			go.transform.localRotation = prefab.transform.localRotation;
+			go.transform.localScale = prefab.transform.localScale;
+		}
+		return go;
+	}
+
+	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
+}

@@ -1,0 +1,96 @@
+// Stand-in for the Unity engine's physics (UnityEngine.Physics): colliders as boxes, spheres and
+// capsules in world space, and ray and line casts against them. Nothing moves by physics.
+using System;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+
+		internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		/// <summary>The distance along the ray where it enters the collider's bounds, if it does.</summary>
+		internal bool Cast(Ray ray, out float distance)
+		{
+			Bounds b = WorldBounds;
+			Vector3 min = b.min, max = b.max;
+			float tMin = 0f, tMax = float.MaxValue;
+			distance = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i];
+				if (Math.Abs(d) < 1e-8f) { if (o < min[i] || o > max[i]) return false; continue; }
+				float t1 = (min[i] - o) / d, t2 = (max[i] - o) / d;
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				tMin = Math.Max(tMin, t1); tMax = Math.Min(tMax, t2);
+				if (tMin > tMax) return false;
+			}
+			distance = tMin;
+			return true;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+		internal override Bounds WorldBounds { get { return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale))); } }
+		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		internal override Bounds WorldBounds { get { return new Bounds(transform.TransformPoint(center), BoxCollider.Abs(transform.lossyScale * radius * 2f)); } }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		public float height = 2f;
+		internal override Bounds WorldBounds { get { return new Bounds(transform.TransformPoint(center), BoxCollider.Abs(Vector3.Scale(new Vector3(radius * 2f, height, radius * 2f), transform.lossyScale))); } }
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Vector3 point { get; internal set; }
+		public float distance { get; internal set; }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = -5;
+
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hit = new RaycastHit();
+			float best = maxDistance;
+			bool found = false;
+			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				float d;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.Cast(ray, out d) || d > best) continue;
+				best = d; found = true;
+				hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+			}
+			return found;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(new Ray(start, end - start), out hit, (end - start).magnitude, layerMask);
+		}
+	}
+}
