@@ -14,6 +14,8 @@ public static class SceneContent
 		RegisterTransition();
 		RegisterPets();
 		RegisterTitle();
+		RegisterStore();
+		RegisterSceneLockMask();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -122,5 +124,48 @@ public static class SceneContent
 		foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			if (o is IGameUIButtonIdentifier button && button.ButtonId == id) return ((Component)o).gameObject;
 		return null;
+	}
+
+	/// <summary>
+	/// The store: the full store with a button for each product, the mini store with its product's
+	/// picture, title and button, both with close and restore, and the message popup.
+	/// </summary>
+	public static void RegisterStore()
+	{
+		GameObject store = Host.CreatePrefab("common_store");
+		foreach (GameStoreProductId id in System.Enum.GetValues(typeof(GameStoreProductId)))
+			ProductButton(store.transform, "Button - Product " + id).storeProductId = id;
+		SpriteButton(store.transform, "Button - Close", GameButtonId.Store_Close);
+		SpriteButton(store.transform, "Button - Restore", GameButtonId.Store_Restore);
+
+		GameObject mini = Host.CreatePrefab("common_store_mini");
+		GameUIPopupStoreProductContent content = Child(mini.transform, "Content").AddComponent<GameUIPopupStoreProductContent>();
+		content.previewTexture = Child(content.transform, "Texture - Preview").AddComponent<UITexture>();
+		content.titleLabel = Child(content.transform, "Label - Title").AddComponent<UILabel>();
+		ProductButton(mini.transform, "Button - Buy");
+		SpriteButton(mini.transform, "Button - Close", GameButtonId.Store_Close);
+		SpriteButton(mini.transform, "Button - Restore", GameButtonId.Store_Restore);
+
+		GameObject message = Host.CreatePrefab("common_store_message");
+		Child(message.transform, "Label - Message").AddComponent<UILabel>();
+		SpriteButton(message.transform, "Button - OK", GameButtonId.Store_Close);
+	}
+
+	/// <summary>The mask over a locked scene, with its map and store buttons.</summary>
+	public static void RegisterSceneLockMask()
+	{
+		GameObject mask = Host.CreatePrefab("common_scene_lock_mask");
+		mask.AddComponent<GameSceneLockMask>();
+		SpriteButton(mask.transform, "Button - Map", GameButtonId.Common_Map);
+		SpriteButton(mask.transform, "Button - Store", GameButtonId.Common_Store);
+	}
+
+	/// <summary>A product button with its price and title labels, found by their names.</summary>
+	public static GameUIStoreProductSpriteButton ProductButton(Transform parent, string name)
+	{
+		GameUIStoreProductSpriteButton button = Button<GameUIStoreProductSpriteButton>(parent, name, Vector3.zero);
+		Child(button.transform, "Label - Price").AddComponent<UILabel>();
+		Child(button.transform, "Label - Title").AddComponent<UILabel>().gameObject.AddComponent<UILocalize>();
+		return button;
 	}
 }

@@ -65,5 +65,7 @@ public enum GameButtonId
 	Role_Confirm,
 	Role_D,
 	SelectFace,
-	Store_Mini_BuySucceed
+	Store_Mini_BuySucceed,
+	Store_Close,
+	Store_Restore
 }

@@ -118,4 +118,43 @@ public class GameData
 
 	// The map was entered from the cover page.
 	public bool FirstFromCover { get; set; }
+
+	#region Store
+	// What the store's products give, kept in PlayerPrefs so that it lasts to the next start.
+	public bool InvitationTimesLimitationIsReleased
+	{
+		get { return PlayerPrefs.GetInt("InvitationTimesLimitationIsReleased", 0) == 1; }
+	}
+
+	public void InvitationReleaseRemainingTimesLimitation()
+	{
+		PlayerPrefs.SetInt("InvitationTimesLimitationIsReleased", 1);
+	}
+
+	public bool PetsIsUnlock
+	{
+		get { return PlayerPrefs.GetInt("PetsIsUnlock", 0) == 1; }
+	}
+
+	public void UnlockPets()
+	{
+		PlayerPrefs.SetInt("PetsIsUnlock", 1);
+	}
+
+	public bool ColorButtonLockRemoved
+	{
+		get { return PlayerPrefs.GetInt("ColorButtonLockRemoved", 0) == 1; }
+	}
+
+	public void RemoveColorButtonLock()
+	{
+		PlayerPrefs.SetInt("ColorButtonLockRemoved", 1);
+	}
+
+	// Every product of the store is owned.
+	public bool IsAllContentsObtained()
+	{
+		return GameStoreController.SharedController.IsAllContentsObtained;
+	}
+	#endregion
 }

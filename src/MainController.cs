@@ -104,6 +104,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		CreateSingleton<GameStoreController>(GameStoreController.SharedController);
 		CreateSingleton<GamePetController>(GamePetController.ShareController);
 		CreateSingleton<TallenorDressController>(TallenorDressController.SharedController);
+		CreateSingleton<TallenorDressAssetManager>(TallenorDressAssetManager.SharedManager);
 		CreateSingleton<TallenorPetDressController>(TallenorPetDressController.SharedController);
 		TallenorDressController.SharedController.SetDressCharacter(sceneCharacterTrans, characterName);
 	}

@@ -77,6 +77,7 @@ public class UILabel : UIWidget
 {
 	[SerializeField] string mText = string.Empty;
 	public string text { get { return mText; } set { mText = value ?? string.Empty; } }
+	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
 }
 
 public class UISpriteData

@@ -12,6 +12,7 @@ public abstract class EngineTest : IDisposable
 	{
 		Restart();
 		PlayerPrefs.DeleteAll();
+		ZenmeNia.StoreLib.StoreTestControl.Reset();
 	}
 
 	public virtual void Dispose()

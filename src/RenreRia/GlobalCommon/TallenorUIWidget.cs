@@ -51,5 +51,15 @@ namespace RenreRia.GlobalCommon
 				onWidgetPressed(this, pIsDown);
 			}
 		}
+
+		void Awake()
+		{
+			Init();
+		}
+
+		// Prepares the widget when it wakes; each kind of widget finds its own parts.
+		protected virtual void Init()
+		{
+		}
 	}
 }
