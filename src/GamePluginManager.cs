@@ -2,10 +2,11 @@ using System;
 using System.Collections;
 using UnityEngine;
 using TabTale.Plugins.PSDK;
+using RenreRia.EmbeddedAdvertising;
 
 /// <summary>
 /// The device's and the ad service's features that the scenes call: the parental gate, the For
-/// Parents and contest pages, and the more-apps button.
+/// Parents and contest pages, the more-apps button, and the embedded ads' downloads.
 /// </summary>
 public class GamePluginManager : MonoBehaviour
 {
@@ -65,4 +66,23 @@ public class GamePluginManager : MonoBehaviour
 			locationManager.Show("moreApps");
 		}
 	}
+
+	#region 内嵌广告
+	// 内嵌广告索引的下载地址
+	public string adIndexUrl = string.Empty;
+
+	private TallenorAdDownloadManager mAdDownloadManager = new TallenorAdDownloadManager();
+
+	// 下载内嵌广告索引，下载失败时读取上次的缓存，都没有时回报null
+	public IEnumerator DownloadAdIndex(Action<TallenorAdIndexData> pEndAction)
+	{
+		return mAdDownloadManager.DownloadIndexData(adIndexUrl, pEndAction);
+	}
+
+	// 下载一条广告的图片，同一版本的图片只下载一次
+	public IEnumerator DownloadAdImage(TallenorAdItemData pAdItem, Action<Texture2D> pEndAction)
+	{
+		return mAdDownloadManager.DownloadImage(pAdItem.imageUrl, pAdItem.imageVersion, pEndAction);
+	}
+	#endregion
 }

@@ -161,6 +161,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		mNextSceneId = pSceneId;
 		mSceneSwitchTransitionFinished = false;
 		StartCoroutine(PlayTransitionIn());
+		ShowInterstitial();
 	}
 
 	// 当前场景结束
@@ -342,6 +343,16 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			if (!mCurSceneManager.ProcessBackEvent()) {
 				Application.Quit();
 			}
+		}
+	}
+	#endregion
+
+	#region 插屏广告
+	// 切换场景时显示插屏广告：去除广告后不再显示，上一个关闭后要等到GameData记下的时间
+	private void ShowInterstitial()
+	{
+		if (!GameData.SharedData.AdsIsRemoved && Time.time >= GameData.SharedData.mInterstitialsFinishedTime) {
+			TallenorAdRewardController.SharedController.InterstitialShow();
 		}
 	}
 	#endregion

@@ -28,10 +28,22 @@ public class UICamera : MonoBehaviour
 
 	static void Send(GameObject pTarget, string pMessage, object pValue)
 	{
-		if (pTarget == null || !pTarget.activeInHierarchy) return;
+		if (pTarget == null || !pTarget.activeInHierarchy || !TakesInput) return;
 		hoveredObject = pTarget;
 		pTarget.SendMessage(pMessage, pValue, SendMessageOptions.DontRequireReceiver);
 		hoveredObject = null;
+	}
+
+	/// <summary>A touch reaches the widgets unless there are UI cameras and every one has touch and mouse turned off.</summary>
+	static bool TakesInput
+	{
+		get
+		{
+			Object[] cameras = Object.FindObjectsOfType(typeof(UICamera));
+			foreach (Object o in cameras)
+				if (((UICamera)o).useTouch || ((UICamera)o).useMouse) return true;
+			return cameras.Length == 0;
+		}
 	}
 }
 

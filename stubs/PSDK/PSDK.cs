@@ -15,7 +15,7 @@ namespace TabTale.Plugins.PSDK
 	{
 		bool IsAdReady();
 		bool IsAdPlaying();
-		/// <summary>False when no ad is ready. Otherwise raises the will-show event, then the closed-with-result event, before it returns true.</summary>
+		/// <summary>False when no ad is ready or one plays. Otherwise raises the will-show event and, unless PsdkTestControl.HoldRewardedAds, the closed-with-result event, before it returns true.</summary>
 		bool ShowAd();
 	}
 
@@ -154,18 +154,9 @@ namespace TabTale.Plugins.PSDK
 		public bool ShowAd()
 		{
 			if (!PsdkTestControl.sRewardedAdReady || PsdkTestControl.sRewardedAdPlaying) return false;
-			bool watched = PsdkTestControl.sNextRewardedAdWatched;
-			PsdkTestControl.sNextRewardedAdWatched = false;
 			PsdkTestControl.sRewardedAdPlaying = true;
-			try
-			{
-				PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdWillShow();
-			}
-			finally
-			{
-				PsdkTestControl.sRewardedAdPlaying = false;
-			}
-			PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdDidClosedWithResult(watched);
+			PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdWillShow();
+			if (!PsdkTestControl.HoldRewardedAds) PsdkTestControl.CloseRewardedAd();
 			return true;
 		}
 	}
@@ -263,6 +254,7 @@ namespace TabTale.Plugins.PSDK
 			sShownLocation = null;
 			sParentalGateShowing = false;
 			sParentalGatePassed = false;
+			HoldRewardedAds = false;
 			PsdkAnalyticsLog.Events.Clear();
 			PsdkSingleton<PsdkEventSystem>.Reset();
 		}
@@ -320,5 +312,19 @@ namespace TabTale.Plugins.PSDK
 
 		/// <summary>Raises onResumeEvent, as the app life cycle does when the app comes back.</summary>
 		public static void RaiseResume(AppLifeCycleResumeState state) { PsdkSingleton<PsdkEventSystem>.Instance.RaiseResume(state); }
+
+		/// <summary>While true, a rewarded ad shown keeps playing until CloseRewardedAd; otherwise it closes before ShowAd returns. Reset sets it false.</summary>
+		public static bool HoldRewardedAds;
+
+		/// <summary>Ends the rewarded ad playing, watched as SetNextRewardedAdWatched said, and raises the closed-with-result event; false when none plays.</summary>
+		public static bool CloseRewardedAd()
+		{
+			if (!sRewardedAdPlaying) return false;
+			bool watched = sNextRewardedAdWatched;
+			sNextRewardedAdWatched = false;
+			sRewardedAdPlaying = false;
+			PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdDidClosedWithResult(watched);
+			return true;
+		}
 	}
 }

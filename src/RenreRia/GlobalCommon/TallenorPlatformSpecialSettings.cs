@@ -27,5 +27,13 @@ namespace RenreRia.GlobalCommon
 			}
 			return resource;
 		}
+
+		/// <summary>
+		/// What goes before a file's full path to read it with WWW.
+		/// </summary>
+		public static string LocalPathProtocalHeader
+		{
+			get { return "file://"; }
+		}
 	}
 }
