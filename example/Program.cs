@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as Unity would and reads commands: click &lt;GameButtonId&gt;, back, frames N,
-/// gate pass|fail (answers the parental gate), quit. Prints what the game does.
+/// gate pass|fail (answers the parental gate), ad ready &lt;location&gt;|close|session (the ad service's
+/// part), quit. Prints what the game does.
 /// </summary>
 public static class Program
 {
@@ -11,12 +12,13 @@ public static class Program
 	static GameSceneId sShownScene = GameSceneId.None;
 	static string sShownMusic = string.Empty;
 	static int sFramesWithoutScene;
+	static string sShownAd;
 
 	public static int Main()
 	{
 		sController = SceneContent.StartGame();
 		if (!Run(30)) return 1;
-		Console.WriteLine("commands: click <GameButtonId> | back | frames <n> | gate pass|fail | quit");
+		Console.WriteLine("commands: click <GameButtonId> | back | frames <n> | gate pass|fail | ad ready <location>|close|session | quit");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -31,6 +33,12 @@ public static class Program
 				case "gate":
 					if (!TabTale.Plugins.PSDK.PsdkTestControl.AnswerParentalGate(words.Length > 1 && words[1] == "pass"))
 						Console.WriteLine("no parental gate is showing");
+					break;
+				case "ad":
+					if (words.Length > 2 && words[1] == "ready") TabTale.Plugins.PSDK.PsdkTestControl.SetLocationReady(words[2], true);
+					else if (words.Length > 1 && words[1] == "close") TabTale.Plugins.PSDK.PsdkTestControl.CloseLocation();
+					else if (words.Length > 1 && words[1] == "session") TabTale.Plugins.PSDK.PsdkTestControl.RaiseResume(TabTale.Plugins.PSDK.AppLifeCycleResumeState.ALCRS_NEW_SESSION);
+					else { Console.WriteLine("unknown command"); continue; }
 					break;
 				case "click":
 					GameButtonId id;
@@ -63,6 +71,11 @@ public static class Program
 			{
 				sShownMusic = music;
 				Console.WriteLine("[music] " + music);
+			}
+			if (TabTale.Plugins.PSDK.PsdkTestControl.ShownLocation != sShownAd)
+			{
+				Console.WriteLine(sShownAd == null ? "[ad] " + TabTale.Plugins.PSDK.PsdkTestControl.ShownLocation + " shown" : "[ad] " + sShownAd + " closed");
+				sShownAd = TabTale.Plugins.PSDK.PsdkTestControl.ShownLocation;
 			}
 			sFramesWithoutScene = sController.CurSceneManager == null ? sFramesWithoutScene + 1 : 0;
 			if (sFramesWithoutScene > 100)

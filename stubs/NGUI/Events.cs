@@ -1,6 +1,7 @@
 // Stand-in for NGUI's input side: UICamera sends press and click to the widget touched, as the
-// messages OnPress(bool) and OnClick; UIPlaySound and NGUITools as the game calls them. There is
-// no screen: the host's part names the object touched.
+// messages OnPress(bool) and OnClick, unless the UI cameras have touch and mouse turned off;
+// UIPlaySound and NGUITools as the game calls them. There is no screen: the host's part names the
+// object touched.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
