@@ -1,6 +1,7 @@
 // Stand-in for NGUI's input side: UICamera sends press and click to the widget touched, as the
-// messages OnPress(bool) and OnClick; UIPlaySound and NGUITools as the game calls them. There is
-// no screen: the host's part names the object touched.
+// messages OnPress(bool) and OnClick, unless the UI cameras have touch and mouse turned off;
+// UIPlaySound and NGUITools as the game calls them. There is no screen: the host's part names the
+// object touched.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -28,10 +29,22 @@ public class UICamera : MonoBehaviour
 
 	static void Send(GameObject pTarget, string pMessage, object pValue)
 	{
-		if (pTarget == null || !pTarget.activeInHierarchy) return;
+		if (pTarget == null || !pTarget.activeInHierarchy || !TakesInput) return;
 		hoveredObject = pTarget;
 		pTarget.SendMessage(pMessage, pValue, SendMessageOptions.DontRequireReceiver);
 		hoveredObject = null;
+	}
+
+	/// <summary>A touch reaches the widgets unless there are UI cameras and every one has touch and mouse turned off.</summary>
+	static bool TakesInput
+	{
+		get
+		{
+			Object[] cameras = Object.FindObjectsOfType(typeof(UICamera));
+			foreach (Object o in cameras)
+				if (((UICamera)o).useTouch || ((UICamera)o).useMouse) return true;
+			return cameras.Length == 0;
+		}
 	}
 }
 
