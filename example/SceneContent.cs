@@ -1,4 +1,6 @@
 using RenreRia.GlobalCommon;
+using RenreRia.SceneManagement;
+using TallenorPlay;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +16,7 @@ public static class SceneContent
 		RegisterTransition();
 		RegisterPets();
 		RegisterTitle();
+		RegisterMap();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -23,7 +26,7 @@ public static class SceneContent
 	{
 		GameObject cameraObject = new GameObject("Main Camera");
 		cameraObject.tag = "MainCamera";
-		cameraObject.AddComponent<Camera>();
+		cameraObject.AddComponent<Camera>().cullingMask = ~(1 << UILayer | 1 << MailLayer);
 		cameraObject.transform.position = new Vector3(0f, 1f, -10f);
 
 		GameObject root = new GameObject("Game Main Controller");
@@ -31,7 +34,10 @@ public static class SceneContent
 		GameMainController controller = root.AddComponent<GameMainController>();
 		controller.screenRootTrans = Child(root.transform, "Screen Root").transform;
 		controller.sceneUIRootTrans = Child(root.transform, "UI Root (2D)").transform;
-		controller.sceneUIRootTrans.gameObject.AddComponent<Camera>();
+		controller.sceneUIRootTrans.gameObject.layer = UILayer;
+		Camera uiCamera = controller.sceneUIRootTrans.gameObject.AddComponent<Camera>();
+		uiCamera.cullingMask = 1 << UILayer;
+		uiCamera.orthographicSize = Screen.height / 2f;
 		controller.sceneUIRootTrans.gameObject.AddComponent<UICamera>();
 		controller.sceneBackgroundRootTrans = Child(root.transform, "Scene Background Root").transform;
 		GameObject contentRoot = Child(root.transform, "Scene Content Root");
@@ -42,7 +48,9 @@ public static class SceneContent
 		character.tag = "Player";
 		character.AddComponent<Animation>();
 		character.AddComponent<TallenorRoleIdleAnimationPlayer>();
+		character.AddComponent<GameFaceController>();
 		controller.sceneCharacterTrans = character.transform;
+		BuildScreenMasks(controller);
 		root.SetActive(true);
 		return controller;
 	}
@@ -122,5 +130,135 @@ public static class SceneContent
 		foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			if (o is IGameUIButtonIdentifier button && button.ButtonId == id) return ((Component)o).gameObject;
 		return null;
+	}
+
+	// The layers of the UI and of the mail bird, each seen by its own camera (pixels as world units).
+	public const int UILayer = 5;
+	public const int MailLayer = 8;
+
+	/// <summary>Over the screen: the mask that dims it and takes the touches, and the gesture prompt.</summary>
+	public static void BuildScreenMasks(GameMainController controller)
+	{
+		GameObject mask = Child(controller.screenRootTrans, "Screen Mask");
+		BoxCollider collider = mask.AddComponent<BoxCollider>();
+		collider.size = new Vector3(Screen.width, Screen.height, 1f);
+		collider.enabled = false;
+		controller.mainScreenMask = mask.AddComponent<TallenorUIScreenMask>();
+		controller.mainScreenMask.maskWidget = mask.AddComponent<UITexture>();
+		controller.mainScreenMask.maskWidget.color = Color.clear;
+		controller.gesturePromptTrans = Child(controller.screenRootTrans, "Gesture Prompt").transform;
+		foreach (TallenorGestureType gesture in new[] { TallenorGestureType.Drag, TallenorGestureType.Pinch })
+			Child(controller.gesturePromptTrans, gesture.ToString()).AddComponent<UISprite>();
+	}
+
+	/// <summary>
+	/// The map: its manager with the invitation controller, the map to pan with its buildings, the
+	/// mail bird, the invitation popup and the rate-us popup.
+	/// </summary>
+	public static void RegisterMap()
+	{
+		GameObject ui = Host.CreatePrefab("ui_root_map");
+		GameObject map = Child(ui.transform, "Map");
+		map.layer = UILayer;
+		map.AddComponent<TallenorUITransitionPlayer>();
+		Child(map.transform, "BackGround").AddComponent<UITexture>().SetDimensions(1366, 768);
+		float x = -500f;
+		foreach (GameButtonId id in new[] { GameButtonId.Map_SPA, GameButtonId.Map_Makeup, GameButtonId.Map_Dressup, GameButtonId.Map_Dressup01, GameButtonId.Map_Dance, GameButtonId.Map_Photo, GameButtonId.Map_Store })
+		{
+			GameUISpriteIDButton building = SpriteButton(map.transform, "Button - " + id, id);
+			building.transform.localPosition = new Vector3(x += 150f, id == GameButtonId.Map_Dance ? 100f : -100f, 0f);
+			Child(building.transform, "Frame Anim").AddComponent<UISprite>().gameObject.AddComponent<GameUIMapFrameAnimManager>();
+		}
+		Child(map.transform.Find("Button - Map_Dance"), "CardPosition");
+		SpriteButton(map.transform, "Button - Role", GameButtonId.Map_Role).transform.localPosition = new Vector3(-300f, 250f, 0f);
+		SpriteButton(map.transform, "Button - Pet House", GameButtonId.Map_PetHouse).transform.localPosition = new Vector3(300f, 250f, 0f);
+		SpriteButton(map.transform, "Button - Phone News", GameButtonId.Map_PhoneNews);
+		SpriteButton(ui.transform, "Button - Player Choose", GameButtonId.Map_PlayerChoose).transform.localPosition = new Vector3(-600f, 320f, 0f);
+		SpriteButton(ui.transform, "Button - For Parents", GameButtonId.Main_ForParents).transform.localPosition = new Vector3(600f, 320f, 0f);
+
+		GameObject manager = Host.CreatePrefab("GameMapSceneManager");
+		GameMapSceneManager mapManager = manager.AddComponent<GameMapSceneManager>();
+		mapManager.uiRootPrefab = ui;
+		mapManager.birdAndMail = BirdAndMail();
+		GameInvitationController invitation = manager.AddComponent<GameInvitationController>();
+		invitation.remainTimePrefab = Host.CreatePrefab("map_remain_time");
+		Child(invitation.remainTimePrefab.transform, "Label").AddComponent<UILabel>();
+		invitation.dailyPresentObjectPrefab = Host.CreatePrefab("map_invitation_present");
+		invitation.dailyPresentObjectPrefab.AddComponent<AudioSource>();
+		invitation.dailyPresentObjectPrefab.AddComponent<GameInvitationPresent>().popupObjectPrefab = InvitationPopup();
+
+		GameObject retaus = Host.CreatePrefab("common_retaus");
+		GameRetaus retausPopup = retaus.AddComponent<GameRetaus>();
+		retausPopup.rateButton = Button<TallenorUISpriteButton>(retaus.transform, "Button - Rate", new Vector3(-100f, -100f, 0f));
+		retausPopup.laterButton = Button<TallenorUISpriteButton>(retaus.transform, "Button - Later", new Vector3(100f, -100f, 0f));
+		retausPopup.rateUrl = "market://details";
+	}
+
+	/// <summary>The mail bird on its tree with the letter, seen by its own camera, and the hint that points at it.</summary>
+	static GameObject BirdAndMail()
+	{
+		GameObject root = Host.CreatePrefab("map_bird_and_mail");
+		GameMailController mail = root.AddComponent<GameMailController>();
+		mail.mailCamera = Child(root.transform, "Mail Camera").AddComponent<Camera>();
+		mail.mailCamera.cullingMask = 1 << MailLayer;
+		mail.mailCamera.orthographicSize = Screen.height / 2f;
+		mail.mailCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
+		mail.parentObj = Child(root.transform, "Mail Parent Object");
+		GameObject bird = Child(mail.parentObj.transform, "Bird");
+		bird.layer = MailLayer;
+		mail.birdAnim = Clips(bird, 1f, "map_in", "map_stand", "map_out");
+		bird.AddComponent<CapsuleCollider>();
+		bird.AddComponent<AudioSource>();
+		mail.mailParent = Child(mail.parentObj.transform, "Mail Parent").transform;
+		mail.mailAnim = Clips(Child(mail.mailParent, "Mail"), 1f, "map_in", "map_stand", "map_open");
+		GameObject prompt = Child(root.transform, "Brid Prompt");
+		prompt.tag = "BridPrompt";
+		prompt.AddComponent<GameBridPrompt>();
+		Child(prompt.transform, "Hint").SetActive(false);
+		return root;
+	}
+
+	/// <summary>The invitation popup: a variant or two for each message, its buttons, and the countdown.</summary>
+	static GameObject InvitationPopup()
+	{
+		GameObject popup = Host.CreatePrefab("map_invitation_popup");
+		Clips(popup, 0.3f, "appear", "disappear");
+		popup.AddComponent<TallenorUITransitionPlayer>();
+		GameUiInvitationAutoController auto = popup.AddComponent<GameUiInvitationAutoController>();
+		SpriteButton(popup.transform, "Button - Close", GameButtonId.Invitation_Close);
+		UILabel countdown = Child(popup.transform, "Label - classtime").AddComponent<UILabel>();
+		auto.invitationCountTime = new[] { countdown };
+		auto.allTransforms = new[] {
+			Variants(popup, PopupMessageTypes.msg_FirstInvitation, new[] { "First Invitation" }, GameButtonId.Invitation_Go),
+			Variants(popup, PopupMessageTypes.msg_FirstInvitationRemaind, new[] { "Reminder" }, GameButtonId.Invitation_Go),
+			Variants(popup, PopupMessageTypes.msg_FinishedInviation, new[] { "Finished" }, GameButtonId.Invitation_Go),
+			Variants(popup, PopupMessageTypes.msg_NewInviation, new[] { "New A", "New B" }, GameButtonId.Invitation_Dressup, GameButtonId.Invitation_Makeup),
+		};
+		return popup;
+	}
+
+	static MessageTypeTransform Variants(GameObject popup, PopupMessageTypes type, string[] names, params GameButtonId[] buttons)
+	{
+		MessageTypeTransform variants = new MessageTypeTransform { type = type, trans = new Transform[names.Length] };
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject variant = Child(popup.transform, names[i]);
+			Child(variant.transform, "Label - classcontent").AddComponent<UILabel>();
+			foreach (GameButtonId id in buttons)
+			{
+				GameUISpriteIDButton button = SpriteButton(variant.transform, "Button - " + id, id);
+				button.target.spriteName = "btn_ra_" + id;
+				Child(button.transform, "Label - classbtn").AddComponent<UILabel>();
+			}
+			variants.trans[i] = variant.transform;
+		}
+		return variants;
+	}
+
+	static Animation Clips(GameObject go, float length, params string[] clips)
+	{
+		Animation anim = go.AddComponent<Animation>();
+		foreach (string clip in clips) anim.AddClip(new AnimationClip { name = clip, length = length }, clip);
+		return anim;
 	}
 }

@@ -75,6 +75,9 @@ public class GameData
 
 	public bool IsSceneAllowEnter(GameSceneId pSceneId)
 	{
+		if (pSceneId == GameSceneId.GroomDress && InvitationAllowsDance) {
+			return true;
+		}
 		return IsSceneReleasedAllowEnter(pSceneId);
 	}
 
@@ -118,4 +121,148 @@ public class GameData
 
 	// The map was entered from the cover page.
 	public bool FirstFromCover { get; set; }
+
+	#region Map: invitations, rate-us and first touches
+	// The dance (GroomDress) opens by invitation: each invitation shown adds a time there, the first
+	// starts the wait until it unlocks, and buying the invitation limit opens it at once.
+	private static readonly System.TimeSpan InvitationUnlockWait = System.TimeSpan.FromHours(2);
+	// The scenes played through before the rate-us popup may show.
+	private const int RateusSceneCountLimit = 3;
+
+	public string CharacterRootBoneName = "doll";
+
+	// Seconds on the map with the bird away and no input before the game registers its notification.
+	public float IdleTimeoutTime = 60f;
+	public bool IdleTimeout { get; set; }
+
+	// The messages of this session that wait for the bird, and the variant shown last.
+	public bool NewInviation { get; set; }
+	public bool FirstInvitationRemaind { get; set; }
+	public bool nextDailyPresentMessageIsShowed;
+	public string PreviousInvitationMessage = string.Empty;
+	private bool mFinishedInviationWaiting;
+
+	public bool FirstInvitation
+	{
+		get { return PlayerPrefs.GetInt("FirstInvitation", 1) == 1; }
+	}
+
+	public bool FinishedInviation
+	{
+		get { return PlayerPrefs.GetInt("FinishedInviation", 0) == 1; }
+	}
+
+	public bool InvitationTimesLimitationIsReleased
+	{
+		get { return PlayerPrefs.GetInt("InvitationTimesLimitationIsReleased", 0) == 1; }
+	}
+
+	public void InvitationReleaseRemainingTimesLimitation()
+	{
+		PlayerPrefs.SetInt("InvitationTimesLimitationIsReleased", 1);
+	}
+
+	public int InvitationRemainingTimes
+	{
+		get { return PlayerPrefs.GetInt("InvitationRemainingTimes", 0); }
+	}
+
+	public void InvitationAddRemainingTimes(int pTimes)
+	{
+		PlayerPrefs.SetInt("InvitationRemainingTimes", InvitationRemainingTimes + pTimes);
+		if (InvitationRemainingTimes > 0 && !PlayerPrefs.HasKey("InvitationUnlockTime")) {
+			PlayerPrefs.SetString("InvitationUnlockTime", (System.DateTime.UtcNow + InvitationUnlockWait).Ticks.ToString());
+		}
+	}
+
+	// The time left until the dance unlocks; the whole wait until the first invitation starts it.
+	public System.TimeSpan UnlockRemainingTimespan
+	{
+		get
+		{
+			string unlockTicks = PlayerPrefs.GetString("InvitationUnlockTime", string.Empty);
+			if (unlockTicks == string.Empty) {
+				return InvitationUnlockWait;
+			}
+			return new System.DateTime(long.Parse(unlockTicks), System.DateTimeKind.Utc) - System.DateTime.UtcNow;
+		}
+	}
+
+	private bool InvitationAllowsDance
+	{
+		get { return InvitationTimesLimitationIsReleased || (InvitationRemainingTimes > 0 && UnlockRemainingTimespan.TotalSeconds <= 0); }
+	}
+
+	// Once the dance has opened to an invitation, the finished invitation waits for the bird, once.
+	public bool HasNewMessage()
+	{
+		if (!FinishedInviation && InvitationRemainingTimes > 0 && IsSceneAllowEnter(GameSceneId.GroomDress)) {
+			PlayerPrefs.SetInt("FinishedInviation", 1);
+			mFinishedInviationWaiting = true;
+		}
+		return FirstInvitation || mFinishedInviationWaiting || FirstInvitationRemaind || NewInviation;
+	}
+
+	// Takes the next waiting message off the queue; none when nothing waits.
+	public PopupMessageTypes GetNextMessageType()
+	{
+		if (FirstInvitation) {
+			PlayerPrefs.SetInt("FirstInvitation", 0);
+			return PopupMessageTypes.msg_FirstInvitation;
+		}
+		if (mFinishedInviationWaiting) {
+			mFinishedInviationWaiting = false;
+			return PopupMessageTypes.msg_FinishedInviation;
+		}
+		if (FirstInvitationRemaind) {
+			FirstInvitationRemaind = false;
+			return PopupMessageTypes.msg_FirstInvitationRemaind;
+		}
+		if (NewInviation) {
+			NewInviation = false;
+			nextDailyPresentMessageIsShowed = true;
+			return PopupMessageTypes.msg_NewInviation;
+		}
+		return PopupMessageTypes.none;
+	}
+
+	// Rate-us shows once enough scenes were played through since it last showed, until it is rated.
+	public bool isEnterThreeScene
+	{
+		get { return RateusSceneList.Count >= RateusSceneCountLimit; }
+	}
+
+	public bool canShowRateus
+	{
+		get { return isEnterThreeScene && !RateusIsRated; }
+	}
+
+	public bool RateusIsRated
+	{
+		get { return PlayerPrefs.GetInt("RateusIsRated", 0) == 1; }
+		set { PlayerPrefs.SetInt("RateusIsRated", value ? 1 : 0); }
+	}
+
+	public void ClearRateusLimitData()
+	{
+		RateusSceneList.Clear();
+	}
+
+	// Read only by the map's first-game tutorial.
+	public bool isFristOpenGame
+	{
+		get { return PlayerPrefs.GetInt("isFristOpenGame", 1) == 1; }
+	}
+
+	public bool IsSelectedBride
+	{
+		get { return PlayerPrefs.GetInt("IsSelectedBride", 0) == 1; }
+	}
+
+	public bool isFristTouchBrid
+	{
+		get { return PlayerPrefs.GetInt("isFristTouchBrid", 1) == 1; }
+		set { PlayerPrefs.SetInt("isFristTouchBrid", value ? 1 : 0); }
+	}
+	#endregion
 }

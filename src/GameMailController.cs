@@ -37,7 +37,7 @@ public class GameMailController : MonoBehaviour
     BirdStatus mBirdStatus = BirdStatus.Outing;
     public BirdStatus PlayStatus { get { return mBirdStatus; } }
 
-    void Start()
+    void Awake()
     {
         // Only the first instance registers as ShareController; later ones remove this component
         // and skip the layout below.

@@ -259,10 +259,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
             mGameRetaus.ProcessBackEvent();
             return true;
         }
-        // Returning false while the bird animation plays lets the back event go on to other
-        // handlers.
+        // While the bird animation plays, the back event is swallowed.
         if (GameMailController.ShareController.PlayStatus == GameMailController.BirdStatus.Playing) {
-            return false;
+            return true;
         }
         if (mInvitationController != null && mInvitationController.ProcessBackEvent()) {
             return true;
@@ -692,9 +691,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
                 Vector3 currentHitPointPos = (Vector3)pPinchGesture.Position;
                 Vector3 offset = currentHitPointPos - mHitPointPos;
                 mHitPointPos = currentHitPointPos;
-                // The finger movement is scaled along with the zoom so the map keeps following the
-                // pinch centre.
-                UpdateFingerGestureTransform(offset * scale, scale);
+                // The map moves with the pinch centre, as with a drag.
+                UpdateFingerGestureTransform(offset, scale);
                 break;
             case ContinuousGesturePhase.Ended:
                 mGameMainController.GesturePromptGestureUsed(SceneId, TallenorGestureType.Pinch);

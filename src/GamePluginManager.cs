@@ -65,4 +65,21 @@ public class GamePluginManager : MonoBehaviour
 			locationManager.Show("moreApps");
 		}
 	}
+
+	// 地图场景的拖动与缩放
+	public bool mapSceneAllowGesture = true;
+
+	public bool MapSceneAllowGesture
+	{
+		get { return mapSceneAllowGesture; }
+	}
+
+	// 玩家久未操作时，登记一条唤回玩家的本地通知（同一条通知再次登记时替换前一条）
+	public string notificationMessage = "txt_notification_come_back";
+	public float notificationDelay = 24 * 60 * 60;
+
+	public void RegisterNotification()
+	{
+		DeviceLocalNotification.Schedule(notificationMessage, notificationDelay);
+	}
 }

@@ -41,4 +41,13 @@ public class GameStoreController : MonoBehaviour
 	{
 		return false;
 	}
+
+	// 商店事件：购买成功或恢复购买
+	public enum EventState
+	{
+		BuySuccessful,
+		Restored
+	}
+
+	public event System.Action<EventState> onStoreEvent;
 }

@@ -345,6 +345,36 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 	}
 	#endregion
+
+	#region 屏幕遮罩、弹窗与手势提示
+	// The mask over the whole screen, and the prompt whose icons, named after the gesture types,
+	// show the gestures a scene takes.
+	public TallenorUIScreenMask mainScreenMask;
+	public Transform gesturePromptTrans;
+
+	public TallenorUIScreenMask MainScreenMask
+	{
+		get { return mainScreenMask; }
+	}
+
+	// Set while a popup is on screen, so the next one waits for it.
+	public bool ScreenPopupIsShowing { get; set; }
+
+	public void ScreenFadeMask(Color pColor, float pTime)
+	{
+		mainScreenMask.StopAllCoroutines();
+		mainScreenMask.StartCoroutine(mainScreenMask.FadeMask(pColor, pTime));
+	}
+
+	// Once the player used a gesture, its icon leaves the prompt.
+	public void GesturePromptGestureUsed(GameSceneId pSceneId, TallenorGestureType pGestureType)
+	{
+		Transform icon = gesturePromptTrans != null ? gesturePromptTrans.Find(pGestureType.ToString()) : null;
+		if (icon != null) {
+			icon.gameObject.SetActive(false);
+		}
+	}
+	#endregion
 }
 
 // 游戏主场景

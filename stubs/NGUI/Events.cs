@@ -78,4 +78,7 @@ public static class NGUITools
 	}
 
 	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
+
+	/// <summary>Plays the clip once; the stand-in plays no sound.</summary>
+	public static AudioSource PlaySound(AudioClip clip) { return null; }
 }

@@ -77,6 +77,15 @@ public class UILabel : UIWidget
 {
 	[SerializeField] string mText = string.Empty;
 	public string text { get { return mText; } set { mText = value ?? string.Empty; } }
+
+	public enum Effect { None, Shadow, Outline }
+	public Effect effectStyle = Effect.None;
+	public Color effectColor = Color.black;
+	public Vector2 effectDistance = Vector2.one;
+	public bool applyGradient;
+	public Color gradientTop = Color.white;
+	public Color gradientBottom = Color.white;
+	public int fontSize = 16;
 }
 
 public class UISpriteData

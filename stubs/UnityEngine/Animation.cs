@@ -32,6 +32,9 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> mStates = new Dictionary<string, AnimationState>();
+		// The clips added, by name, which a copy of the object (Instantiate) holds too.
+		List<string> mAddedNames = new List<string>();
+		List<AnimationClip> mAddedClips = new List<AnimationClip>();
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
@@ -44,15 +47,16 @@ namespace UnityEngine
 			AnimationState state;
 			if (!mStates.TryGetValue(name, out state))
 			{
-				AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
+				int added = mAddedNames.LastIndexOf(name);
+				AnimationClip c = added >= 0 ? mAddedClips[added] : clip != null && clip.name == name ? clip : new AnimationClip { name = name };
 				state = new AnimationState { name = name, clip = c, wrapMode = wrapMode };
 				mStates[name] = state;
 			}
 			return state;
 		}
 
-		public void AddClip(AnimationClip pClip, string name) { mStates[name] = new AnimationState { name = name, clip = pClip, wrapMode = wrapMode }; }
-		public AnimationClip GetClip(string name) { AnimationState s; return mStates.TryGetValue(name, out s) ? s.clip : null; }
+		public void AddClip(AnimationClip pClip, string name) { mAddedNames.Add(name); mAddedClips.Add(pClip); mStates[name] = new AnimationState { name = name, clip = pClip, wrapMode = wrapMode }; }
+		public AnimationClip GetClip(string name) { AnimationState s; return mStates.TryGetValue(name, out s) || mAddedNames.Contains(name) ? State(name).clip : null; }
 		public int GetClipCount() { return mStates.Count; }
 
 		public bool Play() { return clip != null && Play(clip.name); }

@@ -40,7 +40,7 @@ namespace UnityEngine
 			sRegistered.Clear(); sScenes.Clear(); Exceptions.Clear();
 			sPendingLevel = null; QuitRequested = false; onMissingLevel = null;
 			Time.Reset(); Input.Reset(); Application.ResetLevel();
-			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset();
+			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset(); DeviceLocalNotification.Reset();
 		}
 
 		/// <summary>Registers a prefab or asset under the name that Resources.Load asks for. A GameObject leaves the scene and becomes a prefab.</summary>
@@ -339,6 +339,14 @@ namespace UnityEngine
 			{
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
 				foreach (object item in list) copy.Add(Remap(item, map));
+				return copy;
+			}
+			// A [Serializable] class of the game's is copied by value, as Unity serializes it.
+			if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && value.GetType().Assembly != typeof(object).Assembly)
+			{
+				object copy = Activator.CreateInstance(value.GetType());
+				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map));
 				return copy;
 			}
 			return value;

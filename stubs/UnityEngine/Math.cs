@@ -84,6 +84,7 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Vector3 v && this == v; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 	}
 
 	public struct Vector4

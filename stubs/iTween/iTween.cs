@@ -36,6 +36,10 @@ public class iTween : MonoBehaviour
 		Launch(target, "scale", target.transform.localScale, (Vector3)args["scale"], true, args);
 	}
 
+	public static void MoveTo(GameObject target, Vector3 position, float time) { MoveTo(target, Hash("position", position, "time", time)); }
+
+	public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
+
 	public static void ScaleFrom(GameObject target, Hashtable args)
 	{
 		Vector3 to = target.transform.localScale;

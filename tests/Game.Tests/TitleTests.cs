@@ -44,13 +44,9 @@ public class TitleTests : EngineTest
 		Assert.False(mController.SceneCharacterRootTrans.gameObject.activeSelf);
 	}
 
-	/// <summary>A scene this host holds under the map's name, until the map comes in.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	[Fact]
 	public void StartButtonEndsTheTitleAndSwitchesToTheMap()
 	{
-		Host.CreatePrefab("GameMapSceneManager").AddComponent<HeldScene>();
 		StartTitle();
 		GameSceneManagerBase title = mController.CurSceneManager;
 		Click(GameButtonId.Main_Start);
@@ -59,7 +55,7 @@ public class TitleTests : EngineTest
 		Assert.True(Host.RunUntil(() => mController.SceneSwitchTransitionFinished));
 		Assert.True(title == null);
 		Assert.Equal(GameSceneId.Map, mController.CurSceneId);
-		Assert.IsType<HeldScene>(mController.CurSceneManager);
+		Assert.IsType<GameMapSceneManager>(mController.CurSceneManager);
 		Assert.Equal(GameSceneId.Map, mController.CurSceneManager.SceneId);
 	}
 

@@ -11,7 +11,7 @@ namespace RenreRia.GlobalCommon
 	public class TallenorUITransitionPlayer : MonoBehaviour
 	{
 		public string appearAnimationName = "appear";
-		public string disappearAnimationName = "disappear";
+		public string disappearAnimationClip = "disappear";
 		public float transitionTime = 0.3f;
 
 		public Action<TallenorUITransitionPlayer> onUIAppeared;
@@ -57,7 +57,7 @@ namespace RenreRia.GlobalCommon
 			}
 			mStatus = TransitionStatus.Disappearing;
 			StopAllCoroutines();
-			StartCoroutine(PlayTransition(disappearCoroutneFunc, disappearAnimationName, OnDisappeared));
+			StartCoroutine(PlayTransition(disappearCoroutneFunc, disappearAnimationClip, OnDisappeared));
 		}
 
 		private IEnumerator PlayTransition(Func<float, Action, IEnumerator> pFunc, string pAnimationName, Action pEndAction)
