@@ -29,12 +29,6 @@ public class AdsTests : EngineTest
 		Host.RunFrame();
 	}
 
-	/// <summary>A scene this host holds under the map's name, that can go on to another scene.</summary>
-	class HeldScene : GameSceneManagerBase
-	{
-		public void Enter(GameSceneId pSceneId) { EnterGameScene(pSceneId); }
-	}
-
 	[Fact]
 	public void RewardedVideoEarnsTheItemWithItsEffectMutingMusicWhileItPlaysAndASecondCallGetsNoAnswer()
 	{
@@ -80,7 +74,7 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void MoreAppsAndInterstitialShowOnlyWhenReadyAndTheInterstitialWaitsAMinuteAfterItsClose()
 	{
-		Host.CreatePrefab("GameMapSceneManager").AddComponent<HeldScene>();
+		PlayerPrefs.SetInt("FirstInvitation", 0);
 		StartTitle();
 		Assert.Null(PsdkTestControl.ShownLocation);
 		PsdkTestControl.SetLocationReady("sceneTransitions", true);
@@ -91,7 +85,9 @@ public class AdsTests : EngineTest
 		Assert.Equal(Time.time + 60, GameData.SharedData.mInterstitialsFinishedTime);
 		Assert.True(TallenorAdRewardController.SharedController.mInterstitialEnd);
 
-		((HeldScene)mController.CurSceneManager).Enter(GameSceneId.Main);
+		Host.RunFrames(Seconds(0.5f));
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrame();
 		Assert.Null(PsdkTestControl.ShownLocation);
 		Assert.True(Host.RunUntil(() => mController.CurSceneId == GameSceneId.Main && mController.SceneSwitchTransitionFinished));
 		Host.RunFrames(Seconds(60));
@@ -102,7 +98,6 @@ public class AdsTests : EngineTest
 		GameData.SharedData.RemoveAds();
 		PsdkTestControl.SetLocationReady("moreApps", true);
 		PsdkTestControl.SetLocationReady("sceneTransitions", true);
-		Host.CreatePrefab("GameMapSceneManager").AddComponent<HeldScene>();
 		StartTitle();
 		Assert.Equal("moreApps", PsdkTestControl.ShownLocation);
 		PsdkTestControl.CloseLocation();
@@ -140,7 +135,7 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void AnalyticsNumberTimeAndEndTimeEventsReachTheServiceWithTheirParameters()
 	{
-		Host.CreatePrefab("GameMapSceneManager").AddComponent<HeldScene>();
+		PlayerPrefs.SetInt("FirstInvitation", 0);
 		StartTitle();
 		Click(GameButtonId.Main_Start);
 		Assert.True(Host.RunUntil(() => mController.SceneSwitchTransitionFinished));

@@ -12,40 +12,13 @@ public class StoreTests : EngineTest
 	GameMainController mController;
 	readonly List<GameStoreController.EventState> mStoreEvents = new List<GameStoreController.EventState>();
 
-	/// <summary>A scene held under the map's name, as the scenes are: its UI's buttons go to the base, and Map_SPA enters the spa.</summary>
-	class StoreScene : GameSceneManagerBase
-	{
-		protected override void InitSceneElementTypes()
-		{
-			base.InitSceneElementTypes();
-			mOwnedSceneElementTypes |= SceneElementType.UI;
-		}
-
-		protected override void InitUI()
-		{
-			base.InitUI();
-			foreach (GameUISpriteIDButton button in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
-				button.onWidgetClicked += OnSpriteButtonClicked;
-		}
-
-		protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
-		{
-			if (pButton.ButtonId != GameButtonId.Map_SPA) return base.ProcessButtonClick(pButton);
-			EnterGameScene(GameSceneId.Spa);
-			return true;
-		}
-	}
-
 	/// <summary>The spa, a locked scene, held until it comes in.</summary>
 	class HeldScene : GameSceneManagerBase { }
 
 	void StartOnTheMap()
 	{
-		GameObject ui = Host.CreatePrefab("ui_root_map");
-		SceneContent.SpriteButton(ui.transform, "Button - Store", GameButtonId.Common_Store);
-		SceneContent.SpriteButton(ui.transform, "Button - Spa", GameButtonId.Map_SPA);
-		Host.CreatePrefab("GameMapSceneManager").AddComponent<StoreScene>().uiRootPrefab = ui;
 		Host.CreatePrefab("GameSpaSceneManager").AddComponent<HeldScene>();
+		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
 		Click(GameButtonId.Main_Start);
@@ -58,7 +31,7 @@ public class StoreTests : EngineTest
 	{
 		Assert.True(Host.RunUntil(() => mController.CurSceneId == id && mController.SceneSwitchTransitionFinished
 			&& mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Host.RunFrames(2);
+		Host.RunFrames(Seconds(0.5f));
 	}
 
 	static void Click(GameButtonId id)
@@ -98,7 +71,7 @@ public class StoreTests : EngineTest
 	public void StoreOpensFromTheStoreButtonWithEveryProductItsTitleAndPriceAndBackClosesIt()
 	{
 		StartOnTheMap();
-		Click(GameButtonId.Common_Store);
+		Click(GameButtonId.Map_Store);
 		GameUIStoreProductSpriteButton[] products = Products();
 		Assert.Equal(System.Enum.GetValues(typeof(GameStoreProductId)).Length, products.Length);
 		Assert.All(products, p => Assert.StartsWith("$", p.priceLabel.text));
@@ -119,7 +92,7 @@ public class StoreTests : EngineTest
 	public void UnpaidChangesNothingAndTellsAPaidPurchaseObtainsItsContentsAndLastsToTheNextStart()
 	{
 		StartOnTheMap();
-		Click(GameButtonId.Common_Store);
+		Click(GameButtonId.Map_Store);
 		UICamera.Click(Product(GameStoreProductId.Pets).gameObject);
 		Host.RunFrame();
 		Assert.Equal("The purchase was not completed.", Message());
@@ -159,7 +132,7 @@ public class StoreTests : EngineTest
 	public void RestoreObtainsWhatWasBoughtAndTellsWhenNothingWas()
 	{
 		StartOnTheMap();
-		Click(GameButtonId.Common_Store);
+		Click(GameButtonId.Map_Store);
 		Click(GameButtonId.Store_Restore);
 		Assert.Equal("There is nothing to restore.", Message());
 		Back();
@@ -174,7 +147,7 @@ public class StoreTests : EngineTest
 		StartOnTheMap();
 		Assert.True(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_03"));
 		Assert.False(GameData.SharedData.ColorButtonLockRemoved);
-		Click(GameButtonId.Common_Store);
+		Click(GameButtonId.Map_Store);
 		Click(GameButtonId.Store_Restore);
 		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_03"));
 		Assert.True(GameData.SharedData.ColorButtonLockRemoved);
@@ -237,7 +210,7 @@ public class StoreTests : EngineTest
 	{
 		StoreTestControl.PayNextPurchase();
 		StartOnTheMap();
-		Click(GameButtonId.Common_Store);
+		Click(GameButtonId.Map_Store);
 		UICamera.Click(Product(GameStoreProductId.RemoveAds).gameObject);
 		Host.RunFrame();
 		Back();
