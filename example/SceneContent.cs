@@ -19,6 +19,7 @@ public static class SceneContent
 		RegisterStore();
 		RegisterSceneLockMask();
 		RegisterMap();
+		RegisterScreenshotCapture();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -305,5 +306,15 @@ public static class SceneContent
 		Animation anim = go.AddComponent<Animation>();
 		foreach (string clip in clips) anim.AddClip(new AnimationClip { name = clip, length = length }, clip);
 		return anim;
+	}
+
+	/// <summary>The photo of the screen (the photo and dance scenes take it): its preview in a frame.</summary>
+	public static void RegisterScreenshotCapture()
+	{
+		GameObject capture = Host.CreatePrefab("common_screenshot_capture");
+		GameUIPopupPhotoContent preview = Child(capture.transform, "Photo").AddComponent<GameUIPopupPhotoContent>();
+		preview.gameObject.AddComponent<UITexture>().SetDimensions(748, 420);
+		preview.photoBackground = Child(preview.transform, "Frame").AddComponent<UISprite>().gameObject;
+		capture.AddComponent<GameScreenshotCapture>().photoContent = preview;
 	}
 }

@@ -3,10 +3,12 @@ using System.Collections;
 using UnityEngine;
 using TabTale.Plugins.PSDK;
 using RenreRia.EmbeddedAdvertising;
+using RenreRia.GlobalCommon;
 
 /// <summary>
 /// The device's and the ad service's features that the scenes call: the parental gate, the For
-/// Parents and contest pages, the more-apps button, and the embedded ads' downloads.
+/// Parents and contest pages, the more-apps button, the embedded ads' downloads, the native alert,
+/// the photo album and the cameras.
 /// </summary>
 public class GamePluginManager : MonoBehaviour
 {
@@ -101,4 +103,65 @@ public class GamePluginManager : MonoBehaviour
 	{
 		DeviceLocalNotification.Schedule(notificationMessage, notificationDelay);
 	}
+
+	#region 提示框、相册与摄像头
+	// 显示系统提示框，按下按钮后结束
+	public IEnumerator AlertViewShow(string pTitle, string pMessage, string pButton)
+	{
+		DeviceAlertView.Show(pTitle, pMessage, pButton);
+		yield break;
+	}
+
+	// 从系统相册选择图片，结束后回报图片，未选择时回报null
+	public IEnumerator PhotoAlbumPickImage(Vector2 pAnchorPos, Action<TallenorTextureRefData> pPickedAction)
+	{
+		string imagePath = DevicePhotoAlbum.PickImage(pAnchorPos);
+		if (string.IsNullOrEmpty(imagePath)) {
+			pPickedAction(null);
+			yield break;
+		}
+		WWW www = new WWW(TallenorPlatformSpecialSettings.LocalPathProtocalHeader + imagePath);
+		yield return www;
+		pPickedAction(string.IsNullOrEmpty(www.error) ? new TallenorTextureRefData(www.texture) : null);
+	}
+
+	private bool mIsSavingToAlbum = false;
+
+	public bool IsSavingToAlbum
+	{
+		get { return mIsSavingToAlbum; }
+	}
+
+	// 将照片保存到系统相册
+	public IEnumerator SavePhotoToAlbum(Texture2D pPhoto)
+	{
+		mIsSavingToAlbum = true;
+		System.Threading.Tasks.Task saving = DevicePhotoAlbum.SavePhoto(pPhoto.EncodeToPNG());
+		while (!saving.IsCompleted) {
+			yield return null;
+		}
+		mIsSavingToAlbum = false;
+	}
+
+	// 后置与前置摄像头的名称，没有时为null
+	public string BackWebCamDeviceName
+	{
+		get { return WebCamDeviceName(false); }
+	}
+
+	public string ForeWebCamDeviceName
+	{
+		get { return WebCamDeviceName(true); }
+	}
+
+	private string WebCamDeviceName(bool pIsFrontFacing)
+	{
+		foreach (WebCamDevice device in WebCamTexture.devices) {
+			if (device.isFrontFacing == pIsFrontFacing) {
+				return device.name;
+			}
+		}
+		return null;
+	}
+	#endregion
 }

@@ -71,6 +71,8 @@ public class UITexture : UIBasicSprite
 	{
 		if (mTexture != null) SetDimensions(mTexture.width, mTexture.height);
 	}
+
+	public Shader shader { get; set; }
 }
 
 public class UILabel : UIWidget

@@ -41,6 +41,7 @@ namespace UnityEngine
 			sPendingLevel = null; QuitRequested = false; onMissingLevel = null;
 			Time.Reset(); Input.Reset(); Application.ResetLevel();
 			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset(); DeviceLocalNotification.Reset();
+			WebCamTexture.Reset(); DevicePhotoAlbum.Reset(); DeviceAlertView.Reset();
 		}
 
 		/// <summary>Registers a prefab or asset under the name that Resources.Load asks for. A GameObject leaves the scene and becomes a prefab.</summary>

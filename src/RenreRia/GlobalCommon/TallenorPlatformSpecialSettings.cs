@@ -3,7 +3,7 @@ using UnityEngine;
 namespace RenreRia.GlobalCommon
 {
 	/// <summary>
-	/// Settings that differ by device: resources made for the screen's size.
+	/// Settings that differ by device: resources made for the screen's size, the camera.
 	/// </summary>
 	public static class TallenorPlatformSpecialSettings
 	{
@@ -34,6 +34,14 @@ namespace RenreRia.GlobalCommon
 		public static string LocalPathProtocalHeader
 		{
 			get { return "file://"; }
+		}
+
+		/// <summary>
+		/// Whether the device has a camera to show.
+		/// </summary>
+		public static bool CameraDeviceIsAvailable
+		{
+			get { return WebCamTexture.devices.Length > 0; }
 		}
 	}
 }
