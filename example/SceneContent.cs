@@ -14,6 +14,7 @@ public static class SceneContent
 		RegisterTransition();
 		RegisterPets();
 		RegisterTitle();
+		RegisterDress();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -38,6 +39,7 @@ public static class SceneContent
 		contentRoot.tag = "Scene_Content_Root";
 		controller.sceneRootTrans = contentRoot.transform;
 		controller.sceneCharacterRootTrans = Child(contentRoot.transform, "Character Root").transform;
+		controller.sceneCharacterRootTrans.gameObject.AddComponent<WindowAutoYaw>().uiCamera = cameraObject.GetComponent<Camera>();
 		GameObject character = Child(controller.sceneCharacterRootTrans, "doll");
 		character.tag = "Player";
 		character.AddComponent<Animation>();
@@ -122,5 +124,79 @@ public static class SceneContent
 		foreach (Object o in Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			if (o is IGameUIButtonIdentifier button && button.ButtonId == id) return ((Component)o).gameObject;
 		return null;
+	}
+
+	/// <summary>The items' models of the dress catalogue (pack/model), each a renderer with its texture.</summary>
+	public static readonly string[] DressItemModels = {
+		"basic/hair_001", "basic/hair_002", "basic/dress_001", "basic/dress_002", "basic/shoes_001", "basic/earrings_001",
+		"basic/necklace_001", "party/dress_101", "party/shoes_101", "princess/dress_201", "princess/hair_201", "winter/bag_001" };
+
+	/// <summary>
+	/// The dress scene: its manager with the prefabs of its buttons, its UI (the category and icon
+	/// panels with their grids, Back and Next, the colour buttons' place), the items' models, and
+	/// the colour-button controller, which lives in the first scene.
+	/// </summary>
+	public static void RegisterDress()
+	{
+		foreach (string item in DressItemModels)
+		{
+			GameObject model = Host.CreatePrefab(item);
+			model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+		}
+
+		GameObject ui = Host.CreatePrefab("ui_root_dress");
+		GameObject categoryTransition = Child(ui.transform, "Panel - Dress Category");
+		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
+		categoryTransition.AddComponent<GameSceneContentAutoEvade>();
+		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
+		categoryPanel.tag = "UIPanel_DressCategory";
+		categoryPanel.AddComponent<UIPanel>();
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject iconPanel = Child(ui.transform, "Panel - Dress Icon");
+		iconPanel.tag = "UIPanel_DressIcon";
+		iconPanel.AddComponent<TallenorUITransitionPlayer>();
+		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		iconPanel.AddComponent<UIScrollView>();
+		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
+		iconGrid.maxPerLine = 2;
+		iconGrid.cellHeight = 120f;
+		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		Child(ui.transform, "colorButton");
+
+		GameObject categoryButton = Host.CreatePrefab("dress_category_button");
+		GameUIDressCategoryFrameSpriteButton category = categoryButton.AddComponent<GameUIDressCategoryFrameSpriteButton>();
+		category.target = categoryButton.AddComponent<UISprite>();
+		category.frameTarget = Child(categoryButton.transform, "Frame").AddComponent<UISprite>();
+
+		GameObject iconItem = Host.CreatePrefab("dress_icon_item");
+		GameUIDressIconSpriteButton icon = iconItem.AddComponent<GameUIDressIconSpriteButton>();
+		icon.target = iconItem.AddComponent<UISprite>();
+		iconItem.AddComponent<BoxCollider>();
+		icon.backgroundTarget = Child(iconItem.transform, "Background").AddComponent<UISprite>();
+		icon.selectTarget = Child(iconItem.transform, "Select").AddComponent<UISprite>();
+		icon.lockTarget = Child(iconItem.transform, "Lock").AddComponent<UISprite>();
+		icon.getFreeTarget = Child(iconItem.transform, "Get Free").AddComponent<UISprite>();
+		icon.newTarget = Child(iconItem.transform, "New").AddComponent<UISprite>();
+
+		GameObject clearItem = Host.CreatePrefab("dress_icon_clear");
+		GameUIDressIconSpriteButton clear = clearItem.AddComponent<GameUIDressIconSpriteButton>();
+		clear.target = clearItem.AddComponent<UISprite>();
+		clear.contentData.normalSprite = clear.contentData.selectedSprite = "dress_icon_clear";
+
+		GameObject emptyItem = Host.CreatePrefab("dress_icon_empty");
+		emptyItem.AddComponent<UISprite>();
+
+		GameObject manager = Host.CreatePrefab("GameDressSceneManager");
+		GameDressSceneManager dress = manager.AddComponent<GameDressSceneManager>();
+		dress.uiRootPrefab = ui;
+		dress.uiCategoryButtonObjectPrefab = categoryButton;
+		dress.uiIconItemObjectPrefab = iconItem;
+		dress.uiIconClearItemObjectPrefab = clearItem;
+		dress.uiIconItemEmptyObjectPrefab = emptyItem;
+
+		GameObject colorButton = Host.CreatePrefab("dress_color_button");
+		colorButton.AddComponent<GameDressColorButton>().target = colorButton.AddComponent<UISprite>();
+		new GameObject("Icon Color Button Controller").AddComponent<GameIconColorButtonController>().IconColorBtnPerfab = colorButton;
 	}
 }

@@ -118,4 +118,74 @@ public class GameData
 
 	// The map was entered from the cover page.
 	public bool FirstFromCover { get; set; }
+
+	#region Dress
+	// 换装场景的步骤，每步的子分类对应换装目录中的界面分类
+	public GameDressMainCategory[] DressCategoryStepOrders = {GameDressMainCategory.Hair, GameDressMainCategory.Clothes, GameDressMainCategory.Bag, GameDressMainCategory.Accessory};
+
+	private Dictionary<GameDressMainCategory, Dictionary<GameDressSubCategory, string>> mDressUISubCategoryInfos = new Dictionary<GameDressMainCategory, Dictionary<GameDressSubCategory, string>>() {
+		{GameDressMainCategory.Hair, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.hair, "hair"}}},
+		{GameDressMainCategory.Clothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "dress"}, {GameDressSubCategory.Suit, "suit"}}},
+		{GameDressMainCategory.Bag, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.bag, "bag"}}},
+		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}}
+	};
+
+	// 可以一键脱下的界面分类，可以换颜色的款式分类
+	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit"};
+	private List<string> mDressSupportChangeColorCategories = new List<string>() {"dress"};
+
+	// 各款式分类最近选择的颜色
+	private Dictionary<string, string> mRecordDressColors = new Dictionary<string, string>();
+
+	public TallenorRoleIdleAnimPlayerData CharacterDressPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "dress_idle", "dress_idle_01", "dress_idle_02");
+	public TallenorRoleIdleAnimPlayerData CharacterDressShoesPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "dress_shoes_idle", "dress_shoes_idle_01");
+
+	public Dictionary<GameDressSubCategory, string> DressUISubCategoryInfos(GameDressMainCategory pMainCategory)
+	{
+		return mDressUISubCategoryInfos[pMainCategory];
+	}
+
+	public bool DressUICategoryAllowCleaned(string pUICategoryName)
+	{
+		return mDressUICategoryAllowCleaned.Contains(pUICategoryName);
+	}
+
+	public bool GetDressSupportChangeColor(string pCategory)
+	{
+		return mDressSupportChangeColorCategories.Contains(pCategory);
+	}
+
+	public void AddRecordDressColor(string pCategory, string pColorName)
+	{
+		mRecordDressColors[pCategory] = pColorName;
+	}
+
+	// 还没有进入过新郎换装（舞会）场景
+	public bool IsFristEnterGroomDress
+	{
+		get { return PlayerPrefs.GetInt("isFristEnterGroomDress", 1) == 1; }
+		set { PlayerPrefs.SetInt("isFristEnterGroomDress", value ? 1 : 0); }
+	}
+
+	// 最近一次换装来自换装场景
+	public bool FromDressup { get; set; }
+
+	public GamePlayerTypes CurrentPlayerType
+	{
+		get { return (GamePlayerTypes)PlayerPrefs.GetInt("CurrentPlayerType", 0); }
+		set { PlayerPrefs.SetInt("CurrentPlayerType", (int)value); }
+	}
+	#endregion
+
+	#region Store (the dress scene's colour buttons; the store issue's version of these replaces them)
+	public bool ColorButtonLockRemoved
+	{
+		get { return PlayerPrefs.GetInt("ColorButtonLockRemoved", 0) == 1; }
+	}
+
+	public void RemoveColorButtonLock()
+	{
+		PlayerPrefs.SetInt("ColorButtonLockRemoved", 1);
+	}
+	#endregion
 }

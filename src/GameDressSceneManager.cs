@@ -208,7 +208,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 				}
 
 		GamePetController.ShareController.CurPetRootTrans.localPosition = new Vector3 (0.276f, 0.222f, -0.3f);
-		if (GamePetController.ShareController.CurPetType == PetType.Dog)
+		if (GamePetController.ShareController.CurPetType == PetType.Puppy)
 		{
 						GamePetController.ShareController.CurPetRootTrans.localEulerAngles = new Vector3(5f, -30f, 0f);
 						GamePetController.ShareController.CurPetRootTrans.localScale = Vector3.one*5f;
@@ -1279,8 +1279,11 @@ public class GameDressSceneManager : GameSceneManagerBase
 		}
 		else
 		{
-			// Going back reuses the step data stored earlier instead of rebuilding it.
+			// Going back reuses the step data stored earlier instead of rebuilding it, and skips
+			// the empty steps that going forward skipped.
 			mCurrDressUICategoryStepIndex--;
+			while(mCurrDressUICategoryStepIndex>=0 && !mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].HasAvailableIconItemData)
+				mCurrDressUICategoryStepIndex--;
 			
 			if(mCurrDressUICategoryStepIndex<0)
 			{

@@ -277,7 +277,7 @@ public class GameIconColorButtonController : MonoBehaviour {
 		ShowColorBtn();
 	}
 
-	public void SetTargetData (RenreRia.DressOrganization.TallenorDressIconCategoryItemData pTargetData,string pIconName,bool pIsPerson)
+	public void SetTargetData (RenreRia.DressOrganization.TallenorDressIconCategoryItemData pTargetData,string pIconName,bool pIsPerson = false)
 	{
 		targetItemData = pTargetData;
 		mCurIconName = pIconName;

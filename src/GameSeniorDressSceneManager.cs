@@ -148,7 +148,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
       mPetWindowAutoYaw.enabled = false;
     }
     GamePetController.ShareController.CurPetRootTrans.localPosition = new Vector3(0.276f, 0.222f, -0.3f);
-    if (GamePetController.ShareController.CurPetType == PetType.Doggy) {
+    if (GamePetController.ShareController.CurPetType == PetType.Puppy) {
       GamePetController.ShareController.CurPetRootTrans.localEulerAngles = new Vector3(5f, -30f, 0f);
       GamePetController.ShareController.CurPetRootTrans.localScale = Vector3.one * 5f;
     } else if (GamePetController.ShareController.CurPetType == PetType.Kitty) {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -41,4 +42,27 @@ public class GameStoreController : MonoBehaviour
 	{
 		return false;
 	}
+
+	#region 小商店
+	public enum EventState
+	{
+		BuySuccessful
+	}
+
+	public event Action<EventState> onStoreEvent;
+
+	private GameStoreProductId? mMiniStoreProductId;
+
+	// 最近请求的小商店的商品，没有请求时为null
+	public GameStoreProductId? MiniStoreProductId
+	{
+		get { return mMiniStoreProductId; }
+	}
+
+	public IEnumerator UpdateProductInfosAndShowMiniStore(GameStoreProductId pProductId, bool pShowStore)
+	{
+		mMiniStoreProductId = pProductId;
+		yield break;
+	}
+	#endregion
 }

@@ -345,6 +345,22 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 	}
 	#endregion
+
+	#region 场景手势
+	// 场景内容放大的最大倍数
+	public float sceneContentScaleMaxRatio = 2f;
+
+	public float SceneContentScaleMaxRatio
+	{
+		get { return sceneContentScaleMaxRatio; }
+	}
+
+	// 玩家在场景中用过某种手势后，不再提示这种手势
+	public void GesturePromptGestureUsed(GameSceneId pSceneId, TallenorGestureType pGestureType)
+	{
+		PlayerPrefs.SetInt("GesturePromptGestureUsed_" + pSceneId + "_" + pGestureType, 1);
+	}
+	#endregion
 }
 
 // 游戏主场景

@@ -6,7 +6,5 @@ public enum PetType
 	Pony,
 	Bunny,
 	Puppy,
-	Kitty,
-	Dog,
-	Doggy
+	Kitty
 }

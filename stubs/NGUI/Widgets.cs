@@ -23,6 +23,9 @@ public class UIWidget : MonoBehaviour
 	public void SetDimensions(int w, int h) { mWidth = w; mHeight = h; }
 
 	public virtual void MakePixelPerfect() { }
+
+	/// <summary>Whether the widget's box collider follows its size.</summary>
+	public bool autoResizeBoxCollider;
 }
 
 public class UIBasicSprite : UIWidget

@@ -1,0 +1,10 @@
+/// <summary>
+/// The steps of a dress scene; each groups sub-categories (GameData.DressUISubCategoryInfos).
+/// </summary>
+public enum GameDressMainCategory
+{
+	Hair,
+	Clothes,
+	Bag,
+	Accessory
+}

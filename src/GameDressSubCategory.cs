@@ -1,0 +1,12 @@
+/// <summary>
+/// The sub-categories of a dress step, each shown as one UI category of the dress catalogue.
+/// </summary>
+public enum GameDressSubCategory
+{
+	hair,
+	dress,
+	Suit,
+	bag,
+	shoes,
+	accessory
+}

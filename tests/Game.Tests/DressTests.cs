@@ -1,0 +1,269 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using RenreRia.DressOrganization;
+using RenreRia.GlobalCommon;
+using RenreRia.SceneManagement;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using Xunit;
+
+public class DressTests : EngineTest
+{
+	/// <summary>The scenes the dress scene leads to, held by this host; the map enters the dress scene.</summary>
+	class HeldScene : GameSceneManagerBase
+	{
+		public void Enter(GameSceneId pSceneId) { EnterGameScene(pSceneId); }
+	}
+
+	GameMainController mController;
+	TallenorDressController mDressController;
+
+	void StartDress()
+	{
+		foreach (string name in new[] { "GameMapSceneManager", "GameMakeUpSceneManager", "GameRoleSceneManager" })
+			Host.CreatePrefab(name).AddComponent<HeldScene>();
+		mController = SceneContent.StartGame();
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
+		UICamera.Click(SceneContent.FindButton(GameButtonId.Main_Start));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene && mController.SceneSwitchTransitionFinished));
+		((HeldScene)mController.CurSceneManager).Enter(GameSceneId.Dress);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameDressSceneManager));
+		mDressController = TallenorDressController.SharedController;
+		Settle();
+	}
+
+	/// <summary>Runs until both panels show again and the view has focused.</summary>
+	static void Settle()
+	{
+		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_DressIcon") != null && Transition("UIPanel_DressIcon").IsShowed && Transition("UIPanel_DressCategory").IsShowed));
+		Host.RunFrames(Seconds(2.1f));
+	}
+
+	static TallenorUITransitionPlayer Transition(string pTag)
+	{
+		return TallenorGlobalDefs.FindInParents<TallenorUITransitionPlayer>(GameObject.FindWithTag(pTag));
+	}
+
+	static string[] Categories()
+	{
+		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
+	}
+
+	static GameUIDressIconSpriteButton[] Icons()
+	{
+		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).ToArray();
+	}
+
+	static GameUIDressIconSpriteButton Icon(string pItemName)
+	{
+		return Icons().Single(b => b.ItemData.itemInfo.name == pItemName);
+	}
+
+	static void Tap(Component pWidget)
+	{
+		UICamera.Click(pWidget.gameObject);
+		Host.RunFrames(2);
+	}
+
+	static void TapCategory(string pName)
+	{
+		UICamera.Click(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == pName).gameObject);
+		Settle();
+	}
+
+	static void Click(GameButtonId pId)
+	{
+		UICamera.Click(SceneContent.FindButton(pId));
+		Host.RunFrame();
+	}
+
+	string Worn(string pSlot)
+	{
+		SkinnedMeshRenderer linked;
+		return mDressController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
+	}
+
+	static void RaiseStoreEvent(GameStoreController.EventState pState)
+	{
+		FieldInfo field = typeof(GameStoreController).GetField("onStoreEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+		((Action<GameStoreController.EventState>)field.GetValue(GameStoreController.SharedController))(pState);
+		Host.RunFrames(2);
+	}
+
+	[Fact]
+	public void NextAndBackWalkTheStepsSkippingTheEmptyOneAndBackFromTheFirstGoesToTheMap()
+	{
+		StartDress();
+		Assert.Equal(new[] { "hair" }, Categories());
+		Click(GameButtonId.Common_Next);
+		Settle();
+		Assert.Equal(new[] { "dress", "suit" }, Categories());
+		Click(GameButtonId.Common_Next);
+		Settle();
+		Assert.Equal(new[] { "shoes", "accessory" }, Categories());
+		Click(GameButtonId.Common_Back);
+		Settle();
+		Assert.Equal(new[] { "dress", "suit" }, Categories());
+		Click(GameButtonId.Common_Back);
+		Settle();
+		Click(GameButtonId.Common_Back);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.Equal(GameSceneId.Map, mController.CurSceneId);
+		Assert.Contains("Back_to_Map {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
+	}
+
+	[Fact]
+	public void PastTheLastStepTheSceneGoesToMakeupTheFirstTimeAndToTheRoleSceneAfter()
+	{
+		StartDress();
+		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
+		Click(GameButtonId.Common_Next);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.Equal(GameSceneId.Makeup, mController.CurSceneId);
+		Assert.Contains("Done {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
+
+		GameData.SharedData.IsFristEnterGroomDress = false;
+		Restart();
+		StartDress();
+		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
+		Click(GameButtonId.Common_Next);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.Equal(GameSceneId.Role, mController.CurSceneId);
+	}
+
+	[Fact]
+	public void TappingACategoryShowsItsItems()
+	{
+		StartDress();
+		Click(GameButtonId.Common_Next);
+		Settle();
+		Assert.Equal(new[] { "dress_001", "dress_002", "dress_101", "dress_201" }, Icons().Select(b => b.ItemData.itemInfo.name));
+		TapCategory("suit");
+		Assert.Equal(new[] { "suit_party" }, Icons().Select(b => b.ItemData.itemInfo.name));
+		Assert.NotNull(GameObject.Find("__Clear"));
+		Assert.True(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == "suit").Selected);
+	}
+
+	[Fact]
+	public void TappingAnItemPutsItOnAndAgainTakesItOffASuitPutsOnItsPiecesAndClearTakesThemOff()
+	{
+		StartDress();
+		Assert.Equal("hair_001", Worn("hair"));
+		Tap(Icon("hair_002"));
+		Assert.Equal("hair_002", Worn("hair"));
+		Assert.Same(mController.SceneCharacterTrans, mDressController.mDressedSytleItemLinkedRenderers["hair"].transform.parent);
+		Assert.Null(mController.SceneCharacterTrans.Find("hair_001"));
+		Assert.True(Icon("hair_002").selectTarget.gameObject.activeSelf);
+		Tap(Icon("hair_002"));
+		Assert.Null(Worn("hair"));
+		Assert.False(Icon("hair_002").selectTarget.gameObject.activeSelf);
+
+		Click(GameButtonId.Common_Next);
+		Settle();
+		TapCategory("suit");
+		Tap(Icon("suit_party"));
+		Assert.Equal("dress_101", Worn("dress"));
+		Assert.Equal("shoes_101", Worn("shoes"));
+		Assert.True(mDressController.StyleItemIsDressed("suit_party"));
+		UICamera.Click(GameObject.Find("__Clear"));
+		Host.RunFrames(2);
+		Assert.Null(Worn("dress"));
+		Assert.Null(Worn("shoes"));
+	}
+
+	[Fact]
+	public void AColourItemShowsItsColoursAColourTintsItAndALockedColourWaitsForTheColourButtonLock()
+	{
+		StartDress();
+		Assert.Empty(GameObject.Find("colorButton").GetComponentsInChildren<GameDressColorButton>());
+		Click(GameButtonId.Common_Next);
+		Settle();
+		GameDressColorButton[] colours = GameObject.Find("colorButton").GetComponentsInChildren<GameDressColorButton>();
+		Assert.Equal(new[] { "default", "pink", "blue" }, colours.Select(c => c.mainColorName));
+		Material dress = mDressController.mDressedSytleItemLinkedRenderers["dress"].material;
+		Tap(colours[1]);
+		Assert.Equal(new Color(1f, 128f / 255f, 192f / 255f, 1f), dress.color);
+		Assert.True(colours[1].Selected);
+		Tap(colours[2]);
+		Assert.Equal(new Color(1f, 128f / 255f, 192f / 255f, 1f), dress.color);
+
+		GameData.SharedData.RemoveColorButtonLock();
+		RaiseStoreEvent(GameStoreController.EventState.BuySuccessful);
+		Tap(colours[2]);
+		Assert.Equal(new Color(64f / 255f, 128f / 255f, 1f, 1f), dress.color);
+	}
+
+	[Fact]
+	public void ALockedItemOpensTheDressesMiniStoreOrUnlocksByARewardedAdAndStaysLockedOtherwise()
+	{
+		StartDress();
+		Assert.True(Icon("hair_201").Locked);
+		Tap(Icon("hair_201"));
+		Assert.Equal(GameStoreProductId.Dresses, GameStoreController.SharedController.MiniStoreProductId);
+		Assert.Equal("hair_001", Worn("hair"));
+
+		PsdkTestControl.SetRewardedAdReady(true);
+		Tap(Icon("hair_201"));
+		Assert.True(Icon("hair_201").Locked);
+		PsdkTestControl.SetNextRewardedAdWatched(true);
+		Tap(Icon("hair_201"));
+		Assert.False(Icon("hair_201").Locked);
+		Tap(Icon("hair_201"));
+		Assert.Equal("hair_201", Worn("hair"));
+		Assert.True(mDressController.DressItemIsRewardUnlocked("hair_201"));
+	}
+
+	[Fact]
+	public void BuyingAPackUnlocksItsItems()
+	{
+		StartDress();
+		Assert.True(Icon("hair_201").Locked);
+		TallenorDressAssetManager.SharedManager.UnlockDressModelPack(new[] { "princess" }, true);
+		RaiseStoreEvent(GameStoreController.EventState.BuySuccessful);
+		Assert.False(Icon("hair_201").Locked);
+		Tap(Icon("hair_201"));
+		Assert.Equal("hair_201", Worn("hair"));
+	}
+
+	[Fact]
+	public void DragTurnsTheCharacterPinchZoomsWithinItsLimitsAndEachCategoryFocusesTheView()
+	{
+		StartDress();
+		Transform content = mController.SceneRootTrans;
+		Assert.Equal(1.8f, content.localScale.x, 3);
+		Assert.Equal(-1.0f, content.localPosition.y, 3);
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, DeltaMove = new Vector2(10f, 2f) });
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(40f, 0f) });
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended });
+		Assert.Equal(-20f, TallenorGlobalDefs.WrapAngle(mController.SceneCharacterTrans.localEulerAngles.y), 3);
+
+		FingerGestures.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Started });
+		FingerGestures.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Delta = 100f });
+		Assert.Equal(mController.SceneContentScaleMaxRatio, content.localScale.x, 3);
+		FingerGestures.Raise(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Delta = -200f });
+		Assert.Equal(1f, content.localScale.x, 3);
+
+		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
+		Assert.Equal(1.6f, content.localScale.x, 3);
+		Assert.Equal(0.6f, content.localPosition.y, 3);
+		Assert.Equal(-30f, TallenorGlobalDefs.WrapAngle(mController.SceneCharacterTrans.localEulerAngles.y), 3);
+		Assert.True(mController.SceneCharacterRootTrans.GetComponent<WindowAutoYaw>().xawAmount < 0f);
+	}
+
+	[Fact]
+	public void TheDressUpScoreCountsTheWornCategoriesByScoreconfig()
+	{
+		StartDress();
+		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
+		Tap(Icon("shoes_001"));
+		TapCategory("accessory");
+		Tap(Icon("earrings_001"));
+		Tap(Icon("necklace_001"));
+		// hair 10 + dress 20 + shoes 10, and earrings and necklace share one bonus of 5.
+		UnityEngine.Random.InitState(7);
+		float factor = UnityEngine.Random.Range(.8f, 1.2f);
+		UnityEngine.Random.InitState(7);
+		Assert.Equal((int)(45 * factor), GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp));
+	}
+}
