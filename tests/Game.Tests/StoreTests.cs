@@ -124,7 +124,7 @@ public class StoreTests : EngineTest
 		GameData data = GameData.SharedData;
 		Assert.True(new[] { GameSceneId.Dress01, GameSceneId.Spa, GameSceneId.Photo, GameSceneId.GroomDress }.All(data.IsSceneAllowEnter));
 		Assert.True(data.AdsIsRemoved && data.PetsIsUnlock && data.ColorButtonLockRemoved && data.InvitationTimesLimitationIsReleased);
-		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_02"));
+		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("princess"));
 		Assert.True(data.IsAllContentsObtained());
 	}
 
@@ -140,16 +140,16 @@ public class StoreTests : EngineTest
 		StoreTestControl.PayNextPurchase();
 		UICamera.Click(Product(GameStoreProductId.Dresses).gameObject);
 		Host.RunFrame();
-		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_03"));
+		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("princess"));
 
 		PlayerPrefs.DeleteAll();
 		Restart();
 		StartOnTheMap();
-		Assert.True(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_03"));
+		Assert.True(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("princess"));
 		Assert.False(GameData.SharedData.ColorButtonLockRemoved);
 		Click(GameButtonId.Map_Store);
 		Click(GameButtonId.Store_Restore);
-		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("dress_pack_03"));
+		Assert.False(TallenorDressAssetManager.SharedManager.DressModelPackIsLocked("princess"));
 		Assert.True(GameData.SharedData.ColorButtonLockRemoved);
 		Assert.False(GameData.SharedData.PetsIsUnlock);
 		Assert.Equal("Unlocked", Product(GameStoreProductId.Dresses).priceLabel.text);
