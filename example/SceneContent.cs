@@ -22,6 +22,7 @@ public static class SceneContent
 		RegisterDress();
 		RegisterScreenshotCapture();
 		GameMainController controller = BuildMainController();
+		RegisterPhoto(controller);
 		Host.RunFrame();
 		return controller;
 	}
@@ -392,5 +393,60 @@ public static class SceneContent
 		preview.gameObject.AddComponent<UITexture>().SetDimensions(748, 420);
 		preview.photoBackground = Child(preview.transform, "Frame").AddComponent<UISprite>().gameObject;
 		capture.AddComponent<GameScreenshotCapture>().photoContent = preview;
+	}
+
+	/// <summary>
+	/// The photo scene: its manager with the background controller, the snow effects and the
+	/// cameras' shaders; its UI with the buttons, the focus ring and the move-background tip; the
+	/// grooms and the dress effects. In the first scene: the character's root and the background
+	/// root (far behind the photo's view) take touches.
+	/// </summary>
+	public static void RegisterPhoto(GameMainController controller)
+	{
+		GameObject ui = Host.CreatePrefab("ui_root_photo");
+		foreach (GameButtonId id in new[] { GameButtonId.Photo_ImagePrev, GameButtonId.Photo_ImageNext, GameButtonId.Photo_ImageAlbum, GameButtonId.Photo_CameraSwitch,
+			GameButtonId.Photo_SingleToDouble, GameButtonId.Photo_Effect, GameButtonId.Common_Effect, GameButtonId.Common_Shoot, GameButtonId.Common_Next })
+			SpriteButton(ui.transform, "Button - " + id, id);
+		Button<GameUISwitchSpriteIDButton>(ui.transform, "Button - Photo_ModeSwitch", Vector3.zero).buttonId = GameButtonId.Photo_ModeSwitch;
+		GameObject focus = Child(ui.transform, "Focus Ring");
+		focus.tag = "Photo_Focus_Effect";
+		TweenScale focusTween = focus.AddComponent<TweenScale>();
+		focusTween.from = Vector3.one * 2f;
+		focusTween.duration = 0.5f;
+		Child(ui.transform, "Tips - Move Background").tag = "Tips_MoveBackground";
+
+		GameObject manager = Host.CreatePrefab("GamePhotoSceneManager");
+		GamePhotoSceneManager photo = manager.AddComponent<GamePhotoSceneManager>();
+		manager.AddComponent<GamePhotoSceneBgController>();
+		photo.uiRootPrefab = ui;
+		photo.backCameraShader = Shader.Find("Camera/Back");
+		photo.frontCameraShader = Shader.Find("Camera/Front Mirrored");
+		photo.snowEffects = new[] { Effect("photo_effect_snow"), Effect("photo_effect_star"), Effect("photo_effect_heart") };
+		Effect("Effects/photo_suit_effect");
+		Effect("Effects/photo_dressed_effect");
+
+		foreach (string name in new[] { "Groom/groom_default", "Groom/groom_01", "Groom/groom_02" })
+		{
+			GameObject groom = Host.CreatePrefab(name);
+			groom.AddComponent<Animation>();
+			GameObject shadow = Child(groom.transform, "doll_yinying(Clone)");
+			shadow.AddComponent<MeshRenderer>().enabled = false;
+			shadow.AddComponent<TallenorSceneObjectShadow>();
+		}
+
+		CapsuleCollider character = controller.sceneCharacterRootTrans.gameObject.AddComponent<CapsuleCollider>();
+		character.center = new Vector3(0f, 0.05f, 0f);
+		character.height = 0.1f;
+		character.radius = 0.03f;
+		BoxCollider background = controller.sceneBackgroundRootTrans.gameObject.AddComponent<BoxCollider>();
+		background.center = new Vector3(0f, 0f, -20f);
+		background.size = new Vector3(100f, 100f, 0.1f);
+	}
+
+	static GameObject Effect(string name)
+	{
+		GameObject effect = Host.CreatePrefab(name);
+		effect.AddComponent<ParticleSystem>();
+		return effect;
 	}
 }

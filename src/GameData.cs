@@ -352,4 +352,44 @@ public class GameData
 		set { PlayerPrefs.SetInt("CurrentPlayerType", (int)value); }
 	}
 	#endregion
+
+	#region Photo
+	public TallenorRoleIdleAnimPlayerData CharacterPhotoPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "photo_pose_idle", "photo_pose_01", "photo_pose_02");
+
+	// 新郎：模型、肤色、对象标签和名字
+	private Dictionary<GroomDreesType, GroomData> mGroomDatas = new Dictionary<GroomDreesType, GroomData>() {
+		{GroomDreesType.Groom_Default, new GroomData {groomPerfab = "Groom/groom_default", groomSkinColor = new Color(1f, 0.87f, 0.77f), groomObjectTag = "Groom", name = "groom_default"}},
+		{GroomDreesType.Groom1, new GroomData {groomPerfab = "Groom/groom_01", groomSkinColor = new Color(0.96f, 0.8f, 0.69f), groomObjectTag = "Groom", name = "groom_01"}},
+		{GroomDreesType.Groom2, new GroomData {groomPerfab = "Groom/groom_02", groomSkinColor = new Color(0.76f, 0.57f, 0.45f), groomObjectTag = "Groom", name = "groom_02"}}
+	};
+
+	public Dictionary<GroomDreesType, GroomData> GetGroomDatas()
+	{
+		return mGroomDatas;
+	}
+
+	public GroomDreesType CurrentGroomDress
+	{
+		get { return (GroomDreesType)PlayerPrefs.GetInt("CurrentGroomDress", 0); }
+		set { PlayerPrefs.SetInt("CurrentGroomDress", (int)value); }
+	}
+
+	// 双人照片中新娘与新郎一起做的动作，每次随机选一个
+	private GameSceneSimpleAnimData[] mPhotoSceneDoubleBrideAnimDatas = {
+		new GameSceneSimpleAnimData("photo_s_breath"),
+		new GameSceneSimpleAnimData("photo_s_001"),
+		new GameSceneSimpleAnimData("photo_s_002")
+	};
+
+	public GameSceneSimpleAnimData GamePhotoSceneDoubleBrideAnimDatas()
+	{
+		return mPhotoSceneDoubleBrideAnimDatas[Random.Range(0, mPhotoSceneDoubleBrideAnimDatas.Length)];
+	}
+
+	// 记录都在PlayerPrefs中，写入存储
+	public void SaveRecord()
+	{
+		PlayerPrefs.Save();
+	}
+	#endregion
 }

@@ -28,7 +28,7 @@ public class GamePhotoSceneBgController : MonoBehaviour
     public Shader frontCameraShader;
     //预置背景图片
     public string[] imageResourceNames = { "Photo/photo_background_01", "Photo/photo_background_02", "Photo/photo_background_03" };
-    //拖动超过背景宽度的这一比例时切换图片
+    //拖动超过屏幕宽度的这一比例时切换图片
     public float dragSwitchRatio = 0.2f;
 
     private int mImageIndex = 0;
@@ -291,9 +291,11 @@ public class GamePhotoSceneBgController : MonoBehaviour
         {
             return;
         }
-        float dragDistance = mImageBackground.transform.localPosition.x;
+        //图片在屏幕上移动的距离
+        float dragDistance = Camera.main.WorldToScreenPoint(mImageBackground.transform.position).x -
+            Camera.main.WorldToScreenPoint(mBackgroundRootTrans.position).x;
         mImageBackground.transform.localPosition = Vector3.zero;
-        if (Mathf.Abs(dragDistance) > dragSwitchRatio * 2f * mImageBackground.transform.localScale.x)
+        if (Mathf.Abs(dragDistance) > dragSwitchRatio * Screen.width)
         {
             SelectNextImage(dragDistance < 0f);
         }

@@ -130,6 +130,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
     protected override void InitBackground()
     {
         base.InitBackground();
+        // The background root is made by the base InitBackground, after Init handed the other
+        // settings on, so it is handed on here.
+        mBackgroundController.mBackgroundRootTrans = mBackgroundRootTrans;
         //初始化为图片相册模式
         StartCoroutine(SwitchToImageMode());
     }
@@ -630,8 +633,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         base.InitSceneGestureTypes();
         //Down
         mValidGestureTypes |= TallenorGestureType.Down;
-        //Tap Swipe
-        mValidGestureTypes |= TallenorGestureType.Tap | TallenorGestureType.Swipe;
+        //Tap Swipe Drag Pinch TwoFingerDrag
+        mValidGestureTypes |= TallenorGestureType.Tap | TallenorGestureType.Swipe |
+            TallenorGestureType.Drag | TallenorGestureType.Pinch | TallenorGestureType.TwoFingerDrag;
     }
     #endregion
     #region 不同手势的相互替代关系表
@@ -785,9 +789,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 else
                 {
                     mHitPointPos = TallenorGlobalDefs.GetWorldPos(mMainCamera, pPinchGesture.Position, mCharacterRootTrans.position.z);
-                    // The horizontal anchor is fixed to the content root's x rather than the touch
+                    // The horizontal anchor is fixed to the character's own x rather than the touch
                     // point, so scaling only shifts the character vertically.
-                    mHitPointPos.x = mContentRootTrans.position.x;
+                    mHitPointPos.x = mCharacterRootTrans.position.x;
                     mHitPointOffset = mHitPointPos - mCharacterRootTrans.position;
                 }
                 break;

@@ -396,6 +396,19 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		get { return sceneContentScaleMaxRatio; }
 	}
 	#endregion
+
+	#region 手势提示的重置
+	// The prompt shows again the icons of the gestures the scene names, and only those.
+	public void GesturePromptResetIcons(GameSceneId pSceneId, TallenorGestureType[] pGestureTypes)
+	{
+		if (gesturePromptTrans == null) {
+			return;
+		}
+		foreach (Transform icon in gesturePromptTrans) {
+			icon.gameObject.SetActive(System.Array.Exists(pGestureTypes, pType => pType.ToString() == icon.name));
+		}
+	}
+	#endregion
 }
 
 // 游戏主场景

@@ -257,6 +257,17 @@ namespace RenreRia.DressOrganization
 			return mDressedStyleItems.TryGetValue(pSlot, out itemData) ? itemData : null;
 		}
 
+		// 渲染器所在对象对应的已穿着款式
+		public TallenorDressStyleCategoryItemData GetDressStyleCategoryItemData(GameObject pRendererObject)
+		{
+			foreach (KeyValuePair<string, SkinnedMeshRenderer> item in mDressedSytleItemLinkedRenderers) {
+				if (item.Value != null && item.Value.gameObject == pRendererObject) {
+					return CurrStyleItemData(item.Key);
+				}
+			}
+			return null;
+		}
+
 		// 套装本身的款式以套装名为模型
 		private bool IsSuit(TallenorDressStyleCategoryItemData pItemData)
 		{
@@ -302,5 +313,39 @@ namespace RenreRia.DressOrganization
 			}
 			player.enabled = !pStop;
 		}
+
+		#region 照片场景的服饰特效
+		// 整身与每件款式上的特效，播放一段时间后移除
+		public string photoSuitEffectResourceName = "Effects/photo_suit_effect";
+		public string photoDressedEffectResourceName = "Effects/photo_dressed_effect";
+		public float photoEffectDuration = 2f;
+
+		public void DressShowPhotoSuitEffect()
+		{
+			ShowPhotoEffect(photoSuitEffectResourceName, mCharacterTrans);
+		}
+
+		public void DressShowPhotoDressedEffect()
+		{
+			foreach (SkinnedMeshRenderer linkedRenderer in mDressedSytleItemLinkedRenderers.Values) {
+				if (linkedRenderer != null) {
+					ShowPhotoEffect(photoDressedEffectResourceName, linkedRenderer.transform);
+				}
+			}
+		}
+
+		private void ShowPhotoEffect(string pResourceName, Transform pParentTrans)
+		{
+			GameObject effectPrefab = Resources.Load(pResourceName, typeof(GameObject)) as GameObject;
+			if (effectPrefab == null || pParentTrans == null) {
+				return;
+			}
+			GameObject effect = TallenorGlobalDefs.AddChild(pParentTrans.gameObject, effectPrefab);
+			foreach (ParticleSystem particle in effect.GetComponentsInChildren<ParticleSystem>()) {
+				particle.Play();
+			}
+			Destroy(effect, photoEffectDuration);
+		}
+		#endregion
 	}
 }

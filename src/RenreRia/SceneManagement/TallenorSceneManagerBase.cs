@@ -16,6 +16,8 @@ namespace RenreRia.SceneManagement
 	{
 		// The scene's UI, instantiated under the controller's UI root.
 		public GameObject uiRootPrefab;
+		// The scene's background object, when it has one of its own.
+		public GameObject sceneBackgroundObjectPrefab;
 
 		protected ITallenorSceneManagerController mMainController;
 		protected SceneStatus mSceneStatus = SceneStatus.SceneNone;
