@@ -20,6 +20,7 @@ public static class SceneContent
 		RegisterSceneLockMask();
 		RegisterMap();
 		RegisterDress();
+		RegisterSeniorDress();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -381,5 +382,19 @@ public static class SceneContent
 		GameObject colorButton = Host.CreatePrefab("dress_color_button");
 		colorButton.AddComponent<GameDressColorButton>().target = colorButton.AddComponent<UISprite>();
 		new GameObject("Icon Color Button Controller").AddComponent<GameIconColorButtonController>().IconColorBtnPerfab = colorButton;
+	}
+
+	/// <summary>
+	/// The senior dress scene: its manager, with the dress scene's UI and button prefabs (the same
+	/// panels, buttons and icon items), which RegisterDress registered.
+	/// </summary>
+	public static void RegisterSeniorDress()
+	{
+		GameSeniorDressSceneManager senior = Host.CreatePrefab("GameSeniorDressSceneManager").AddComponent<GameSeniorDressSceneManager>();
+		senior.uiRootPrefab = Resources.Load<GameObject>("ui_root_dress");
+		senior.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
+		senior.uiIconItemObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
+		senior.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
+		senior.uiIconItemEmptyObjectPrefab = Resources.Load<GameObject>("dress_icon_empty");
 	}
 }

@@ -352,4 +352,9 @@ public class GameData
 		set { PlayerPrefs.SetInt("CurrentPlayerType", (int)value); }
 	}
 	#endregion
+
+	#region Senior dress
+	// The steps of the senior dress scene.
+	public GameDressMainCategory[] SeniorDressCategoryStepOrders = {GameDressMainCategory.Clothes, GameDressMainCategory.Bag, GameDressMainCategory.Accessory};
+	#endregion
 }

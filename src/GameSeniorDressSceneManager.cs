@@ -1092,7 +1092,11 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
         return;
       }
     } else {
+      // Going back skips the empty steps that going forward skipped.
       mCurrDressUICategoryStepIndex--;
+      while (mCurrDressUICategoryStepIndex >= 0 && !mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].HasAvailableIconItemData) {
+        mCurrDressUICategoryStepIndex--;
+      }
       if (mCurrDressUICategoryStepIndex < 0) {
         mGameMainController.WillSwitchNextScene(GameSceneId.Map);
         // Backing out past the first step leaves the scene for the map. Finishing the last step
@@ -1104,8 +1108,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     }
 
     var availableUICategoryDatas = mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].AvailableUICategoryDatas;
-    // The first available category becomes current. Forward init guarantees the step has at least
-    // one, because empty steps are skipped.
+    // The first available category becomes current. Both directions skip empty steps, so the step
+    // has at least one.
     mCurrUICategoryData = availableUICategoryDatas[0];
     // Clearing the selected button is enough here. The rebuild in SwitchDressUiCategoryButtons
     // reselects the button that matches mCurrUICategoryData.
@@ -1527,17 +1531,11 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   public string backgroundResourceName = "ice_dress_background";
   [NonSerialized]
   public string needMatchedUIAtlasResourceName = ("ice_uiatlas_dress_01");
-  [NonSerialized]
   public GameObject uiCategoryButtonObjectPrefab;
-  [NonSerialized]
   public GameObject unlockEffectPrefab;
-  [NonSerialized]
   public GameObject dressPoseEffect;
-  [NonSerialized]
   public GameObject uiIconItemObjectPrefab;
-  [NonSerialized]
   public GameObject uiIconItemEmptyObjectPrefab;
-  [NonSerialized]
   public GameObject uiIconClearItemObjectPrefab;
 
   private GameSeniorDressSceneManager.PlayStatus mPlayStatus = PlayStatus.None;

@@ -35,7 +35,7 @@ namespace RenreRia.GlobalCommon
 			return go;
 		}
 
-		public static T FindInParents<T>(GameObject pObject) where T : Component
+		public static T FindInParents<T>(this GameObject pObject) where T : Component
 		{
 			if (pObject == null) {
 				return null;

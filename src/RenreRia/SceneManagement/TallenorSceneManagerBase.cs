@@ -14,6 +14,18 @@ namespace RenreRia.SceneManagement
 	/// </summary>
 	public abstract class TallenorSceneManagerBase : MonoBehaviour
 	{
+		/// <summary>
+		/// The parts of a scene that its manager builds and cleans.
+		/// </summary>
+		[Flags]
+		public enum SceneElementType
+		{
+			None = 0,
+			Background = 1,
+			Content = 2,
+			UI = 4
+		}
+
 		// The scene's UI, instantiated under the controller's UI root.
 		public GameObject uiRootPrefab;
 
