@@ -353,6 +353,11 @@ public class GameData
 	}
 	#endregion
 
+	#region Senior dress
+	// The steps of the senior dress scene.
+	public GameDressMainCategory[] SeniorDressCategoryStepOrders = {GameDressMainCategory.Clothes, GameDressMainCategory.Bag, GameDressMainCategory.Accessory};
+	#endregion
+
 	#region Photo
 	public TallenorRoleIdleAnimPlayerData CharacterPhotoPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "photo_pose_idle", "photo_pose_01", "photo_pose_02");
 
