@@ -20,6 +20,7 @@ public static class SceneContent
 		RegisterSceneLockMask();
 		RegisterMap();
 		RegisterDress();
+		RegisterRole();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -381,5 +382,46 @@ public static class SceneContent
 		GameObject colorButton = Host.CreatePrefab("dress_color_button");
 		colorButton.AddComponent<GameDressColorButton>().target = colorButton.AddComponent<UISprite>();
 		new GameObject("Icon Color Button Controller").AddComponent<GameIconColorButtonController>().IconColorBtnPerfab = colorButton;
+	}
+
+	/// <summary>The face's morph targets, named as the player data's face values.</summary>
+	public static readonly string[] FaceMorphChannels = {
+		"lianda", "lianxiao", "yanshang", "yanxia", "yankuan", "yanzhai", "bizishang", "bizixia", "bizikuan",
+		"bizizhai", "bizigao", "bizidi", "zuibahou", "zuibabao", "zuibakuan", "zuibazhai", "xiabachang", "xiabaduan" };
+
+	/// <summary>
+	/// The role scene: its manager with the dress scene's button prefabs, its UI (the category and
+	/// icon panels with their grids, Next), and the body and face models of the basic dress, the
+	/// face with its morph targets.
+	/// </summary>
+	public static void RegisterRole()
+	{
+		Host.CreatePrefab("basic/body_001").AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+		GameObject face = Host.CreatePrefab("basic/face_001");
+		face.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+		MegaMorph morph = face.AddComponent<MegaMorph>();
+		foreach (string channel in FaceMorphChannels) morph.channels.Add(new MegaMorphChan { name = channel });
+
+		GameObject ui = Host.CreatePrefab("ui_root_role");
+		GameObject categoryTransition = Child(ui.transform, "Panel - Role Category");
+		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
+		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
+		categoryPanel.tag = "UIPanel_RoleCategory";
+		categoryPanel.AddComponent<UIPanel>();
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject iconPanel = Child(ui.transform, "Panel - Role Icon");
+		iconPanel.tag = "UIPanel_RoleIcon";
+		iconPanel.AddComponent<TallenorUITransitionPlayer>();
+		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		iconPanel.AddComponent<UIScrollView>();
+		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
+		iconGrid.maxPerLine = 2;
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+
+		GameObject manager = Host.CreatePrefab("GameRoleSceneManager");
+		GameRoleSceneManager role = manager.AddComponent<GameRoleSceneManager>();
+		role.uiRootPrefab = ui;
+		role.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
+		role.uiIconItemObjectPrefab = role.uiIconItemHeadObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
 	}
 }

@@ -303,7 +303,8 @@ public class GameData
 		{GameDressMainCategory.Hair, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.hair, "hair"}}},
 		{GameDressMainCategory.Clothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "dress"}, {GameDressSubCategory.Suit, "suit"}}},
 		{GameDressMainCategory.Bag, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.bag, "bag"}}},
-		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}}
+		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}},
+		{GameDressMainCategory.Role, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.roleskin, "roleskin"}, {GameDressSubCategory.roledress, "roledress"}, {GameDressSubCategory.rolenose, "rolenose"}, {GameDressSubCategory.roleface, "roleface"}, {GameDressSubCategory.rolechain, "rolechain"}, {GameDressSubCategory.roleeye, "roleeye"}, {GameDressSubCategory.rolemouth, "rolemouth"}}}
 	};
 
 	// 可以一键脱下的界面分类，可以换颜色的款式分类
@@ -350,6 +351,44 @@ public class GameData
 	{
 		get { return (GamePlayerTypes)PlayerPrefs.GetInt("CurrentPlayerType", 0); }
 		set { PlayerPrefs.SetInt("CurrentPlayerType", (int)value); }
+	}
+	#endregion
+
+	#region Role
+	// 角色场景的步骤，其子分类见DressUISubCategoryInfos
+	public GameDressMainCategory[] RoleCategoryStepOrders = {GameDressMainCategory.Role};
+
+	public TallenorRoleIdleAnimPlayerData CharacterRoleAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "role_idle", "role_idle_01", "role_idle_02");
+
+	// 拖动角色时的抬头、低头，以及放开后的复原动画
+	public GameCharacterAnimData mCharacterLookUp = new GameCharacterAnimData("role_lookup");
+	public GameCharacterAnimData mCharacterBow = new GameCharacterAnimData("role_bow");
+	public GameCharacterAnimData mCharacterReLookUp = new GameCharacterAnimData("role_relookup");
+	public GameCharacterAnimData mCharacterReBow = new GameCharacterAnimData("role_rebow");
+
+	// 最近一次在角色场景选了选项
+	public bool FromHome { get; set; }
+
+	// 各角色（脸型）的资料：名字、肤色和脸部变形值，按GamePlayerTypes的顺序；角色场景改的是这里的，原始资料不变
+	private List<GamePlayerDataModel> mPlayerDatas;
+
+	public List<GamePlayerDataModel> RolePlayerPresets()
+	{
+		return JsonMapper.ToObject<List<GamePlayerDataModel>>(Resources.Load("role_players").ToString());
+	}
+
+	public GamePlayerDataModel CurrentPlayerDatas(GamePlayerTypes pType)
+	{
+		if (mPlayerDatas == null) {
+			mPlayerDatas = RolePlayerPresets();
+		}
+		return mPlayerDatas[(int)pType];
+	}
+
+	// 第几个肤色选项，即第几个角色的肤色
+	public Color GetRoleSkinColor(int pIndex)
+	{
+		return CurrentPlayerDatas((GamePlayerTypes)pIndex).skinColor;
 	}
 	#endregion
 }

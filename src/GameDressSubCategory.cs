@@ -8,5 +8,12 @@ public enum GameDressSubCategory
 	Suit,
 	bag,
 	shoes,
-	accessory
+	accessory,
+	roleskin,
+	roledress,
+	rolenose,
+	roleface,
+	rolechain,
+	roleeye,
+	rolemouth
 }

@@ -6,5 +6,7 @@ public enum GamePlayerTypes
 	Face1,
 	Face2,
 	Face3,
-	Face4
+	Face4,
+	Face5,
+	Face6
 }

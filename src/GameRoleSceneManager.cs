@@ -454,7 +454,6 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		}
 
 		SwitchRoleUICategoryStep(false);
-		PlayEnd();
 
 		return true;
 	}
@@ -885,7 +884,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		if(pEndAction != null) {
 			pEndAction();
 		}
-		scrollView.enabled = false;
+		scrollView.enabled = true;
 	}
 
 	private IEnumerator DressIconPanelDisappear(float pNormalizedTime, Action pEndAction) {
@@ -1069,6 +1068,14 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		while(mCharacterTrans == null) {
 			yield return new WaitForEndOfFrame();
 		}
+		// 先停下进行中的聚焦，同一时间只有一个聚焦
+		if(mContentIsFocusing) {
+			mContentFocusForceStop = true;
+		}
+		while(mContentIsFocusing) {
+			yield return new WaitForEndOfFrame();
+		}
+		mContentIsFocusing = true;
 		// X is kept at the root's current value, so focusing only moves the character vertically
 		// and in depth.
 		pPosition.x = mCharacterRootTrans.localPosition.x;
@@ -1088,6 +1095,12 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		float time = 0f;
 		while(time < pDuration) {
 			yield return new WaitForEndOfFrame();
+			// 拖动或新的聚焦打断聚焦，停在当前位置
+			if(mContentFocusForceStop) {
+				mContentFocusForceStop = false;
+				mContentIsFocusing = false;
+				yield break;
+			}
 			time += Time.deltaTime;
 			pPosition.x = mCharacterRootTrans.localPosition.x;
 			// Lerping from the current value with a rising t gives an ease-out. The last step
@@ -1111,6 +1124,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		characterEulerAngles.z = mCharacterTrans.localEulerAngles.z;
 		mCharacterTrans.localEulerAngles = characterEulerAngles;
 		FitToBackgroundEdges();
+		mContentIsFocusing = false;
 	}
 
 	/// <summary>

@@ -46,6 +46,11 @@ public class UICamera : MonoBehaviour
 			return cameras.Length == 0;
 		}
 	}
+
+	/// <summary>The touch NGUI is handling and its id.</summary>
+	public class MouseOrTouch { public Vector2 pos; }
+	public static MouseOrTouch currentTouch = new MouseOrTouch();
+	public static int currentTouchID = -1;
 }
 
 /// <summary>Plays its clip on click; the stand-in plays no sound.</summary>
@@ -94,4 +99,9 @@ public static class NGUITools
 
 	/// <summary>Plays the clip once; the stand-in plays no sound.</summary>
 	public static AudioSource PlaySound(AudioClip clip) { return null; }
+
+	public static T FindInParents<T>(Transform trans) where T : Component
+	{
+		return trans != null ? trans.GetComponentInParent<T>() : null;
+	}
 }

@@ -18,7 +18,7 @@ public class DressTests : EngineTest
 
 	void StartDress()
 	{
-		foreach (string name in new[] { "GameMakeUpSceneManager", "GameRoleSceneManager" })
+		foreach (string name in new[] { "GameMakeUpSceneManager" })
 			Host.CreatePrefab(name).AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
@@ -135,8 +135,7 @@ public class DressTests : EngineTest
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
-		Assert.Equal(GameSceneId.Role, mController.CurSceneId);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
 	}
 
 	[Fact]

@@ -166,6 +166,11 @@ namespace RenreRia.DressOrganization
 		}
 		#endregion
 
+		// 款式模型由换装控制器从Resources载入并留在那里，这里没有模型包要释放
+		public void CleanAllUnusedModelDatas()
+		{
+		}
+
 		// 释放各包不再使用的图集
 		public void CleanAllUnusedUiAtlasDatas()
 		{

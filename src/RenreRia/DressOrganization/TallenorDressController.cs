@@ -257,6 +257,17 @@ namespace RenreRia.DressOrganization
 			return mDressedStyleItems.TryGetValue(pSlot, out itemData) ? itemData : null;
 		}
 
+		// 渲染器所在对象对应的已穿着款式
+		public TallenorDressStyleCategoryItemData GetDressStyleCategoryItemData(GameObject pRendererObject)
+		{
+			foreach (KeyValuePair<string, SkinnedMeshRenderer> item in mDressedSytleItemLinkedRenderers) {
+				if (item.Value != null && item.Value.gameObject == pRendererObject) {
+					return CurrStyleItemData(item.Key);
+				}
+			}
+			return null;
+		}
+
 		// 套装本身的款式以套装名为模型
 		private bool IsSuit(TallenorDressStyleCategoryItemData pItemData)
 		{
