@@ -20,6 +20,7 @@ public static class SceneContent
 		RegisterSceneLockMask();
 		RegisterMap();
 		RegisterDress();
+		RegisterPetHouse();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -59,7 +60,7 @@ public static class SceneContent
 		return controller;
 	}
 
-	/// <summary>The pets' models, with their sound and idle animation.</summary>
+	/// <summary>The pets' models, with their sound and idle animation, their bones down to the head, and the basic parts a suit hides.</summary>
 	public static void RegisterPets()
 	{
 		foreach (string pet in new[] { "pony", "bunny", "puppy", "kitty" })
@@ -68,6 +69,14 @@ public static class SceneContent
 			model.AddComponent<Animation>();
 			model.AddComponent<TallenorRoleIdleAnimationPlayer>();
 			Child(model.transform, "sound").AddComponent<AudioSource>();
+			string[] parts = pet == "pony" ? new[] { "Horse001Pelvis/Horse001Spine1/Horse001Neck4", "asset_pony_hair_001_item_009" }
+				: pet == "puppy" ? new[] { "puppy/puppy Pelvis/puppy Head", "asset_puppy_ear", "asset_puppy_tail" }
+				: new[] { "Bip001/Bip001 Pelvis/Bip001 Head", "asset_" + pet + "_ear", "asset_" + pet + "_tail" };
+			foreach (string path in parts)
+			{
+				Transform part = model.transform;
+				foreach (string name in path.Split('/')) part = part.Find(name) ?? Child(part, name).transform;
+			}
 		}
 	}
 
@@ -381,5 +390,106 @@ public static class SceneContent
 		GameObject colorButton = Host.CreatePrefab("dress_color_button");
 		colorButton.AddComponent<GameDressColorButton>().target = colorButton.AddComponent<UISprite>();
 		new GameObject("Icon Color Button Controller").AddComponent<GameIconColorButtonController>().IconColorBtnPerfab = colorButton;
+	}
+
+	/// <summary>The pets' items' models of the dress catalogue (pack/model).</summary>
+	public static readonly string[] PetItemModels = {
+		"pet_basic/basic_pony_body", "pet_basic/basic_pony_horn", "pet_basic/basic_pony_eyecolor", "pet_basic/basic_pony_eyelash",
+		"pet_basic/basic_pony_tail", "pet_basic/basic_pony_hair", "pet_basic/basic_bunny_body", "pet_basic/basic_bunny_ear",
+		"pet_basic/basic_bunny_tail", "pet_basic/basic_puppy_body", "pet_basic/basic_puppy_ear", "pet_basic/basic_puppy_tail",
+		"pet_basic/basic_kitty_body", "pet_basic/basic_kitty_ear", "pet_basic/basic_kitty_tail",
+		"pet_pony/asset_pony_hair_001_item_001", "pet_pony/asset_pony_hair_001_item_002", "pet_pony/pony_cloth_001",
+		"pet_suit_pieces/asset_pony_hair_001_item_003", "pet_suit_pieces/pony_suit_001_cloth", "pet_suit_pieces/kitty_suit_001_cloth",
+		"pet_bunny/bunny_hat_001", "pet_bunny/bunny_cloth_001", "pet_bunny/bunny_suit_001_cloth",
+		"pet_puppy/puppy_hat_001", "pet_puppy/puppy_hat_002", "pet_puppy/puppy_cloth_001", "pet_puppy/puppy_cloth_002",
+		"pet_puppy/puppy_suit_001_cloth", "pet_puppy/puppy_suit_001_hat", "pet_kitty/kitty_hat_001", "pet_kitty/kitty_cloth_001" };
+
+	/// <summary>
+	/// The pet house: the pets' items' models (a hat or hair above the rest), its manager with the
+	/// dress scene's button prefabs, its UI (the dress panels, Back, Next, the picker button, the
+	/// pet's name, the colour buttons' place) on the UI layer, and its popups: the pet picker, the
+	/// think bubble and the download popup.
+	/// </summary>
+	public static void RegisterPetHouse()
+	{
+		foreach (string item in PetItemModels)
+		{
+			GameObject model = Host.CreatePrefab(item);
+			SkinnedMeshRenderer renderer = model.AddComponent<SkinnedMeshRenderer>();
+			renderer.sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+			float height = item.Contains("hat") || item.Contains("hair") ? 0.15f : 0.05f;
+			renderer.sharedMesh = new Mesh { name = model.name, bounds = new Bounds(Vector3.up * height, Vector3.one * 0.05f) };
+		}
+
+		GameObject ui = Host.CreatePrefab("ui_root_pet");
+		GameObject categoryTransition = Child(ui.transform, "Panel - Dress Category");
+		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
+		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
+		categoryPanel.tag = "UIPanel_DressCategory";
+		categoryPanel.AddComponent<UIPanel>();
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject iconPanel = Child(ui.transform, "Panel - Dress Icon");
+		iconPanel.tag = "UIPanel_DressIcon";
+		iconPanel.AddComponent<TallenorUITransitionPlayer>();
+		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		iconPanel.AddComponent<UIScrollView>();
+		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
+		iconGrid.maxPerLine = 2;
+		iconGrid.cellHeight = 120f;
+		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		SpriteButton(ui.transform, "Button - Select Pet", GameButtonId.SelectFace);
+		Child(ui.transform, "Sprite_PetName").AddComponent<UISprite>();
+		Child(ui.transform, "colorButton");
+		SetLayer(ui.transform, UILayer);
+
+		GamePetDressSceneManager manager = Host.CreatePrefab("GamePetDressSceneManager").AddComponent<GamePetDressSceneManager>();
+		manager.uiRootPrefab = ui;
+		manager.uiCategoryButtonObjectPrefab = Resources.Load("dress_category_button", typeof(GameObject)) as GameObject;
+		manager.uiIconItemObjectPrefab = Resources.Load("dress_icon_item", typeof(GameObject)) as GameObject;
+		manager.uiIconClearItemObjectPrefab = Resources.Load("dress_icon_clear", typeof(GameObject)) as GameObject;
+
+		GameObject picker = Host.CreatePrefab("PetHouse/Popup-SelectPet");
+		Transform pickerScale = Child(picker.transform, "ScaleParent").transform;
+		Child(picker.transform, "Texture_Bg").AddComponent<UITexture>();
+		GameButtonId[] roles = { GameButtonId.Role_A, GameButtonId.Role_B, GameButtonId.Role_C, GameButtonId.Role_D };
+		for (int i = 0; i < roles.Length; i++)
+		{
+			GameSelectPetTextureIDButton pet = PetButton(pickerScale, roles[i]);
+			pet.petType = (PetType)i;
+			pet.shouldCheckLock = pet.petType == PetType.Bunny || pet.petType == PetType.Kitty;
+			pet.lockTarget = Child(pet.transform, "Lock");
+		}
+		SpriteButton(pickerScale, "Button - Close", GameButtonId.Pet_SelectPetClose);
+
+		GameObject think = Host.CreatePrefab("PetHouse/Popup_PetThink_3D");
+		think.AddComponent<GameUIPetThinkTool>();
+		PetButton(Child(Child(think.transform, "Bubble").transform, "ScaleParent").transform, GameButtonId.Role_Confirm);
+
+		GameObject download = Host.CreatePrefab("PetHouse/Popup-PetDownload");
+		Transform downloadScale = Child(download.transform, "ScaleParent").transform;
+		Transform content = Child(downloadScale, "Content").transform;
+		Child(content, "Texture_Content").AddComponent<UITexture>();
+		Child(content, "Label_Title").AddComponent<UILabel>();
+		SpriteButton(downloadScale, "Button - Download", GameButtonId.Pet_Download);
+		SpriteButton(downloadScale, "Button - Close", GameButtonId.Pet_DownloadClose);
+	}
+
+	/// <summary>A picture button of the pet picker or the think bubble, with its normal and selected textures.</summary>
+	static GameSelectPetTextureIDButton PetButton(Transform parent, GameButtonId id)
+	{
+		GameObject go = Child(parent, "Button - " + id);
+		GameSelectPetTextureIDButton button = go.AddComponent<GameSelectPetTextureIDButton>();
+		button.buttonId = id;
+		button.targetUITextures = new[] { go.AddComponent<UITexture>() };
+		button.normalTextures = new Texture[] { new Texture2D(4, 4) { name = "pet_" + id } };
+		button.selectTextures = new Texture[] { new Texture2D(4, 4) { name = "pet_" + id + "_selected" } };
+		return button;
+	}
+
+	static void SetLayer(Transform t, int layer)
+	{
+		t.gameObject.layer = layer;
+		foreach (Transform child in t) SetLayer(child, layer);
 	}
 }

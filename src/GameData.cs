@@ -303,12 +303,20 @@ public class GameData
 		{GameDressMainCategory.Hair, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.hair, "hair"}}},
 		{GameDressMainCategory.Clothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "dress"}, {GameDressSubCategory.Suit, "suit"}}},
 		{GameDressMainCategory.Bag, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.bag, "bag"}}},
-		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}}
+		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}},
+		{GameDressMainCategory.PonyHair, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.hair, "pony_hair"}}},
+		{GameDressMainCategory.PonyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "pony_cloth"}, {GameDressSubCategory.Suit, "pony_suit"}}},
+		{GameDressMainCategory.BunnyHat, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.accessory, "bunny_hat"}}},
+		{GameDressMainCategory.BunnyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "bunny_cloth"}, {GameDressSubCategory.Suit, "bunny_suit"}}},
+		{GameDressMainCategory.PuppyHat, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.accessory, "puppy_hat"}}},
+		{GameDressMainCategory.PuppyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "puppy_cloth"}, {GameDressSubCategory.Suit, "puppy_suit"}}},
+		{GameDressMainCategory.KittyHat, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.accessory, "kitty_hat"}}},
+		{GameDressMainCategory.KittyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "kitty_cloth"}, {GameDressSubCategory.Suit, "kitty_suit"}}}
 	};
 
 	// 可以一键脱下的界面分类，可以换颜色的款式分类
-	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit"};
-	private List<string> mDressSupportChangeColorCategories = new List<string>() {"dress"};
+	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit", "pony_hair", "bunny_hat", "puppy_hat", "kitty_hat"};
+	private List<string> mDressSupportChangeColorCategories = new List<string>() {"dress", "pony_cloth", "puppy_hat", "puppy_cloth"};
 
 	// 各款式分类最近选择的颜色
 	private Dictionary<string, string> mRecordDressColors = new Dictionary<string, string>();
@@ -351,5 +359,57 @@ public class GameData
 		get { return (GamePlayerTypes)PlayerPrefs.GetInt("CurrentPlayerType", 0); }
 		set { PlayerPrefs.SetInt("CurrentPlayerType", (int)value); }
 	}
+	#endregion
+
+	#region Pet
+	// 宠物屋中各宠物的换装步骤
+	private Dictionary<PetType, GameDressMainCategory[]> mPetDressCategoryStepOrders = new Dictionary<PetType, GameDressMainCategory[]>() {
+		{PetType.Pony, new GameDressMainCategory[] {GameDressMainCategory.PonyHair, GameDressMainCategory.PonyClothes}},
+		{PetType.Bunny, new GameDressMainCategory[] {GameDressMainCategory.BunnyHat, GameDressMainCategory.BunnyClothes}},
+		{PetType.Puppy, new GameDressMainCategory[] {GameDressMainCategory.PuppyHat, GameDressMainCategory.PuppyClothes}},
+		{PetType.Kitty, new GameDressMainCategory[] {GameDressMainCategory.KittyHat, GameDressMainCategory.KittyClothes}}
+	};
+
+	// 买下宠物前锁着的宠物款式（看广告也能解锁），按图标
+	private List<string> mLockedPetDressIcons = new List<string>() {"icon_pony_hair_002", "icon_puppy_hat_002"};
+
+	// 一次换上的小马、小猫套装，按套装图标：部位 -> 款式
+	private Dictionary<string, Dictionary<string, string>> mPetSuitDicDatas = new Dictionary<string, Dictionary<string, string>>() {
+		{"icon_pony_suit_001", new Dictionary<string, string>() {{"pony_hair", "asset_pony_hair_001_item_003"}, {"pony_cloth", "pony_suit_001_cloth"}}},
+		{"icon_kitty_suit_001", new Dictionary<string, string>() {{"kitty_cloth", "kitty_suit_001_cloth"}}}
+	};
+
+	// 也列出套装中款式的界面分类
+	private List<string> mDressAllowShowSuitUICategories = new List<string>() {"bunny_suit", "puppy_suit"};
+
+	public GameDressMainCategory[] PetDressCategoryStepOrders(PetType pPetType)
+	{
+		return mPetDressCategoryStepOrders[pPetType];
+	}
+
+	public bool GetLockedPetDress(string pIcon)
+	{
+		return mLockedPetDressIcons.Contains(pIcon);
+	}
+
+	public Dictionary<string, string> GetSuitDicData(string pIcon)
+	{
+		Dictionary<string, string> suitData;
+		return mPetSuitDicDatas.TryGetValue(pIcon, out suitData) ? suitData : null;
+	}
+
+	public bool DressAllowShowSuitUICategories(string pUICategoryName)
+	{
+		return mDressAllowShowSuitUICategories.Contains(pUICategoryName);
+	}
+
+	// 子分类对应的款式分类名
+	public string GetCategoryName(GameDressSubCategory pSubCategory)
+	{
+		return pSubCategory.ToString().ToLower();
+	}
+
+	// 最近一次换装来自宠物屋
+	public bool FromPet { get; set; }
 	#endregion
 }

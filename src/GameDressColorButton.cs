@@ -52,4 +52,9 @@ public class GameDressColorButton : TallenorUISpriteButton
 		}
 		GameIconColorButtonController.ShareController.ProcessColorButtonClick();
 	}
+
+	public void ShowColorButton(bool pShow)
+	{
+		gameObject.SetActive(pShow);
+	}
 }

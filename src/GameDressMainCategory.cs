@@ -6,5 +6,13 @@ public enum GameDressMainCategory
 	Hair,
 	Clothes,
 	Bag,
-	Accessory
+	Accessory,
+	PonyHair,
+	PonyClothes,
+	BunnyHat,
+	BunnyClothes,
+	PuppyHat,
+	PuppyClothes,
+	KittyHat,
+	KittyClothes
 }

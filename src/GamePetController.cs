@@ -120,9 +120,8 @@ public class GamePetController : MonoBehaviour
             mCurPetRootTrans.localScale = Vector3.one;
         }
 
-        // The first load passes false, so only the model and collider are set up and no basic
-        // outfit is dressed yet.
-        InitPetBoneData(mCurPetType, false);
+        // The first pet is dressed in its basic outfit at once, then hidden until a scene shows it.
+        InitPetBoneData(mCurPetType);
     }
 
     private void InitBasicData()

@@ -1071,10 +1071,11 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                             , hCategoryItemData.StyleItemInfo.id);
                     iconItem.IsNew = false;
                     // An item that belongs to a suit dresses the whole suit, except the suit
-                    // category entry itself, and then requests removal of every item that is now
-                    // dressed.
+                    // category entry itself, and then requests removal of every dressed item by
+                    // its slot, which names no item, so the basic dress stays on.
                     if (hCategoryItemData.StyleItemInfo.inSuits.Length > 0) {
                         var hSuitName = hCategoryItemData.StyleItemInfo.inSuits[0];
+                        mSuitIconName = hCategoryItemData.StyleItemInfo.icon;
                         StartCoroutine(SuitItemClicked(hCategoryItemData));
                         // The first suit listed for the item is used, and it must exist in the
                         // suit data or the lookup throws.
@@ -1147,6 +1148,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         //打开底层展示
         GamePetController.ShareController.mIsSuitDress = true;
         mIsSingleDress = false;
+        mIsResume = false;
 
         mPetDressController.PrepareDesignStyleItems(suitData);
         mSuitIconName = hCategoryItemData.itemInfo.icon;
@@ -1221,6 +1223,10 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
             return;
         }
         mPetDressController.PrepareRemoveStyleItemsByUICategory(mCurrUICategoryData);
+        // As for one removed item: the basic parts come back and the color buttons go.
+        mIsResume = true;
+        mSuitIconName = "suit_" + mCurrUICategoryData.Name;
+        GameIconColorButtonController.ShareController.HideColorBtn();
 
         mPlayStatus = PlayStatus.DressPrepare;
     }
@@ -1280,14 +1286,14 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         if (mPlayStatus != PlayStatus.DressPlay) {
             return false;
         }
-        // Back closes an open popup but reports that it was not handled.
+        // Back closes an open popup first.
         if (mIsSelectPet) {
             CloseSelectPetPopup();
-            return false;
+            return true;
         }
         if (mIsShowDownloadPopup) {
             CloseShowDownloadPopup();
-            return false;
+            return true;
         }
         SwitchDressUICategoryStep(false);
         return true;
@@ -2078,7 +2084,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
 
     public TallenorDressIconCategoryItemData GetCollorButtonItemData() {
         var colorBtn = mUiRootTrans.GetComponentInChildren<GameDressColorButton>();
-        if (colorBtn.ItemData != null) {
+        if (colorBtn != null && colorBtn.ItemData != null) {
             return colorBtn.ItemData;
         }
         return null;

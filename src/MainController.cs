@@ -396,6 +396,15 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		get { return sceneContentScaleMaxRatio; }
 	}
 	#endregion
+
+	#region 弹窗遮罩
+	// A popup over the scene dims the screen and takes the touches outside it; pTime is the fade.
+	public void ShowScreenMask(bool pShow, float pTime)
+	{
+		mainScreenMask.ColliderEnabled = pShow;
+		ScreenFadeMask(pShow ? new Color(0f, 0f, 0f, 0.5f) : Color.clear, pTime);
+	}
+	#endregion
 }
 
 // 游戏主场景

@@ -11,6 +11,14 @@ public class WindowAutoYaw : MonoBehaviour
 	public float yawAmount = 20f;
 	public float xawAmount = 0f;
 
+	// Added in code, it looks at the main camera.
+	void Awake()
+	{
+		if (uiCamera == null) {
+			uiCamera = Camera.main;
+		}
+	}
+
 	void Update()
 	{
 		if (uiCamera == null) {

@@ -212,7 +212,11 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public class Mesh : Object { }
+	public class Mesh : Object
+	{
+		/// <summary>The mesh's bounds in its own space; the stand-in keeps no vertices.</summary>
+		public Bounds bounds { get; set; }
+	}
 
 	public class Shader : Object
 	{
@@ -270,6 +274,9 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
+
+		/// <summary>The skinned mesh in its current pose; the stand-in's mesh has no pose, so its bounds are copied.</summary>
+		public void BakeMesh(Mesh mesh) { mesh.bounds = sharedMesh != null ? sharedMesh.bounds : new Bounds(); }
 	}
 
 	public class MeshFilter : Component

@@ -40,7 +40,7 @@ namespace UnityEngine
 			sRegistered.Clear(); sScenes.Clear(); Exceptions.Clear();
 			sPendingLevel = null; QuitRequested = false; onMissingLevel = null;
 			Time.Reset(); Input.Reset(); Application.ResetLevel();
-			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset(); DeviceLocalNotification.Reset();
+			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset(); DeviceLocalNotification.Reset(); DeviceBrowser.Reset();
 		}
 
 		/// <summary>Registers a prefab or asset under the name that Resources.Load asks for. A GameObject leaves the scene and becomes a prefab.</summary>

@@ -65,7 +65,7 @@ namespace UnityEngine
 
 		public static void Quit() { Host.QuitRequested = true; Debug.Log("Application.Quit"); }
 
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
+		public static void OpenURL(string url) { DeviceBrowser.Open(url); }
 
 		public static void LoadLevel(string name) { Host.RequestLevel(name, false); }
 

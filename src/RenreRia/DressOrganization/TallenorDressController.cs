@@ -108,8 +108,9 @@ namespace RenreRia.DressOrganization
 				return;
 			}
 
+			// 只脱下所指名的款式
 			string slot = pItemData.StyleItemInfo.category;
-			if (CurrStyleItemData(slot) == pItemData && !mWillRemovedStyleItems.Contains(slot)) {
+			if (pItemData.itemInfo.name == pItemName && CurrStyleItemData(slot) == pItemData && !mWillRemovedStyleItems.Contains(slot)) {
 				mWillRemovedStyleItems.Add(slot);
 			}
 		}
@@ -216,7 +217,7 @@ namespace RenreRia.DressOrganization
 			mDressedSytleItemLinkedRenderers[pSlot] = itemObject.GetComponentInChildren<SkinnedMeshRenderer>(true);
 		}
 
-		private void RemoveStyleItemRenderer(string pSlot)
+		protected void RemoveStyleItemRenderer(string pSlot)
 		{
 			SkinnedMeshRenderer linkedRenderer;
 			if (mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linkedRenderer) && linkedRenderer != null) {
@@ -224,6 +225,8 @@ namespace RenreRia.DressOrganization
 				while (itemTrans.parent != null && itemTrans.parent != mCharacterTrans) {
 					itemTrans = itemTrans.parent;
 				}
+				// 先隐藏，这一帧里按名称查找的就已找不到它
+				itemTrans.gameObject.SetActive(false);
 				Destroy(itemTrans.gameObject);
 			}
 			mDressedSytleItemLinkedRenderers.Remove(pSlot);

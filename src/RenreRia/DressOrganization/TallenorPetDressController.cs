@@ -1,7 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 namespace RenreRia.DressOrganization
 {
 	/// <summary>
-	/// Dresses the pet, as TallenorDressController dresses the character.
+	/// Dresses the pet, as TallenorDressController dresses the character; a pet's cloth comes off
+	/// all at once, leaving its basic dress, and a tapped item is found by its renderer.
 	/// </summary>
 	public class TallenorPetDressController : TallenorDressController
 	{
@@ -16,6 +20,57 @@ namespace RenreRia.DressOrganization
 		{
 			mSharedPetController = this;
 			DontDestroyOnLoad(gameObject);
+		}
+
+		// 脱下角色身上基本装扮以外的款式；准备换上的款式不变
+		public void CleanCharacterCloth(Transform pCharacterTrans)
+		{
+			if (pCharacterTrans != mCharacterTrans) {
+				return;
+			}
+			Dictionary<string, string> basicItems = TallenorDressAssetManager.SharedManager.BasicDressItems(mCharacterName);
+			foreach (string slot in new List<string>(mDressedStyleItems.Keys)) {
+				string basicItem;
+				if (basicItems != null && basicItems.TryGetValue(slot, out basicItem) && basicItem == mDressedStyleItems[slot].itemInfo.name) {
+					continue;
+				}
+				RemoveStyleItemRenderer(slot);
+				mDressedStyleItems.Remove(slot);
+				mWillRemovedStyleItems.Remove(slot);
+			}
+		}
+
+		// 点中的物体是哪件已穿着款式的渲染器
+		public TallenorDressStyleCategoryItemData GetDressStyleCategoryItemData(GameObject pObject)
+		{
+			foreach (KeyValuePair<string, SkinnedMeshRenderer> linkedRenderer in mDressedSytleItemLinkedRenderers) {
+				if (linkedRenderer.Value != null && linkedRenderer.Value.gameObject == pObject) {
+					return CurrStyleItemData(linkedRenderer.Key);
+				}
+			}
+			return null;
+		}
+
+		// 点中的款式弹跳一下
+		public void ShowTappedDressEffect(TallenorDressStyleCategoryItemData pItemData)
+		{
+			SkinnedMeshRenderer linkedRenderer;
+			if (!mDressedSytleItemLinkedRenderers.TryGetValue(pItemData.StyleItemInfo.category, out linkedRenderer) || linkedRenderer == null) {
+				return;
+			}
+			linkedRenderer.transform.localScale = Vector3.one * 1.2f;
+			iTween.ScaleTo(linkedRenderer.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easetype", iTween.EaseType.easeOutBack));
+		}
+
+		// 皮肤换上后，角色某部位显示的就是以皮肤命名的贴图
+		public bool StyleItemIsSkinned(string pItemName)
+		{
+			foreach (SkinnedMeshRenderer part in mCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>(true)) {
+				if (part.sharedMaterial != null && part.sharedMaterial.mainTexture != null && part.sharedMaterial.mainTexture.name == pItemName) {
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 }
