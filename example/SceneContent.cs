@@ -407,7 +407,7 @@ public static class SceneContent
 	/// <summary>
 	/// The pet house: the pets' items' models (a hat or hair above the rest), its manager with the
 	/// dress scene's button prefabs, its UI (the dress panels, Back, Next, the picker button, the
-	/// pet's name, the colour buttons' place) on the UI layer, and its popups: the pet picker, the
+	/// pet's name, the colour buttons' place), and its popups: the pet picker, the
 	/// think bubble and the download popup.
 	/// </summary>
 	public static void RegisterPetHouse()
@@ -441,7 +441,6 @@ public static class SceneContent
 		SpriteButton(ui.transform, "Button - Select Pet", GameButtonId.SelectFace);
 		Child(ui.transform, "Sprite_PetName").AddComponent<UISprite>();
 		Child(ui.transform, "colorButton");
-		SetLayer(ui.transform, UILayer);
 
 		GamePetDressSceneManager manager = Host.CreatePrefab("GamePetDressSceneManager").AddComponent<GamePetDressSceneManager>();
 		manager.uiRootPrefab = ui;
@@ -485,11 +484,5 @@ public static class SceneContent
 		button.normalTextures = new Texture[] { new Texture2D(4, 4) { name = "pet_" + id } };
 		button.selectTextures = new Texture[] { new Texture2D(4, 4) { name = "pet_" + id + "_selected" } };
 		return button;
-	}
-
-	static void SetLayer(Transform t, int layer)
-	{
-		t.gameObject.layer = layer;
-		foreach (Transform child in t) SetLayer(child, layer);
 	}
 }
