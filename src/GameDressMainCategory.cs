@@ -7,5 +7,13 @@ public enum GameDressMainCategory
 	Clothes,
 	Bag,
 	Accessory,
-	Role
+	Role,
+	PonyHair,
+	PonyClothes,
+	BunnyHat,
+	BunnyClothes,
+	PuppyHat,
+	PuppyClothes,
+	KittyHat,
+	KittyClothes
 }

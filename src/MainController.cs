@@ -409,6 +409,15 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 	}
 	#endregion
+
+	#region 弹窗遮罩
+	// A popup over the scene dims the screen and takes the touches outside it; pTime is the fade.
+	public void ShowScreenMask(bool pShow, float pTime)
+	{
+		mainScreenMask.ColliderEnabled = pShow;
+		ScreenFadeMask(pShow ? new Color(0f, 0f, 0f, 0.5f) : Color.clear, pTime);
+	}
+	#endregion
 }
 
 // 游戏主场景
