@@ -1,7 +1,7 @@
-// Stand-in for NGUI's input side: UICamera sends press and click to the widget touched, as the
-// messages OnPress(bool) and OnClick, unless the UI cameras have touch and mouse turned off;
-// UIPlaySound and NGUITools as the game calls them. There is no screen: the host's part names the
-// object touched.
+// Stand-in for NGUI's input side: UICamera sends press, click and drag to the widget touched, as the
+// messages OnPress(bool), OnClick, OnDragStart, OnDrag(delta) and OnDragEnd, unless the UI cameras
+// have touch and mouse turned off; UIPlaySound and NGUITools as the game calls them. There is no
+// screen: the host's part names the object touched.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -45,6 +45,42 @@ public class UICamera : MonoBehaviour
 				if (((UICamera)o).useTouch || ((UICamera)o).useMouse) return true;
 			return cameras.Length == 0;
 		}
+	}
+
+	/// <summary>A finger on the screen: where it is and how far it moved last.</summary>
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public Vector2 delta;
+	}
+
+	/// <summary>The touch that NGUI sends the current event for.</summary>
+	public static MouseOrTouch currentTouch = new MouseOrTouch();
+	public static int currentTouchID = -1;
+
+	/// <summary>The host's part: a finger pressed on the object at a screen point starts to drag it: OnPress(true), OnDragStart.</summary>
+	public static void DragStart(GameObject pTarget, Vector2 pScreenPos)
+	{
+		currentTouchID = 0;
+		currentTouch.pos = pScreenPos;
+		currentTouch.delta = Vector2.zero;
+		Press(pTarget, true);
+		Send(pTarget, "OnDragStart", null);
+	}
+
+	/// <summary>The host's part: the dragging finger moves to a screen point: OnDrag(delta).</summary>
+	public static void DragTo(GameObject pTarget, Vector2 pScreenPos)
+	{
+		currentTouch.delta = pScreenPos - currentTouch.pos;
+		currentTouch.pos = pScreenPos;
+		Send(pTarget, "OnDrag", currentTouch.delta);
+	}
+
+	/// <summary>The host's part: the dragging finger is lifted: OnDragEnd, OnPress(false).</summary>
+	public static void DragEnd(GameObject pTarget)
+	{
+		Send(pTarget, "OnDragEnd", null);
+		Press(pTarget, false);
 	}
 }
 

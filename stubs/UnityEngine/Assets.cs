@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's assets (UnityEngine): textures with real pixels, audio clips,
-// materials, text assets, and Resources.Load, which finds the data files copied from src/Resources,
-// the objects the host registered, and else a blank placeholder for art.
+// materials, text assets, and Resources.Load, which finds the data files copied from src/Resources
+// (a .png there is a texture), the objects the host registered, and else a blank placeholder for art.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -292,9 +292,16 @@ namespace UnityEngine
 			Object registered = Host.LoadRegistered(path);
 			if (registered != null && type.IsInstanceOfType(registered)) return registered;
 			if (registered is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+			string image = Path.Combine(root, path + ".png");
+			if ((type == typeof(Object) || type == typeof(Texture) || type == typeof(Texture2D)) && File.Exists(image))
+			{
+				Texture2D texture = new Texture2D(1, 1) { name = Path.GetFileName(path) };
+				texture.LoadImage(File.ReadAllBytes(image));
+				return texture;
+			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
 			{
-				string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 				foreach (string ext in sDataExtensions)
 				{
 					string file = Path.Combine(root, path + ext);

@@ -30,6 +30,24 @@ namespace UnityEngine
 			distance = tMin;
 			return true;
 		}
+
+		/// <summary>Where on the collider's texture a point on it lies: across its box in x and y, as a quad's UV.</summary>
+		internal virtual Vector2 TextureCoord(Vector3 point)
+		{
+			Bounds b = WorldBounds;
+			return new Vector2((point.x - b.min.x) / b.size.x, (point.y - b.min.y) / b.size.y);
+		}
+
+		/// <summary>A ray cast against this collider only.</summary>
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			float d;
+			if (!enabled || !Cast(ray, out d) || d > maxDistance) return false;
+			hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+			hitInfo.textureCoord = TextureCoord(hitInfo.point);
+			return true;
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -37,6 +55,13 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		internal override Bounds WorldBounds { get { return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale))); } }
+
+		internal override Vector2 TextureCoord(Vector3 point)
+		{
+			Vector3 local = transform.InverseTransformPoint(point) - center;
+			return new Vector2(local.x / size.x + 0.5f, local.y / size.y + 0.5f);
+		}
+
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 	}
 
@@ -61,6 +86,7 @@ namespace UnityEngine
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
+		public Vector2 textureCoord { get; internal set; }
 	}
 
 	public static class Physics
@@ -79,6 +105,7 @@ namespace UnityEngine
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.Cast(ray, out d) || d > best) continue;
 				best = d; found = true;
 				hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+				hit.textureCoord = c.TextureCoord(hit.point);
 			}
 			return found;
 		}
