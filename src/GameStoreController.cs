@@ -40,7 +40,7 @@ public class GameStoreController : MonoBehaviour
 	private static GameStoreController mSharedController;
 
 	// 款式包，与TallenorDressAssetManager锁住的相同
-	private string[] mDressModelPacks = { "dress_pack_02", "dress_pack_03" };
+	private string[] mDressModelPacks = { "princess" };
 	private Dictionary<GameStoreProductId, GameStoreProductItemData> mProductItemDatas = new Dictionary<GameStoreProductId, GameStoreProductItemData>();
 
 	private bool mStoreProductInfoIsUpdating;

@@ -104,7 +104,6 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		CreateSingleton<GameStoreController>(GameStoreController.SharedController);
 		CreateSingleton<GamePetController>(GamePetController.ShareController);
 		CreateSingleton<TallenorDressController>(TallenorDressController.SharedController);
-		CreateSingleton<TallenorDressAssetManager>(TallenorDressAssetManager.SharedManager);
 		CreateSingleton<TallenorPetDressController>(TallenorPetDressController.SharedController);
 		TallenorDressController.SharedController.SetDressCharacter(sceneCharacterTrans, characterName);
 	}
@@ -385,6 +384,16 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		if (icon != null) {
 			icon.gameObject.SetActive(false);
 		}
+	}
+	#endregion
+
+	#region 场景手势
+	// 场景内容放大的最大倍数
+	public float sceneContentScaleMaxRatio = 2f;
+
+	public float SceneContentScaleMaxRatio
+	{
+		get { return sceneContentScaleMaxRatio; }
 	}
 	#endregion
 }
