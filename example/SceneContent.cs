@@ -21,6 +21,7 @@ public static class SceneContent
 		RegisterMap();
 		RegisterDress();
 		RegisterSeniorDress();
+		RegisterMakeup();
 		GameMainController controller = BuildMainController();
 		Host.RunFrame();
 		return controller;
@@ -396,5 +397,82 @@ public static class SceneContent
 		senior.uiIconItemObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
 		senior.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
 		senior.uiIconItemEmptyObjectPrefab = Resources.Load<GameObject>("dress_icon_empty");
+	}
+
+	/// <summary>
+	/// The makeup scene: its manager with the dress scene's category button and clear prefabs, an
+	/// icon prefab that carries its tool's look, the eraser; its UI (the category and icon panels,
+	/// Back and Next, the makeup tool); the face with the collider that takes the strokes, the eyes
+	/// and eyelashes that follow its morphs, and the makeup items' models.
+	/// </summary>
+	public static void RegisterMakeup()
+	{
+		GameObject face = MakeupModel("basic/face_001", 18);
+		BoxCollider faceCollider = face.AddComponent<BoxCollider>();
+		faceCollider.center = new Vector3(0f, 0.07f, 0f);
+		faceCollider.size = new Vector3(0.02f, 0.02f, 0.001f);
+		MakeupModel("basic/eyecolor_001", 4);
+		MakeupModel("basic/eyelash_001", 4);
+		foreach (string item in new[] { "basic/eyebrow_001", "basic/eyebrow_002", "basic/lipstick_001", "basic/lipstick_002", "basic/cheek_001", "princess/lipstick_201" })
+			MakeupModel(item, 0);
+		Host.CreatePrefab("Prop/spa@zuichun");
+		Host.CreatePrefab("Prop/spa@saihong");
+
+		GameObject ui = Host.CreatePrefab("ui_root_makeup");
+		GameObject categoryPanel = Child(ui.transform, "Panel - Makeup Category");
+		categoryPanel.tag = "UIPanel_DressCategory";
+		categoryPanel.AddComponent<UIPanel>();
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject iconPanel = Child(ui.transform, "Panel - Makeup Icon");
+		iconPanel.tag = "UIPanel_DressIcon";
+		iconPanel.AddComponent<TallenorUITransitionPlayer>();
+		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		iconPanel.AddComponent<UIScrollView>();
+		GameObject iconGrid = Child(iconPanel.transform, "Grid");
+		iconGrid.layer = UILayer;
+		iconGrid.AddComponent<UIGrid>();
+		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		GameObject tool = Child(ui.transform, "Makeup Tool");
+		tool.layer = UILayer;
+		tool.AddComponent<UISprite>();
+		tool.AddComponent<GameMakeupToolController>();
+
+		GameObject iconItem = Host.CreatePrefab("makeup_icon_item");
+		GameUIDressIconSpriteButton icon = iconItem.AddComponent<GameUIDressIconSpriteButton>();
+		icon.target = iconItem.AddComponent<UISprite>();
+		iconItem.AddComponent<BoxCollider>();
+		icon.selectTarget = Child(iconItem.transform, "Select").AddComponent<UISprite>();
+		icon.lockTarget = Child(iconItem.transform, "Lock").AddComponent<UISprite>();
+		icon.getFreeTarget = Child(iconItem.transform, "Get Free").AddComponent<UISprite>();
+		icon.newTarget = Child(iconItem.transform, "New").AddComponent<UISprite>();
+		iconItem.AddComponent<GameUIButtonRecordScript>();
+		iconItem.AddComponent<GameMakeupDragButton>().selectTarget = icon.selectTarget;
+
+		GameObject cleaner = Host.CreatePrefab("makeup_icon_cleaner");
+		cleaner.AddComponent<UISprite>();
+		cleaner.AddComponent<BoxCollider>();
+		cleaner.AddComponent<GameMakeupCleanerController>().selectTarget = Child(cleaner.transform, "Select").AddComponent<UISprite>();
+
+		GameMakeUpSceneManager makeup = Host.CreatePrefab("GameMakeUpSceneManager").AddComponent<GameMakeUpSceneManager>();
+		makeup.uiRootPrefab = ui;
+		makeup.backgroundResourceName = "makeup_bg";
+		makeup.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
+		makeup.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
+		makeup.uiIconItemObjectPrefab_lipstick = makeup.uiIconItemObjectPrefab_rouge = makeup.uiIconItemObjectPrefab_eyebrows_shap = iconItem;
+		makeup.uiIconItemObjectPrefab_Cleaner = cleaner;
+	}
+
+	/// <summary>A makeup item's model, with a morph of that many channels when it has any.</summary>
+	static GameObject MakeupModel(string pName, int pMorphChannels)
+	{
+		GameObject model = Host.CreatePrefab(pName);
+		model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+		if (pMorphChannels > 0)
+		{
+			MegaMorph morph = model.AddComponent<MegaMorph>();
+			for (int i = 0; i < pMorphChannels; i++) morph.channels.Add(new MegaMorphChan { name = "channel " + i, percent = i });
+		}
+		return model;
 	}
 }

@@ -303,11 +303,12 @@ public class GameData
 		{GameDressMainCategory.Hair, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.hair, "hair"}}},
 		{GameDressMainCategory.Clothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "dress"}, {GameDressSubCategory.Suit, "suit"}}},
 		{GameDressMainCategory.Bag, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.bag, "bag"}}},
-		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}}
+		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}},
+		{GameDressMainCategory.Makeup, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.eyebrow, "eyebrow"}, {GameDressSubCategory.lipstick, "lipstick"}, {GameDressSubCategory.lip_gloss, "lip_gloss"}, {GameDressSubCategory.cheek, "cheek"}, {GameDressSubCategory.eyeshadow, "eyeshadow"}, {GameDressSubCategory.eyeliner, "eyeliner"}, {GameDressSubCategory.eyelash, "eyelash"}, {GameDressSubCategory.eyecolor, "eyecolor"}, {GameDressSubCategory.painting, "painting"}}}
 	};
 
 	// 可以一键脱下的界面分类，可以换颜色的款式分类
-	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit"};
+	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit", "eyebrow"};
 	private List<string> mDressSupportChangeColorCategories = new List<string>() {"dress"};
 
 	// 各款式分类最近选择的颜色
@@ -356,5 +357,56 @@ public class GameData
 	#region Senior dress
 	// The steps of the senior dress scene.
 	public GameDressMainCategory[] SeniorDressCategoryStepOrders = {GameDressMainCategory.Clothes, GameDressMainCategory.Bag, GameDressMainCategory.Accessory};
+	#endregion
+
+	#region Makeup
+	// 化妆场景中画上去的分类：画布图层与步骤类型，按款式分类
+	public Dictionary<string, int> MakeupLayerIdDictionary = new Dictionary<string, int>() {
+		{"lipstick", 1}, {"lip_gloss", 1}, {"cheek", 2}, {"eyeshadow", 3}, {"eyeliner", 4}
+	};
+	private Dictionary<string, MakeupStepType> mMakeupTypes = new Dictionary<string, MakeupStepType>() {
+		{"lipstick", MakeupStepType.LipStick}, {"lip_gloss", MakeupStepType.LipGloss}, {"cheek", MakeupStepType.Rouge},
+		{"eyeshadow", MakeupStepType.EyeShadow}, {"eyeliner", MakeupStepType.EyeLine}
+	};
+
+	// 化妆时先脱下的款式分类
+	public string[] makeupHideCategorys = {"earrings"};
+
+	// 本次化妆用过的分类：画的与穿的；上次选的面部彩绘
+	public Dictionary<string, bool> makeupMakeOptionResult;
+	public Dictionary<string, bool> makeupDressOptionResult;
+	public Dictionary<string, string> lastMakeupPainting;
+
+	public TallenorRoleIdleAnimPlayerData CharacterMakeupPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "makeup_idle", "makeup_idle_01");
+	public TallenorRoleIdleAnimPlayerData CharacterSpaEyeAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "spa_eye_idle");
+	// 画面部彩绘时角色看向镜头的动画
+	public GameCharacterAnimData mCharacterFaceSee = new GameCharacterAnimData("makeup_face_see");
+
+	// 最近一次装扮来自化妆场景
+	public bool FromMakeup { get; set; }
+
+	// 换装步骤各子分类的界面分类名
+	public string[] DressStepCategoryNames(GameDressMainCategory pMainCategory)
+	{
+		return new List<string>(mDressUISubCategoryInfos[pMainCategory].Values).ToArray();
+	}
+
+	// 子分类的款式分类名，与其同名
+	public string GetCategoryName(GameDressSubCategory pSubCategory)
+	{
+		return pSubCategory.ToString();
+	}
+
+	// 可以画上去的分类
+	public bool DressUICategoryAllowMakeup(string pCategory)
+	{
+		return mMakeupTypes.ContainsKey(pCategory);
+	}
+
+	public MakeupStepType GetMakeupType(string pCategory)
+	{
+		MakeupStepType type;
+		return mMakeupTypes.TryGetValue(pCategory, out type) ? type : MakeupStepType.None;
+	}
 	#endregion
 }

@@ -6,5 +6,6 @@ public enum GameDressMainCategory
 	Hair,
 	Clothes,
 	Bag,
-	Accessory
+	Accessory,
+	Makeup
 }

@@ -8,5 +8,14 @@ public enum GameDressSubCategory
 	Suit,
 	bag,
 	shoes,
-	accessory
+	accessory,
+	eyebrow,
+	lipstick,
+	lip_gloss,
+	cheek,
+	eyeshadow,
+	eyeliner,
+	eyelash,
+	eyecolor,
+	painting
 }

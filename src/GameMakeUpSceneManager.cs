@@ -691,6 +691,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		mMakeupModeIconItemData = null;
 
 		mMakeupController.CleanAssets();
+		// The makeup step goes with the assets, so the next drag of the tool loads it again.
+		mLastIconName = string.Empty;
 	}
 	
 	private void OnDressupModeIconItemClicked(GameUIDressIconSpriteButton iconItem) {
@@ -1770,7 +1772,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		mMakeupController.UpdateBrushSize(tFloat);
 		// The item was added only to load its assets; it is dropped from the pending add list once
 		// the step data holds the texture.
-		mDressController.removePrepareAddStyleItem(iconItem.name);
+		mDressController.removePrepareAddStyleItem(tItemData.itemInfo.name);
 		
 		mIsLoadMakeupStep = false;
 	}

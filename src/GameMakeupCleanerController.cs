@@ -16,11 +16,7 @@ public class GameMakeupCleanerController : MonoBehaviour
 
 	void Awake()
 	{
-		UIEventListener tListener = UIEventListener.Get(gameObject);
-		tListener.onPress += OnSelfPressed;
-		tListener.onDragStart += OnSelfDragStart;
-		tListener.onDrag += OnSelfDrag;
-		tListener.onDragEnd += OnSelfDragEnd;
+		UIEventListener.Get(gameObject).onPress += OnSelfPressed;
 		selectTarget.gameObject.SetActive(false);
 	}
 
@@ -39,20 +35,21 @@ public class GameMakeupCleanerController : MonoBehaviour
 		}
 	}
 
-	private void OnSelfDragStart(GameObject pObj)
+	void OnDragStart()
 	{
 		mOriginPosition = transform.localPosition;
 		GameMakeupController.SharedController.SwitchToEraser();
 	}
 
-	private void OnSelfDrag(GameObject pObj, Vector2 pDelta)
+	// 橡皮跟着手指走，擦去其下的妆
+	void OnDrag(Vector2 pDelta)
 	{
 		Vector2 tTouchPos = UICamera.currentTouch.pos;
 		transform.position = NGUITools.FindCameraForLayer(gameObject.layer).ScreenToWorldPoint(tTouchPos);
 		GameMakeupController.SharedController.ProcessMakeupUpdate(tTouchPos);
 	}
 
-	private void OnSelfDragEnd(GameObject pObj)
+	void OnDragEnd()
 	{
 		transform.localPosition = mOriginPosition;
 	}

@@ -86,6 +86,14 @@ public class GameMakeupDragButton : UIDragDropItem
         }
     }
 
+    /// <summary>
+    /// Takes the drag target's rotation now as the one a release puts back.
+    /// </summary>
+    public void updateOriginRotation()
+    {
+        mOriginRotation = dragTarget.transform.localRotation.eulerAngles;
+    }
+
     #endregion
     #region 按下之前 - 按下 - 放開
 

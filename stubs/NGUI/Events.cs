@@ -12,6 +12,7 @@ public class UICamera : MonoBehaviour
 	public static Vector2 lastTouchPosition;
 	public bool useTouch = true;
 	public bool useMouse = true;
+	public bool allowMultiTouch = true;
 
 	/// <summary>The host's part: a finger pressed on the object, then lifted: OnPress(true), OnPress(false), OnClick.</summary>
 	public static void Click(GameObject pTarget)
@@ -47,14 +48,8 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
-	/// <summary>A finger on the screen: where it is and how far it moved last.</summary>
-	public class MouseOrTouch
-	{
-		public Vector2 pos;
-		public Vector2 delta;
-	}
-
-	/// <summary>The touch that NGUI sends the current event for.</summary>
+	/// <summary>The touch NGUI is handling and its id.</summary>
+	public class MouseOrTouch { public Vector2 pos; }
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 	public static int currentTouchID = -1;
 
@@ -63,7 +58,6 @@ public class UICamera : MonoBehaviour
 	{
 		currentTouchID = 0;
 		currentTouch.pos = pScreenPos;
-		currentTouch.delta = Vector2.zero;
 		Press(pTarget, true);
 		Send(pTarget, "OnDragStart", null);
 	}
@@ -71,9 +65,9 @@ public class UICamera : MonoBehaviour
 	/// <summary>The host's part: the dragging finger moves to a screen point: OnDrag(delta).</summary>
 	public static void DragTo(GameObject pTarget, Vector2 pScreenPos)
 	{
-		currentTouch.delta = pScreenPos - currentTouch.pos;
+		Vector2 delta = pScreenPos - currentTouch.pos;
 		currentTouch.pos = pScreenPos;
-		Send(pTarget, "OnDrag", currentTouch.delta);
+		Send(pTarget, "OnDrag", delta);
 	}
 
 	/// <summary>The host's part: the dragging finger is lifted: OnDragEnd, OnPress(false).</summary>
@@ -130,4 +124,9 @@ public static class NGUITools
 
 	/// <summary>Plays the clip once; the stand-in plays no sound.</summary>
 	public static AudioSource PlaySound(AudioClip clip) { return null; }
+
+	public static T FindInParents<T>(Transform trans) where T : Component
+	{
+		return trans != null ? trans.GetComponentInParent<T>() : null;
+	}
 }

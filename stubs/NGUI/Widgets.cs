@@ -26,6 +26,9 @@ public class UIWidget : MonoBehaviour
 
 	/// <summary>Whether the widget's box collider follows its size.</summary>
 	public bool autoResizeBoxCollider;
+
+	/// <summary>The widget's size in its own space.</summary>
+	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 }
 
 public class UIBasicSprite : UIWidget

@@ -212,7 +212,11 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public class Mesh : Object { }
+	public class Mesh : Object
+	{
+		/// <summary>The mesh's bounds in its own space; the stand-in keeps no vertices.</summary>
+		public Bounds bounds { get; set; }
+	}
 
 	public class Shader : Object
 	{

@@ -18,8 +18,7 @@ public class DressTests : EngineTest
 
 	void StartDress()
 	{
-		foreach (string name in new[] { "GameMakeUpSceneManager", "GameRoleSceneManager" })
-			Host.CreatePrefab(name).AddComponent<HeldScene>();
+		Host.CreatePrefab("GameRoleSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
@@ -126,7 +125,7 @@ public class DressTests : EngineTest
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMakeUpSceneManager));
 		Assert.Equal(GameSceneId.Makeup, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
 

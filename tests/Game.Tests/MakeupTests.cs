@@ -1,9 +1,253 @@
+using System.Linq;
+using RenreRia.DressOrganization;
+using RenreRia.GlobalCommon;
 using RenreRia.MakeupSalon;
+using RenreRia.SceneManagement;
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class MakeupTests : EngineTest
 {
+	/// <summary>The pet house, which the makeup scene leads to, held by this host.</summary>
+	class HeldScene : GameSceneManagerBase { }
+
+	GameMainController mController;
+
+	void StartMakeup()
+	{
+		Host.CreatePrefab("GamePetDressSceneManager").AddComponent<HeldScene>();
+		PlayerPrefs.SetInt("FirstInvitation", 0);
+		mController = SceneContent.StartGame();
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
+		Click(GameButtonId.Main_Start);
+		WaitForScene(GameSceneId.Map);
+		Click(GameButtonId.Map_Makeup);
+		WaitForScene(GameSceneId.Makeup);
+		Settle();
+	}
+
+	void WaitForScene(GameSceneId pId)
+	{
+		Assert.True(Host.RunUntil(() => mController.CurSceneId == pId && mController.SceneSwitchTransitionFinished
+			&& mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay, 2000));
+		Host.RunFrames(Seconds(0.5f));
+	}
+
+	/// <summary>Runs until the icon panel shows again and the view has focused.</summary>
+	static void Settle()
+	{
+		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_DressIcon").GetComponent<TallenorUITransitionPlayer>().IsShowed));
+		Host.RunFrames(Seconds(2.1f));
+	}
+
+	static void Click(GameButtonId pId)
+	{
+		UICamera.Click(SceneContent.FindButton(pId));
+		Host.RunFrame();
+	}
+
+	static string[] Categories()
+	{
+		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
+	}
+
+	static void TapCategory(string pName)
+	{
+		UICamera.Click(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == pName).gameObject);
+		Settle();
+	}
+
+	static GameUIDressIconSpriteButton[] Icons()
+	{
+		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).ToArray();
+	}
+
+	static GameUIDressIconSpriteButton Icon(string pItemName)
+	{
+		return Icons().Single(b => b.ItemData.itemInfo.name == pItemName);
+	}
+
+	static void Tap(Component pWidget)
+	{
+		UICamera.Click(pWidget.gameObject);
+		Host.RunFrames(Seconds(0.5f));
+	}
+
+	static string Worn(string pSlot)
+	{
+		SkinnedMeshRenderer linked;
+		return TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
+	}
+
+	static GameMakeupToolController Tool()
+	{
+		return (GameMakeupToolController)Object.FindObjectOfType(typeof(GameMakeupToolController));
+	}
+
+	/// <summary>Where a point of the face's texture is on the screen.</summary>
+	static Vector2 FaceOnScreen(float pU, float pV)
+	{
+		BoxCollider face = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<BoxCollider>();
+		Vector3 local = face.center + Vector3.Scale(face.size, new Vector3(pU - 0.5f, pV - 0.5f, 0f));
+		return Camera.main.WorldToScreenPoint(face.transform.TransformPoint(local));
+	}
+
+	/// <summary>Drags a tool across the face from one texture point to another, then lets it go.</summary>
+	static void DragAcrossFace(Component pTool, Vector2 pFrom, Vector2 pTo)
+	{
+		UICamera.DragStart(pTool.gameObject, FaceOnScreen(pFrom.x, pFrom.y));
+		Host.RunFrames(Seconds(0.2f));
+		for (int i = 0; i <= 20; i++)
+		{
+			Vector2 uv = Vector2.Lerp(pFrom, pTo, i / 20f);
+			UICamera.DragTo(pTool.gameObject, FaceOnScreen(uv.x, uv.y));
+			Host.RunFrame();
+		}
+		UICamera.DragEnd(pTool.gameObject);
+		Host.RunFrame();
+	}
+
+	/// <summary>The face's makeup canvas at a point of its texture.</summary>
+	static Color Face(float pU, float pV)
+	{
+		Texture2D canvas = (Texture2D)TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].material.GetTexture("_DetailTex3");
+		return canvas.GetPixel((int)(pU * canvas.width), (int)(pV * canvas.height));
+	}
+
+	static GameUIStoreProductSpriteButton MiniStoreProduct()
+	{
+		return Object.FindObjectsOfType(typeof(GameUIStoreProductSpriteButton)).Cast<GameUIStoreProductSpriteButton>().SingleOrDefault();
+	}
+
+	// Past the corners of the lips, where the brush reaches but the lips mask takes no paint.
+	static readonly Vector2 LipsLeft = new Vector2(0.3f, 0.25f), LipsRight = new Vector2(0.7f, 0.25f);
+
+	[Fact]
+	public void ACategoryShowsItsItemsAFaceItemTogglesOnAndOffAndClearTakesItOff()
+	{
+		StartMakeup();
+		Assert.Equal(new[] { "eyebrow", "lipstick", "cheek" }, Categories());
+		Assert.Equal(new[] { "eyebrow_001", "eyebrow_002" }, Icons().Select(b => b.ItemData.itemInfo.name));
+		Tap(Icon("eyebrow_002"));
+		Assert.Equal("eyebrow_002", Worn("eyebrow"));
+		MegaMorph face = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<MegaMorph>();
+		Assert.Equal(face.GetPercent(2), TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["eyelash"].GetComponent<MegaMorph>().GetPercent(0));
+		Tap(Icon("eyebrow_002"));
+		Assert.Null(Worn("eyebrow"));
+		Tap(Icon("eyebrow_001"));
+		UICamera.Click(GameObject.Find("__Clear"));
+		Host.RunFrames(2);
+		Assert.Null(Worn("eyebrow"));
+
+		TapCategory("lipstick");
+		Assert.Equal(new[] { "lipstick_001", "lipstick_002", "lipstick_201" }, Icons().Select(b => b.ItemData.itemInfo.name).OrderBy(n => n));
+		Assert.NotNull(GameObject.Find("__lipstick_cleaner"));
+	}
+
+	[Fact]
+	public void DraggingTheLipstickPaintsOnlyTheLipsTheEraserRubsItOutAndTheToolPaintsAgainAfterTheEraserOrAnotherCategory()
+	{
+		StartMakeup();
+		TapCategory("lipstick");
+		Tap(Icon("lipstick_001"));
+		DragAcrossFace(Tool(), LipsLeft, LipsRight);
+		Assert.Equal(Color.red, Face(0.5f, 0.25f));
+		Assert.Equal(Color.red, Face(0.4f, 0.25f));
+		Assert.Equal(Color.clear, Face(0.3f, 0.25f));
+		Assert.Equal(Color.clear, Face(0.7f, 0.25f));
+		Assert.Equal(Color.clear, Face(0.5f, 0.5f));
+		Assert.Null(Worn("lipstick"));
+
+		DragAcrossFace(GameObject.Find("__lipstick_cleaner").transform, LipsLeft, LipsRight);
+		Assert.Equal(Color.clear, Face(0.4f, 0.25f));
+		Assert.Equal(Color.clear, Face(0.6f, 0.25f));
+
+		Tap(Icon("lipstick_001"));
+		DragAcrossFace(Tool(), LipsLeft, new Vector2(0.45f, 0.25f));
+		Assert.Equal(Color.red, Face(0.4f, 0.25f));
+		Assert.Equal(Color.clear, Face(0.6f, 0.25f));
+		TapCategory("eyebrow");
+		Tap(Icon("eyebrow_001"));
+		Assert.Null(Worn("lipstick"));
+		TapCategory("lipstick");
+		Tap(Icon("lipstick_001"));
+		DragAcrossFace(Tool(), new Vector2(0.5f, 0.25f), LipsRight);
+		Assert.Equal(Color.red, Face(0.6f, 0.25f));
+	}
+
+	[Fact]
+	public void ALockedLipstickPaintsOnlyOnceBoughtInTheDressesMiniStoreOrUnlockedByARewardedAd()
+	{
+		StartMakeup();
+		TapCategory("lipstick");
+		Assert.True(Icon("lipstick_201").Locked);
+		Tap(Icon("lipstick_201"));
+		Assert.Null(Tool().TargetButtonRecord);
+		Assert.Equal(GameStoreProductId.Dresses, MiniStoreProduct().storeProductId);
+		UICamera.Click(MiniStoreProduct().gameObject);
+		Host.RunFrames(2);
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrame();
+		Click(GameButtonId.Store_Close);
+		Assert.True(Icon("lipstick_201").Locked);
+
+		Tap(Icon("lipstick_201"));
+		ZenmeNia.StoreLib.StoreTestControl.PayNextPurchase();
+		UICamera.Click(MiniStoreProduct().gameObject);
+		Host.RunFrames(2);
+		Assert.False(Icon("lipstick_201").Locked);
+		Assert.True(Icon("lipstick_201").GetComponent<GameMakeupDragButton>().AllowDrag);
+		Tap(Icon("lipstick_201"));
+		DragAcrossFace(Tool(), LipsLeft, LipsRight);
+		Assert.Equal(new Color(128f / 255f, 0f, 128f / 255f, 1f), Face(0.5f, 0.25f));
+
+		PlayerPrefs.DeleteAll();
+		Restart();
+		StartMakeup();
+		TapCategory("lipstick");
+		PsdkTestControl.SetRewardedAdReady(true);
+		Tap(Icon("lipstick_201"));
+		Assert.True(Icon("lipstick_201").Locked);
+		PsdkTestControl.SetNextRewardedAdWatched(true);
+		Tap(Icon("lipstick_201"));
+		Assert.False(Icon("lipstick_201").Locked);
+		Assert.True(TallenorDressController.SharedController.DressItemIsRewardUnlocked("lipstick_201"));
+		Tap(Icon("lipstick_201"));
+		DragAcrossFace(Tool(), LipsLeft, LipsRight);
+		Assert.Equal(new Color(128f / 255f, 0f, 128f / 255f, 1f), Face(0.5f, 0.25f));
+	}
+
+	[Fact]
+	public void LeavingScores100ForEachCategoryUsedAndNextGoesToThePetHouse()
+	{
+		StartMakeup();
+		Tap(Icon("eyebrow_002"));
+		TapCategory("lipstick");
+		Tap(Icon("lipstick_001"));
+		DragAcrossFace(Tool(), LipsLeft, LipsRight);
+		TapCategory("cheek");
+		Click(GameButtonId.Common_Next);
+		WaitForScene(GameSceneId.PetHouse);
+		Assert.Equal(200, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
+		Assert.Contains("Done {From_Scene: Makeup}", PsdkAnalyticsLog.Events);
+	}
+
+	[Fact]
+	public void BackGoesToTheDressSceneAndTheBackKeyToTheMap()
+	{
+		StartMakeup();
+		Click(GameButtonId.Common_Back);
+		WaitForScene(GameSceneId.Dress);
+		Click(GameButtonId.Common_Back);
+		WaitForScene(GameSceneId.Map);
+		Click(GameButtonId.Map_Makeup);
+		WaitForScene(GameSceneId.Makeup);
+		Host.PressKey(KeyCode.Escape);
+		Host.RunFrame();
+		WaitForScene(GameSceneId.Map);
+	}
+
 	/// <summary>A texture of one colour, with a block of another at [x0, x1) x [y0, y1).</summary>
 	static Texture2D Texture(int size, Color fill, Color block, int x0, int y0, int x1, int y1)
 	{

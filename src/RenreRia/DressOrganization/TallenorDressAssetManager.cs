@@ -18,6 +18,7 @@ namespace RenreRia.DressOrganization
 
 		private Dictionary<string, TallenorDressStylePackInfo> mStylePackInfos = new Dictionary<string, TallenorDressStylePackInfo>();
 		private List<TallenorDressIconPackBundleRefData> mIconPackBundleDatas = new List<TallenorDressIconPackBundleRefData>();
+		private List<TallenorDressModelPackBundleRefData> mModelPackBundleDatas = new List<TallenorDressModelPackBundleRefData>();
 		private Dictionary<string, TallenorDressStyleCategoryItemData> mStyleItemDatas = new Dictionary<string, TallenorDressStyleCategoryItemData>();
 		private Dictionary<string, TallenorUIDressCategoryData> mUICategoryDatas = new Dictionary<string, TallenorUIDressCategoryData>();
 		private Dictionary<string, Dictionary<string, TallenorDressIconCategoryItemData>> mSuitDatas = new Dictionary<string, Dictionary<string, TallenorDressIconCategoryItemData>>();
@@ -41,18 +42,25 @@ namespace RenreRia.DressOrganization
 			JsonData catalogue = JsonMapper.ToObject(Resources.Load(CatalogueResourceName).ToString());
 			mCategoryInfos = JsonMapper.ToObject<Dictionary<string, TallenorDressGlobalCatetoryInfo>>(catalogue["categories"].ToJson());
 			mBasicDressItems = JsonMapper.ToObject<Dictionary<string, Dictionary<string, string>>>(catalogue["basicDresses"].ToJson());
+			// 有材料资料的模型，按模型名
+			Dictionary<string, TallenorDressModelItemInfo> modelItemInfos = JsonMapper.ToObject<Dictionary<string, TallenorDressModelItemInfo>>(catalogue["models"].ToJson());
 
 			foreach (TallenorDressStylePackInfo pack in JsonMapper.ToObject<List<TallenorDressStylePackInfo>>(catalogue["packs"].ToJson())) {
 				mStylePackInfos[pack.name] = pack;
 				TallenorDressIconPackBundleRefData iconPackBundleData = new TallenorDressIconPackBundleRefData(pack);
 				mIconPackBundleDatas.Add(iconPackBundleData);
+				TallenorDressModelPackBundleRefData modelPackBundleData = new TallenorDressModelPackBundleRefData();
+				mModelPackBundleDatas.Add(modelPackBundleData);
 				foreach (TallenorDressStyleItemInfo item in pack.items) {
 					item.modelPack = pack.name;
 					TallenorDressStyleCategoryItemData itemData = new TallenorDressStyleCategoryItemData();
 					itemData.itemInfo = item;
 					itemData.linkedIconPackBundleData = iconPackBundleData;
-					itemData.linkedModelItemInfo = new TallenorDressModelItemInfo();
+					if (!modelItemInfos.TryGetValue(item.modelItem, out itemData.linkedModelItemInfo)) {
+						itemData.linkedModelItemInfo = new TallenorDressModelItemInfo();
+					}
 					itemData.linkedModelItemInfo.name = item.modelItem;
+					itemData.linkedModelPackBundleData = modelPackBundleData;
 					mStyleItemDatas[item.name] = itemData;
 
 					// 套装：套装本身和它的每一件
@@ -171,6 +179,14 @@ namespace RenreRia.DressOrganization
 		{
 			foreach (TallenorDressIconPackBundleRefData iconPackBundleData in mIconPackBundleDatas) {
 				iconPackBundleData.CleanAllUnusedDatas();
+			}
+		}
+
+		// 释放各包不再使用的模型贴图
+		public void CleanAllUnusedModelDatas()
+		{
+			foreach (TallenorDressModelPackBundleRefData modelPackBundleData in mModelPackBundleDatas) {
+				modelPackBundleData.CleanAllUnusedDatas();
 			}
 		}
 	}

@@ -22,8 +22,9 @@ namespace RenreRia.DressOrganization
 		protected List<string> mWillRemovedStyleItems = new List<string>();
 		// 已载入的款式模型，按款式名
 		protected Dictionary<string, GameObject> mStyleItemModels = new Dictionary<string, GameObject>();
-		// 准备换的皮肤：部位 -> 贴图
+		// 准备换的皮肤：部位 -> 贴图；已换上的皮肤：部位 -> 皮肤款式名
 		protected Dictionary<string, Texture> mWillSwitchSkins = new Dictionary<string, Texture>();
+		protected Dictionary<string, string> mSkinnedItems = new Dictionary<string, string>();
 
 		// 已穿着款式的渲染器，按部位
 		public Dictionary<string, SkinnedMeshRenderer> mDressedSytleItemLinkedRenderers = new Dictionary<string, SkinnedMeshRenderer>();
@@ -124,6 +125,29 @@ namespace RenreRia.DressOrganization
 					}
 				}
 			}
+		}
+
+		// 不再穿上准备中的款式（只为载入其资源而准备的）
+		public void removePrepareAddStyleItem(string pItemName)
+		{
+			foreach (KeyValuePair<string, TallenorDressStyleCategoryItemData> item in new List<KeyValuePair<string, TallenorDressStyleCategoryItemData>>(mWillAddedStyleItems)) {
+				if (item.Value.itemInfo.name == pItemName) {
+					mWillAddedStyleItems.Remove(item.Key);
+				}
+			}
+		}
+
+		// 皮肤的贴图准备换到它的部位上
+		public void PrepareSwitchSkin(TallenorDressSkinCategoryItemData pItemData)
+		{
+			TallenorDressSkinItemInfo skinInfo = pItemData.SkinItemInfo;
+			mWillSwitchSkins[skinInfo.part] = Resources.Load(skinInfo.texture, typeof(Texture)) as Texture;
+			mSkinnedItems[skinInfo.part] = skinInfo.name;
+		}
+
+		public bool StyleItemIsSkinned(string pItemName)
+		{
+			return mSkinnedItems.ContainsValue(pItemName);
 		}
 
 		// 模型同步载入，准备时就绪
@@ -255,6 +279,17 @@ namespace RenreRia.DressOrganization
 		{
 			TallenorDressStyleCategoryItemData itemData;
 			return mDressedStyleItems.TryGetValue(pSlot, out itemData) ? itemData : null;
+		}
+
+		// 渲染器所在对象对应的已穿着款式
+		public TallenorDressStyleCategoryItemData GetDressStyleCategoryItemData(GameObject pRendererObject)
+		{
+			foreach (KeyValuePair<string, SkinnedMeshRenderer> item in mDressedSytleItemLinkedRenderers) {
+				if (item.Value != null && item.Value.gameObject == pRendererObject) {
+					return CurrStyleItemData(item.Key);
+				}
+			}
+			return null;
 		}
 
 		// 套装本身的款式以套装名为模型

@@ -35,6 +35,16 @@ namespace RenreRia.GlobalCommon
 			}
 		}
 
+		/// <summary>
+		/// Starts the animation set again from its pose, or, with pIsSpecial, from one of the others.
+		/// </summary>
+		public void SwitchAnimation(bool pIsSpecial)
+		{
+			if (mAnimDatas != null) {
+				UpdateAnimationDatas(mAnimDatas, true, pIsSpecial);
+			}
+		}
+
 		public void StopAnimation()
 		{
 			mIsPlaying = false;
