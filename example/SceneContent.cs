@@ -21,8 +21,11 @@ public static class SceneContent
 		RegisterMap();
 		RegisterDress();
 		RegisterSeniorDress();
+		RegisterScreenshotCapture();
+		RegisterRole();
 		RegisterMakeup();
 		GameMainController controller = BuildMainController();
+		RegisterPhoto(controller);
 		Host.RunFrame();
 		return controller;
 	}
@@ -399,16 +402,121 @@ public static class SceneContent
 		senior.uiIconItemEmptyObjectPrefab = Resources.Load<GameObject>("dress_icon_empty");
 	}
 
+	/// <summary>The photo of the screen (the photo and dance scenes take it): its preview in a frame.</summary>
+	public static void RegisterScreenshotCapture()
+	{
+		GameObject capture = Host.CreatePrefab("common_screenshot_capture");
+		GameUIPopupPhotoContent preview = Child(capture.transform, "Photo").AddComponent<GameUIPopupPhotoContent>();
+		preview.gameObject.AddComponent<UITexture>().SetDimensions(748, 420);
+		preview.photoBackground = Child(preview.transform, "Frame").AddComponent<UISprite>().gameObject;
+		capture.AddComponent<GameScreenshotCapture>().photoContent = preview;
+	}
+
+	/// <summary>
+	/// The photo scene: its manager with the background controller, the snow effects and the
+	/// cameras' shaders; its UI with the buttons, the focus ring and the move-background tip; the
+	/// grooms and the dress effects. In the first scene: the character's root and the background
+	/// root (far behind the photo's view) take touches.
+	/// </summary>
+	public static void RegisterPhoto(GameMainController controller)
+	{
+		GameObject ui = Host.CreatePrefab("ui_root_photo");
+		foreach (GameButtonId id in new[] { GameButtonId.Photo_ImagePrev, GameButtonId.Photo_ImageNext, GameButtonId.Photo_ImageAlbum, GameButtonId.Photo_CameraSwitch,
+			GameButtonId.Photo_SingleToDouble, GameButtonId.Photo_Effect, GameButtonId.Common_Effect, GameButtonId.Common_Shoot, GameButtonId.Common_Next })
+			SpriteButton(ui.transform, "Button - " + id, id);
+		Button<GameUISwitchSpriteIDButton>(ui.transform, "Button - Photo_ModeSwitch", Vector3.zero).buttonId = GameButtonId.Photo_ModeSwitch;
+		GameObject focus = Child(ui.transform, "Focus Ring");
+		focus.tag = "Photo_Focus_Effect";
+		TweenScale focusTween = focus.AddComponent<TweenScale>();
+		focusTween.from = Vector3.one * 2f;
+		focusTween.duration = 0.5f;
+		Child(ui.transform, "Tips - Move Background").tag = "Tips_MoveBackground";
+
+		GameObject manager = Host.CreatePrefab("GamePhotoSceneManager");
+		GamePhotoSceneManager photo = manager.AddComponent<GamePhotoSceneManager>();
+		manager.AddComponent<GamePhotoSceneBgController>();
+		photo.uiRootPrefab = ui;
+		photo.backCameraShader = Shader.Find("Camera/Back");
+		photo.frontCameraShader = Shader.Find("Camera/Front Mirrored");
+		photo.snowEffects = new[] { Effect("photo_effect_snow"), Effect("photo_effect_star"), Effect("photo_effect_heart") };
+		Effect("Effects/photo_suit_effect");
+		Effect("Effects/photo_dressed_effect");
+
+		foreach (string name in new[] { "Groom/groom_default", "Groom/groom_01", "Groom/groom_02" })
+		{
+			GameObject groom = Host.CreatePrefab(name);
+			groom.AddComponent<Animation>();
+			GameObject shadow = Child(groom.transform, "doll_yinying(Clone)");
+			shadow.AddComponent<MeshRenderer>().enabled = false;
+			shadow.AddComponent<TallenorSceneObjectShadow>();
+		}
+
+		CapsuleCollider character = controller.sceneCharacterRootTrans.gameObject.AddComponent<CapsuleCollider>();
+		character.center = new Vector3(0f, 0.05f, 0f);
+		character.height = 0.1f;
+		character.radius = 0.03f;
+		BoxCollider background = controller.sceneBackgroundRootTrans.gameObject.AddComponent<BoxCollider>();
+		background.center = new Vector3(0f, 0f, -20f);
+		background.size = new Vector3(100f, 100f, 0.1f);
+	}
+
+	static GameObject Effect(string name)
+	{
+		GameObject effect = Host.CreatePrefab(name);
+		effect.AddComponent<ParticleSystem>();
+		return effect;
+	}
+
+	/// <summary>The face's morph targets, named as the player data's face values.</summary>
+	public static readonly string[] FaceMorphChannels = {
+		"lianda", "lianxiao", "yanshang", "yanxia", "yankuan", "yanzhai", "bizishang", "bizixia", "bizikuan",
+		"bizizhai", "bizigao", "bizidi", "zuibahou", "zuibabao", "zuibakuan", "zuibazhai", "xiabachang", "xiabaduan" };
+
+	/// <summary>
+	/// The role scene: its manager with the dress scene's button prefabs, its UI (the category and
+	/// icon panels with their grids, Next), and the body and face models of the basic dress, the
+	/// face with its morph targets.
+	/// </summary>
+	public static void RegisterRole()
+	{
+		Host.CreatePrefab("basic/body_001").AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+		GameObject face = Host.CreatePrefab("basic/face_001");
+		face.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();
+		MegaMorph morph = face.AddComponent<MegaMorph>();
+		foreach (string channel in FaceMorphChannels) morph.channels.Add(new MegaMorphChan { name = channel });
+
+		GameObject ui = Host.CreatePrefab("ui_root_role");
+		GameObject categoryTransition = Child(ui.transform, "Panel - Role Category");
+		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
+		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
+		categoryPanel.tag = "UIPanel_RoleCategory";
+		categoryPanel.AddComponent<UIPanel>();
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject iconPanel = Child(ui.transform, "Panel - Role Icon");
+		iconPanel.tag = "UIPanel_RoleIcon";
+		iconPanel.AddComponent<TallenorUITransitionPlayer>();
+		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		iconPanel.AddComponent<UIScrollView>();
+		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
+		iconGrid.maxPerLine = 2;
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+
+		GameObject manager = Host.CreatePrefab("GameRoleSceneManager");
+		GameRoleSceneManager role = manager.AddComponent<GameRoleSceneManager>();
+		role.uiRootPrefab = ui;
+		role.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
+		role.uiIconItemObjectPrefab = role.uiIconItemHeadObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
+	}
+
 	/// <summary>
 	/// The makeup scene: its manager with the dress scene's category button and clear prefabs, an
 	/// icon prefab that carries its tool's look, the eraser; its UI (the category and icon panels,
-	/// Back and Next, the makeup tool); the face with the collider that takes the strokes, the eyes
-	/// and eyelashes that follow its morphs, and the makeup items' models.
+	/// Back and Next, the makeup tool); the collider on the face (RegisterRole's) that takes the
+	/// strokes, the eyes and eyelashes that follow its morphs, and the makeup items' models.
 	/// </summary>
 	public static void RegisterMakeup()
 	{
-		GameObject face = MakeupModel("basic/face_001", 18);
-		BoxCollider faceCollider = face.AddComponent<BoxCollider>();
+		BoxCollider faceCollider = Resources.Load<GameObject>("basic/face_001").AddComponent<BoxCollider>();
 		faceCollider.center = new Vector3(0f, 0.07f, 0f);
 		faceCollider.size = new Vector3(0.02f, 0.02f, 0.001f);
 		MakeupModel("basic/eyecolor_001", 4);

@@ -304,7 +304,8 @@ public class GameData
 		{GameDressMainCategory.Clothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "dress"}, {GameDressSubCategory.Suit, "suit"}}},
 		{GameDressMainCategory.Bag, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.bag, "bag"}}},
 		{GameDressMainCategory.Accessory, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.shoes, "shoes"}, {GameDressSubCategory.accessory, "accessory"}}},
-		{GameDressMainCategory.Makeup, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.eyebrow, "eyebrow"}, {GameDressSubCategory.lipstick, "lipstick"}, {GameDressSubCategory.lip_gloss, "lip_gloss"}, {GameDressSubCategory.cheek, "cheek"}, {GameDressSubCategory.eyeshadow, "eyeshadow"}, {GameDressSubCategory.eyeliner, "eyeliner"}, {GameDressSubCategory.eyelash, "eyelash"}, {GameDressSubCategory.eyecolor, "eyecolor"}, {GameDressSubCategory.painting, "painting"}}}
+		{GameDressMainCategory.Makeup, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.eyebrow, "eyebrow"}, {GameDressSubCategory.lipstick, "lipstick"}, {GameDressSubCategory.lip_gloss, "lip_gloss"}, {GameDressSubCategory.cheek, "cheek"}, {GameDressSubCategory.eyeshadow, "eyeshadow"}, {GameDressSubCategory.eyeliner, "eyeliner"}, {GameDressSubCategory.eyelash, "eyelash"}, {GameDressSubCategory.eyecolor, "eyecolor"}, {GameDressSubCategory.painting, "painting"}}},
+		{GameDressMainCategory.Role, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.roleskin, "roleskin"}, {GameDressSubCategory.roledress, "roledress"}, {GameDressSubCategory.rolenose, "rolenose"}, {GameDressSubCategory.roleface, "roleface"}, {GameDressSubCategory.rolechain, "rolechain"}, {GameDressSubCategory.roleeye, "roleeye"}, {GameDressSubCategory.rolemouth, "rolemouth"}}}
 	};
 
 	// 可以一键脱下的界面分类，可以换颜色的款式分类
@@ -357,6 +358,84 @@ public class GameData
 	#region Senior dress
 	// The steps of the senior dress scene.
 	public GameDressMainCategory[] SeniorDressCategoryStepOrders = {GameDressMainCategory.Clothes, GameDressMainCategory.Bag, GameDressMainCategory.Accessory};
+	#endregion
+
+	#region Photo
+	public TallenorRoleIdleAnimPlayerData CharacterPhotoPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "photo_pose_idle", "photo_pose_01", "photo_pose_02");
+
+	// 新郎：模型、肤色、对象标签和名字
+	private Dictionary<GroomDreesType, GroomData> mGroomDatas = new Dictionary<GroomDreesType, GroomData>() {
+		{GroomDreesType.Groom_Default, new GroomData {groomPerfab = "Groom/groom_default", groomSkinColor = new Color(1f, 0.87f, 0.77f), groomObjectTag = "Groom", name = "groom_default"}},
+		{GroomDreesType.Groom1, new GroomData {groomPerfab = "Groom/groom_01", groomSkinColor = new Color(0.96f, 0.8f, 0.69f), groomObjectTag = "Groom", name = "groom_01"}},
+		{GroomDreesType.Groom2, new GroomData {groomPerfab = "Groom/groom_02", groomSkinColor = new Color(0.76f, 0.57f, 0.45f), groomObjectTag = "Groom", name = "groom_02"}}
+	};
+
+	public Dictionary<GroomDreesType, GroomData> GetGroomDatas()
+	{
+		return mGroomDatas;
+	}
+
+	public GroomDreesType CurrentGroomDress
+	{
+		get { return (GroomDreesType)PlayerPrefs.GetInt("CurrentGroomDress", 0); }
+		set { PlayerPrefs.SetInt("CurrentGroomDress", (int)value); }
+	}
+
+	// 双人照片中新娘与新郎一起做的动作，每次随机选一个
+	private GameSceneSimpleAnimData[] mPhotoSceneDoubleBrideAnimDatas = {
+		new GameSceneSimpleAnimData("photo_s_breath"),
+		new GameSceneSimpleAnimData("photo_s_001"),
+		new GameSceneSimpleAnimData("photo_s_002")
+	};
+
+	public GameSceneSimpleAnimData GamePhotoSceneDoubleBrideAnimDatas()
+	{
+		return mPhotoSceneDoubleBrideAnimDatas[Random.Range(0, mPhotoSceneDoubleBrideAnimDatas.Length)];
+	}
+
+	// 记录都在PlayerPrefs中，写入存储
+	public void SaveRecord()
+	{
+		PlayerPrefs.Save();
+	}
+	#endregion
+
+	#region Role
+	// 角色场景的步骤，其子分类见DressUISubCategoryInfos
+	public GameDressMainCategory[] RoleCategoryStepOrders = {GameDressMainCategory.Role};
+
+	public TallenorRoleIdleAnimPlayerData CharacterRoleAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "role_idle", "role_idle_01", "role_idle_02");
+
+	// 拖动角色时的抬头、低头，以及放开后的复原动画
+	public GameCharacterAnimData mCharacterLookUp = new GameCharacterAnimData("role_lookup");
+	public GameCharacterAnimData mCharacterBow = new GameCharacterAnimData("role_bow");
+	public GameCharacterAnimData mCharacterReLookUp = new GameCharacterAnimData("role_relookup");
+	public GameCharacterAnimData mCharacterReBow = new GameCharacterAnimData("role_rebow");
+
+	// 最近一次在角色场景选了选项
+	public bool FromHome { get; set; }
+
+	// 各角色（脸型）的资料：名字、肤色和脸部变形值，按GamePlayerTypes的顺序；角色场景改的是这里的，原始资料不变
+	private List<GamePlayerDataModel> mPlayerDatas;
+
+	public List<GamePlayerDataModel> RolePlayerPresets()
+	{
+		return JsonMapper.ToObject<List<GamePlayerDataModel>>(Resources.Load("role_players").ToString());
+	}
+
+	public GamePlayerDataModel CurrentPlayerDatas(GamePlayerTypes pType)
+	{
+		if (mPlayerDatas == null) {
+			mPlayerDatas = RolePlayerPresets();
+		}
+		return mPlayerDatas[(int)pType];
+	}
+
+	// 第几个肤色选项，即第几个角色的肤色
+	public Color GetRoleSkinColor(int pIndex)
+	{
+		return CurrentPlayerDatas((GamePlayerTypes)pIndex).skinColor;
+	}
 	#endregion
 
 	#region Makeup

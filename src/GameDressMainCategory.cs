@@ -7,5 +7,6 @@ public enum GameDressMainCategory
 	Clothes,
 	Bag,
 	Accessory,
-	Makeup
+	Makeup,
+	Role
 }

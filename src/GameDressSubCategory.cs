@@ -17,5 +17,12 @@ public enum GameDressSubCategory
 	eyeliner,
 	eyelash,
 	eyecolor,
-	painting
+	painting,
+	roleskin,
+	roledress,
+	rolenose,
+	roleface,
+	rolechain,
+	roleeye,
+	rolemouth
 }

@@ -10,15 +10,11 @@ using Xunit;
 
 public class DressTests : EngineTest
 {
-	/// <summary>The scenes the dress scene leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 	TallenorDressController mDressController;
 
 	void StartDress()
 	{
-		Host.CreatePrefab("GameRoleSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
@@ -134,8 +130,7 @@ public class DressTests : EngineTest
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
-		Assert.Equal(GameSceneId.Role, mController.CurSceneId);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
 	}
 
 	[Fact]

@@ -129,10 +129,10 @@ public class MakeupTests : EngineTest
 		StartMakeup();
 		Assert.Equal(new[] { "eyebrow", "lipstick", "cheek" }, Categories());
 		Assert.Equal(new[] { "eyebrow_001", "eyebrow_002" }, Icons().Select(b => b.ItemData.itemInfo.name));
+		TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<MegaMorph>().SetPercent(2, 20f);
 		Tap(Icon("eyebrow_002"));
 		Assert.Equal("eyebrow_002", Worn("eyebrow"));
-		MegaMorph face = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<MegaMorph>();
-		Assert.Equal(face.GetPercent(2), TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["eyelash"].GetComponent<MegaMorph>().GetPercent(0));
+		Assert.Equal(20f, TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["eyelash"].GetComponent<MegaMorph>().GetPercent(0));
 		Tap(Icon("eyebrow_002"));
 		Assert.Null(Worn("eyebrow"));
 		Tap(Icon("eyebrow_001"));

@@ -8,15 +8,11 @@ using Xunit;
 
 public class SeniorDressTests : EngineTest
 {
-	/// <summary>The scene the senior dress scene leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 
 	/// <summary>Enters the senior dress scene, released, from the map's Dressup01 building.</summary>
 	void StartSeniorDress()
 	{
-		Host.CreatePrefab("GameRoleSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.Dress01 }, true);
 		mController = SceneContent.StartGame();
@@ -90,7 +86,7 @@ public class SeniorDressTests : EngineTest
 		Click(GameButtonId.Common_Next);
 		Settle();
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
 		Assert.Equal(GameSceneId.Role, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up_Senior}", PsdkAnalyticsLog.Events);
 	}
