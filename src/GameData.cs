@@ -312,11 +312,12 @@ public class GameData
 		{GameDressMainCategory.PuppyHat, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.accessory, "puppy_hat"}}},
 		{GameDressMainCategory.PuppyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "puppy_cloth"}, {GameDressSubCategory.Suit, "puppy_suit"}}},
 		{GameDressMainCategory.KittyHat, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.accessory, "kitty_hat"}}},
-		{GameDressMainCategory.KittyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "kitty_cloth"}, {GameDressSubCategory.Suit, "kitty_suit"}}}
+		{GameDressMainCategory.KittyClothes, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.dress, "kitty_cloth"}, {GameDressSubCategory.Suit, "kitty_suit"}}},
+		{GameDressMainCategory.Makeup, new Dictionary<GameDressSubCategory, string>() {{GameDressSubCategory.eyebrow, "eyebrow"}, {GameDressSubCategory.lipstick, "lipstick"}, {GameDressSubCategory.lip_gloss, "lip_gloss"}, {GameDressSubCategory.cheek, "cheek"}, {GameDressSubCategory.eyeshadow, "eyeshadow"}, {GameDressSubCategory.eyeliner, "eyeliner"}, {GameDressSubCategory.eyelash, "eyelash"}, {GameDressSubCategory.eyecolor, "eyecolor"}, {GameDressSubCategory.painting, "painting"}}}
 	};
 
 	// 可以一键脱下的界面分类，可以换颜色的款式分类
-	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit", "pony_hair", "bunny_hat", "puppy_hat", "kitty_hat"};
+	private List<string> mDressUICategoryAllowCleaned = new List<string>() {"accessory", "suit", "pony_hair", "bunny_hat", "puppy_hat", "kitty_hat", "eyebrow"};
 	private List<string> mDressSupportChangeColorCategories = new List<string>() {"dress", "pony_cloth", "puppy_hat", "puppy_cloth"};
 
 	// 各款式分类最近选择的颜色
@@ -495,5 +496,50 @@ public class GameData
 
 	// 最近一次换装来自宠物屋
 	public bool FromPet { get; set; }
+	#endregion
+
+	#region Makeup
+	// 化妆场景中画上去的分类：画布图层与步骤类型，按款式分类
+	public Dictionary<string, int> MakeupLayerIdDictionary = new Dictionary<string, int>() {
+		{"lipstick", 1}, {"lip_gloss", 1}, {"cheek", 2}, {"eyeshadow", 3}, {"eyeliner", 4}
+	};
+	private Dictionary<string, MakeupStepType> mMakeupTypes = new Dictionary<string, MakeupStepType>() {
+		{"lipstick", MakeupStepType.LipStick}, {"lip_gloss", MakeupStepType.LipGloss}, {"cheek", MakeupStepType.Rouge},
+		{"eyeshadow", MakeupStepType.EyeShadow}, {"eyeliner", MakeupStepType.EyeLine}
+	};
+
+	// 化妆时先脱下的款式分类
+	public string[] makeupHideCategorys = {"earrings"};
+
+	// 本次化妆用过的分类：画的与穿的；上次选的面部彩绘
+	public Dictionary<string, bool> makeupMakeOptionResult;
+	public Dictionary<string, bool> makeupDressOptionResult;
+	public Dictionary<string, string> lastMakeupPainting;
+
+	public TallenorRoleIdleAnimPlayerData CharacterMakeupPoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "makeup_idle", "makeup_idle_01");
+	public TallenorRoleIdleAnimPlayerData CharacterSpaEyeAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "spa_eye_idle");
+	// 画面部彩绘时角色看向镜头的动画
+	public GameCharacterAnimData mCharacterFaceSee = new GameCharacterAnimData("makeup_face_see");
+
+	// 最近一次装扮来自化妆场景
+	public bool FromMakeup { get; set; }
+
+	// 换装步骤各子分类的界面分类名
+	public string[] DressStepCategoryNames(GameDressMainCategory pMainCategory)
+	{
+		return new List<string>(mDressUISubCategoryInfos[pMainCategory].Values).ToArray();
+	}
+
+	// 可以画上去的分类
+	public bool DressUICategoryAllowMakeup(string pCategory)
+	{
+		return mMakeupTypes.ContainsKey(pCategory);
+	}
+
+	public MakeupStepType GetMakeupType(string pCategory)
+	{
+		MakeupStepType type;
+		return mMakeupTypes.TryGetValue(pCategory, out type) ? type : MakeupStepType.None;
+	}
 	#endregion
 }

@@ -15,5 +15,6 @@ public enum GameDressMainCategory
 	PuppyHat,
 	PuppyClothes,
 	KittyHat,
-	KittyClothes
+	KittyClothes,
+	Makeup
 }

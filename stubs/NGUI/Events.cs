@@ -1,7 +1,7 @@
-// Stand-in for NGUI's input side: UICamera sends press and click to the widget touched, as the
-// messages OnPress(bool) and OnClick, unless the UI cameras have touch and mouse turned off;
-// UIPlaySound and NGUITools as the game calls them. There is no screen: the host's part names the
-// object touched.
+// Stand-in for NGUI's input side: UICamera sends press, click and drag to the widget touched, as the
+// messages OnPress(bool), OnClick, OnDragStart, OnDrag(delta) and OnDragEnd, unless the UI cameras
+// have touch and mouse turned off; UIPlaySound and NGUITools as the game calls them. There is no
+// screen: the host's part names the object touched.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -12,6 +12,7 @@ public class UICamera : MonoBehaviour
 	public static Vector2 lastTouchPosition;
 	public bool useTouch = true;
 	public bool useMouse = true;
+	public bool allowMultiTouch = true;
 
 	/// <summary>The host's part: a finger pressed on the object, then lifted: OnPress(true), OnPress(false), OnClick.</summary>
 	public static void Click(GameObject pTarget)
@@ -51,6 +52,30 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch { public Vector2 pos; }
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 	public static int currentTouchID = -1;
+
+	/// <summary>The host's part: a finger pressed on the object at a screen point starts to drag it: OnPress(true), OnDragStart.</summary>
+	public static void DragStart(GameObject pTarget, Vector2 pScreenPos)
+	{
+		currentTouchID = 0;
+		currentTouch.pos = pScreenPos;
+		Press(pTarget, true);
+		Send(pTarget, "OnDragStart", null);
+	}
+
+	/// <summary>The host's part: the dragging finger moves to a screen point: OnDrag(delta).</summary>
+	public static void DragTo(GameObject pTarget, Vector2 pScreenPos)
+	{
+		Vector2 delta = pScreenPos - currentTouch.pos;
+		currentTouch.pos = pScreenPos;
+		Send(pTarget, "OnDrag", delta);
+	}
+
+	/// <summary>The host's part: the dragging finger is lifted: OnDragEnd, OnPress(false).</summary>
+	public static void DragEnd(GameObject pTarget)
+	{
+		Send(pTarget, "OnDragEnd", null);
+		Press(pTarget, false);
+	}
 }
 
 /// <summary>Plays its clip on click; the stand-in plays no sound.</summary>

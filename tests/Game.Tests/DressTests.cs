@@ -10,16 +10,11 @@ using Xunit;
 
 public class DressTests : EngineTest
 {
-	/// <summary>The scenes the dress scene leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 	TallenorDressController mDressController;
 
 	void StartDress()
 	{
-		foreach (string name in new[] { "GameMakeUpSceneManager" })
-			Host.CreatePrefab(name).AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
@@ -126,7 +121,7 @@ public class DressTests : EngineTest
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMakeUpSceneManager));
 		Assert.Equal(GameSceneId.Makeup, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
 

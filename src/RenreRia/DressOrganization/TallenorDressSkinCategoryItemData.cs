@@ -1,13 +1,13 @@
 namespace RenreRia.DressOrganization
 {
 	/// <summary>
-	/// A skin item as a UI category lists it: a texture put on a part of the character.
+	/// A skin item as a UI category lists it: a texture that a part of the character wears.
 	/// </summary>
 	public class TallenorDressSkinCategoryItemData : TallenorDressIconCategoryItemData
 	{
-		public TallenorDressIconItemInfo SkinItemInfo
+		public TallenorDressSkinItemInfo SkinItemInfo
 		{
-			get { return itemInfo; }
+			get { return (TallenorDressSkinItemInfo)itemInfo; }
 		}
 	}
 }

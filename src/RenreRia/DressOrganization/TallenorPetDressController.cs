@@ -40,17 +40,6 @@ namespace RenreRia.DressOrganization
 			}
 		}
 
-		// 点中的物体是哪件已穿着款式的渲染器
-		public TallenorDressStyleCategoryItemData GetDressStyleCategoryItemData(GameObject pObject)
-		{
-			foreach (KeyValuePair<string, SkinnedMeshRenderer> linkedRenderer in mDressedSytleItemLinkedRenderers) {
-				if (linkedRenderer.Value != null && linkedRenderer.Value.gameObject == pObject) {
-					return CurrStyleItemData(linkedRenderer.Key);
-				}
-			}
-			return null;
-		}
-
 		// 点中的款式弹跳一下
 		public void ShowTappedDressEffect(TallenorDressStyleCategoryItemData pItemData)
 		{
@@ -60,17 +49,6 @@ namespace RenreRia.DressOrganization
 			}
 			linkedRenderer.transform.localScale = Vector3.one * 1.2f;
 			iTween.ScaleTo(linkedRenderer.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easetype", iTween.EaseType.easeOutBack));
-		}
-
-		// 皮肤换上后，角色某部位显示的就是以皮肤命名的贴图
-		public bool StyleItemIsSkinned(string pItemName)
-		{
-			foreach (SkinnedMeshRenderer part in mCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>(true)) {
-				if (part.sharedMaterial != null && part.sharedMaterial.mainTexture != null && part.sharedMaterial.mainTexture.name == pItemName) {
-					return true;
-				}
-			}
-			return false;
 		}
 	}
 }
