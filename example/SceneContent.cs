@@ -24,6 +24,7 @@ public static class SceneContent
 		RegisterScreenshotCapture();
 		GameMainController controller = BuildMainController();
 		RegisterPhoto(controller);
+		RegisterDance(controller);
 		Host.RunFrame();
 		return controller;
 	}
@@ -463,5 +464,104 @@ public static class SceneContent
 		GameObject effect = Host.CreatePrefab(name);
 		effect.AddComponent<ParticleSystem>();
 		return effect;
+	}
+
+	/// <summary>The bride's dance: the clips she plays in turn, each this long.</summary>
+	public static readonly string[] DanceOrder = { "dance_01", "dance_02" };
+	public const float DanceClipLength = 2.5f;
+
+	/// <summary>
+	/// The dance scene: its level (the set with the camera rig and its clips, the effects), built
+	/// when the scene loads it, and the empty level that clears it; its manager with the popups, the
+	/// dance buttons and the dancers' name; its UI with the running score, the combo, the countdown,
+	/// the choice of beginner or master and the places of the buttons and of the score card; the
+	/// score card, the hand trail. In the first scene: the bride's dance clips and finger bones, and
+	/// the camera, which stays through the level loads.
+	/// </summary>
+	public static void RegisterDance(GameMainController controller)
+	{
+		Object.DontDestroyOnLoad(Camera.main.gameObject);
+		Transform bride = controller.sceneCharacterTrans;
+		foreach (string clip in DanceOrder)
+			bride.GetComponent<Animation>().AddClip(new AnimationClip { name = clip, length = DanceClipLength }, clip);
+		Child(bride, "doll L Finger4");
+		Child(bride, "doll R Finger4");
+		Host.CreatePrefab("TrailBox");
+
+		Host.RegisterScene("Dance", () => {
+			new GameObject("3D_Scene_Root").tag = "DanceScene";
+			Child(new GameObject("Effect_Ice").transform, "Snow").AddComponent<ParticleSystem>();
+			Clips(new GameObject("Effect_Floor"), 1f, "floor");
+			new GameObject("Effect_Scene");
+			GameObject rig = new GameObject("Camera Dance");
+			rig.tag = "CameraDance";
+			Clips(rig, 0.2f, "entrance_00", "entrance_01", "entrance_02", "entrance_03", "entrance_04", "entrance_05");
+			Child(rig.transform, "Position").tag = "CameraDance_Pos";
+			Child(rig.transform, "Focus").tag = "CameraDance_Focus";
+			Child(new GameObject("CongratulationParticle").transform, "Stars").AddComponent<ParticleSystem>();
+			Child(new GameObject("Puppy_fireworks_001").transform, "Sparks").AddComponent<ParticleSystem>();
+			Child(new GameObject("Particle_light_004").transform, "Hearts").AddComponent<ParticleSystem>();
+		});
+		Host.RegisterScene("Empty", () => { });
+
+		GameObject ui = Host.CreatePrefab("ui_root_dance");
+		Button<GameUISwitchSpriteIDButton>(ui.transform, "Button - Pause", new Vector3(-67f, 300f, 0f)).buttonId = GameButtonId.Dance_Pause;
+		SpriteButton(ui.transform, "UI - Sprite Button (map)", GameButtonId.Common_Map).transform.localPosition = new Vector3(67f, 300f, 0f);
+		Child(Child(ui.transform, "UI - Texture - Score BG").transform, "Label - Tallenor - Score").AddComponent<UILabel>();
+		Clips(Child(ui.transform, "UI - Texture - Read GO"), 1f, "read_go");
+		Animation countdown = Clips(Child(ui.transform, "UI - Texture - 321"), 1.5f, "321");
+		countdown.clip = countdown.GetClip("321");
+		GameObject choice = Child(ui.transform, "UI - Texture - Mask");
+		SpriteButton(choice.transform, "Button - Beginner", GameButtonId.Dance_Beginner);
+		SpriteButton(choice.transform, "Button - Master", GameButtonId.Dance_Master);
+		Child(Child(ui.transform, "Sprite - Combo").transform, "Label - Number").AddComponent<UILabel>();
+		Child(ui.transform, "UI Panel - Popup DanceContinue");
+		Child(ui.transform, "Dance Buttons").tag = "DanceButtonPos";
+		Child(ui.transform, "Score Card").tag = "DanceScorePos";
+
+		GameObject tutorial = Host.CreatePrefab("dance_popup_tutorial");
+		SpriteButton(tutorial.transform, "Button - Close", GameButtonId.Dance_Tutorial_Close);
+		GameObject pause = Host.CreatePrefab("dance_popup_pause");
+		SpriteButton(pause.transform, "Button - Continue", GameButtonId.Dance_Continue);
+		SpriteButton(pause.transform, "Button - Map", GameButtonId.Dance_Map);
+		GameObject danceName = Host.CreatePrefab("dance_name");
+		Child(danceName.transform, "Label").AddComponent<UILabel>();
+
+		GameObject card = Host.CreatePrefab("UI - GameObject - ScoreTotal - NO1");
+		card.AddComponent<AudioSource>();
+		GameObject contents = Child(card.transform, "UI - GameObject - Contents");
+		Child(contents.transform, "UI - Sprite - NewHigh").AddComponent<AudioSource>();
+		foreach (string score in new[] { "Dance", "DressUp", "MakeUp", "Spa", "Total" })
+			Child(contents.transform, "UI - Label - Score" + score).AddComponent<UILabel>();
+		Child(contents.transform.Find("UI - Label - ScoreTotal"), "Sound").AddComponent<AudioSource>();
+		Clips(Child(contents.transform, "UI - Obj - Stars"), 5f, "Dance_UI_Star1", "Dance_UI_Star2", "Dance_UI_Star3", "Dance_UI_Star4", "Dance_UI_Star5");
+		GameObject talkBG = Child(contents.transform, "Texture - Talk - BG");
+		Child(talkBG.transform, "people").AddComponent<UITexture>();
+		DanceShowPopelTalk talk = talkBG.AddComponent<DanceShowPopelTalk>();
+		talk.mPerfectTalk = Child(talkBG.transform, "Perfect");
+		talk.mAwesomeTalk = Child(talkBG.transform, "Awesome");
+		talk.mGoodTalk = Child(talkBG.transform, "Good");
+		SpriteButton(card.transform, "try_again", GameButtonId.Dance_TryAgain).gameObject.AddComponent<BoxCollider>();
+		SpriteButton(card.transform, "Button - Go On", GameButtonId.Dance_GoOn);
+
+		GameDanceSceneManager dance = Host.CreatePrefab("GameDanceSceneManager").AddComponent<GameDanceSceneManager>();
+		dance.uiRootPrefab = ui;
+		dance.mPopupDanceTutorial = tutorial;
+		dance.mPopupDancePause = pause;
+		dance.danceNamePrefab = danceName;
+		dance.singleClickBtn = DanceButton<DanceSceneButtonClick>("dance_button_single");
+		dance.doubleClickBtn = DanceButton<DanceSceneButtonDoubleClick>("dance_button_double");
+		dance.mDanceOrder1 = DanceOrder;
+	}
+
+	/// <summary>A dance button: its sprite, the collider it is tapped on and its tap sound.</summary>
+	static GameObject DanceButton<T>(string name) where T : DanceSceneButton
+	{
+		GameObject button = Host.CreatePrefab(name);
+		button.AddComponent<UISprite>();
+		button.AddComponent<BoxCollider>();
+		button.AddComponent<T>();
+		Child(button.transform, "Sound").AddComponent<UIPlaySound>();
+		return button;
 	}
 }

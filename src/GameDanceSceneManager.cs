@@ -132,6 +132,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             StartCoroutine("ShowDressScore");
             break;
         case PlayStatus.SelectDanceHard:
+            mDanceMask.SetActive(true);
             break;
         case PlayStatus.Dance:
             InitDanceData();
@@ -152,9 +153,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mData = GameData.SharedData;
         mDressController = TallenorDressController.SharedController;
         mGameMainController.CopyDressStartPrepared = false;
-		// The dance set is loaded as its own level. InitContent then looks up its tagged objects,
-		// so those must exist once it has loaded.
-		Application.LoadLevel(DanceLevelName);
+		// The dance set is loaded additively as its own level. InitContent then looks up its
+		// tagged objects, so those must exist once it has loaded.
+		Application.LoadLevelAdditive(DanceLevelName);
     }
     
     protected override void Clean()
@@ -545,8 +546,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
         
         mIsEntranceAnimating = false;
         
-        // While the scene is locked, the dance does not start here. OnStoreProcessEvent restarts
-        // the entrance after a purchase or restore unlocks it.
+        // While the scene is locked, the dance (its tutorial or the choice of beginner or master)
+        // does not start here. OnStoreProcessEvent restarts the entrance after a purchase or
+        // restore unlocks it.
         if (!mSceneIsLocking)
         {
             mGroomTrans.localPosition = new Vector3(0, 0, 0);
@@ -557,7 +559,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             }
             else
             {
-				ChangePlayStatus( PlayStatus.Dance );
+				ChangePlayStatus( PlayStatus.SelectDanceHard );
             }
         }
     }
@@ -807,7 +809,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 			GameObject.Find("try_again").GetComponent<UISprite>().spriteName = "btn_try_again_rv";
 		}
 
-        GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+        GameUISpriteIDButton[] buttons = mNo1ScoreTotalObj.GetComponentsInChildren<GameUISpriteIDButton>();
         foreach (GameUISpriteIDButton button in buttons)
         {
             button.onWidgetClicked += OnSpriteButtonClicked;
@@ -1219,6 +1221,11 @@ public class GameDanceSceneManager : GameSceneManagerBase
             
             
             yield return new WaitForSeconds(0.01f);
+            // Leaving the scene (status None) ends the dance here, before its cleaned roles are read.
+            if (mPlayStatus != PlayStatus.Dance)
+            {
+                yield break;
+            }
         }
         
         mDanceRanking.SetActive(false);
@@ -1430,7 +1437,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mPauseDance.onWidgetClicked += OnSwitchSpriteButtonClicked;
         mPauseDance.onWidgetPressed += OnSwitchSpriteButtonPressed;
         
-        GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+        GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>(true);
         foreach (GameUISpriteIDButton button in buttons)
         {
             button.onWidgetClicked += OnSpriteButtonClicked;
@@ -1963,6 +1970,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
             return true;
         }
         
+        // The replay shows a new score card in place of this one.
+        GameObject.Destroy(mNo1ScoreTotalObj);
         ChangePlayStatus( PlayStatus.GetAwards );
         
         return false;

@@ -397,4 +397,39 @@ public class GameData
 		PlayerPrefs.Save();
 	}
 	#endregion
+
+	#region Dance
+	// The dress categories hidden while the bride dances.
+	public string[] danceHideCategorys = {"bag"};
+
+	// The entrance of each dancer besides the bride, and the clip she loops after it.
+	public GameCharacterAnimData[] mCharacterDanceEntanceAnimDatas = {new GameCharacterAnimData("entrance_dancer_01"), new GameCharacterAnimData("entrance_dancer_02")};
+	public GameCharacterAnimData[] mCharacterDanceEntanceCycleAnimDatas = {new GameCharacterAnimData("entrance_dancer_idle_01"), new GameCharacterAnimData("entrance_dancer_idle_02")};
+	public TallenorRoleIdleAnimPlayerData CharacterDancePoseAnimPlayerData = new TallenorRoleIdleAnimPlayerData(5f, "dance_idle", "dance_idle_01");
+
+	// The player's data for each face.
+	private Dictionary<GamePlayerTypes, GamePlayerDataModel> mPlayerDatas = new Dictionary<GamePlayerTypes, GamePlayerDataModel>();
+
+	public GamePlayerDataModel CurrentPlayerDatas(GamePlayerTypes pPlayerType)
+	{
+		if (!mPlayerDatas.ContainsKey(pPlayerType)) {
+			mPlayerDatas[pPlayerType] = new GamePlayerDataModel();
+		}
+		return mPlayerDatas[pPlayerType];
+	}
+
+	// The first dance ended, a later one ended, the first return from the dance, the first show-time store.
+	public bool IsFirstEndFromDance { get; set; } = true;
+	public bool IsEndFromDance { get; set; }
+	public bool FirstFromDance { get; set; }
+	public bool isFristShowTimeEndOpenMiniStore { get; set; }
+
+	// The last dance's result: its total was good enough for the photo on leaving.
+	private bool mDanceSceneResult;
+
+	public void DanceSceneResult(bool pResult)
+	{
+		mDanceSceneResult = pResult;
+	}
+	#endregion
 }

@@ -227,6 +227,8 @@ public class GamePetController : MonoBehaviour
         mCurPetTrans.parent = mCurPetRootTrans;
         mCurPetTrans.localPosition = Vector3.zero;
         mCurPetType = pTargetPetType;
+        // Taken on every load, so a pet loaded without its outfit (the first) has its player too.
+        mCharacterAnimPlayer = mCurPetTrans.GetComponent<RenreRia.GlobalCommon.TallenorRoleIdleAnimationPlayer>();
 
         SetPetCapsuleCollider();
 

@@ -409,6 +409,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		}
 	}
 	#endregion
+
+	#region 舞会
+	// 舞会场景的角色（新娘、新郎、宠物）已经就位
+	public bool CopyDressStartPrepared { get; set; }
+	#endregion
 }
 
 // 游戏主场景

@@ -84,5 +84,8 @@ namespace UnityEngine
 		}
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(mStates.Values).GetEnumerator(); }
+
+		/// <summary>Puts every clip back at its start.</summary>
+		public void Rewind() { foreach (AnimationState s in mStates.Values) s.mStart = Time.time; }
 	}
 }

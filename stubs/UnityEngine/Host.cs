@@ -449,6 +449,8 @@ namespace UnityEngine
 		}
 
 		#endregion
+
+		internal static bool LevelIsPending { get { return sPendingLevel != null; } }
 	}
 
 	public class YieldInstruction { }

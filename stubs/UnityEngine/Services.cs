@@ -77,6 +77,9 @@ namespace UnityEngine
 
 		internal static void SetLevel(string name) { sLevel = name; sLevelIndex++; Time.LevelLoaded(); }
 		internal static void ResetLevel() { sLevel = string.Empty; sLevelIndex = -1; internetReachability = NetworkReachability.NotReachable; }
+
+		/// <summary>A level asked for is still to load (it loads at the end of the frame).</summary>
+		public static bool isLoadingLevel { get { return Host.LevelIsPending; } }
 	}
 
 	/// <summary>Kept in memory for the run; Host.Reset clears them.</summary>
@@ -243,6 +246,7 @@ namespace UnityEngine
 		public void Stop() { mPlaying = false; }
 		public void Pause() { mPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
+		public float spatialBlend;
 	}
 
 	public class AudioListener : Behaviour

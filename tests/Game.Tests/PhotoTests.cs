@@ -8,15 +8,11 @@ using Xunit;
 
 public class PhotoTests : EngineTest
 {
-	/// <summary>The dance, which the photo scene leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 	GamePhotoSceneBgController mBackground;
 
 	void StartPhoto()
 	{
-		Host.CreatePrefab("GameDanceSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.Photo }, true);
 		mController = SceneContent.StartGame();
@@ -312,6 +308,6 @@ public class PhotoTests : EngineTest
 		Host.RunFrame();
 		EnterFromMap();
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneId == GameSceneId.GroomDress && mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneId == GameSceneId.GroomDress && mController.CurSceneManager is GameDanceSceneManager));
 	}
 }

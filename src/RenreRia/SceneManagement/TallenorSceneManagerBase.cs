@@ -144,9 +144,10 @@ namespace RenreRia.SceneManagement
 		{
 		}
 
+		// A level the scene asked for in Init loads at the end of the frame; the scene waits for it.
 		protected virtual bool IsSceneReadyForInitialization
 		{
-			get { return true; }
+			get { return !Application.isLoadingLevel; }
 		}
 
 		protected virtual bool IsSceneReadyForExit
