@@ -418,6 +418,11 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		ScreenFadeMask(pShow ? new Color(0f, 0f, 0f, 0.5f) : Color.clear, pTime);
 	}
 	#endregion
+
+	#region 舞会
+	// 舞会场景的角色（新娘、新郎、宠物）已经就位
+	public bool CopyDressStartPrepared { get; set; }
+	#endregion
 }
 
 // 游戏主场景

@@ -8,9 +8,6 @@ using Xunit;
 
 public class PetTests : EngineTest
 {
-	/// <summary>The scenes the pet house leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 
 	static GamePetController Pet { get { return GamePetController.ShareController; } }
@@ -18,8 +15,6 @@ public class PetTests : EngineTest
 	/// <summary>From the title to the map and into the pet house, until its picker shows.</summary>
 	void StartPetHouse()
 	{
-		foreach (string name in new[] { "GameDanceSceneManager" })
-			Host.CreatePrefab(name).AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
@@ -326,7 +321,7 @@ public class PetTests : EngineTest
 		Click(GameButtonId.Common_Next);
 		Settle();
 		Click(GameButtonId.Common_Next);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameDanceSceneManager));
 		Assert.Equal(GameSceneId.GroomDress, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Pet_House}", PsdkAnalyticsLog.Events);
 
