@@ -25,6 +25,7 @@ public static class SceneContent
 		RegisterRole();
 		RegisterPetHouse();
 		RegisterMakeup();
+		RegisterSpa();
 		GameMainController controller = BuildMainController();
 		RegisterPhoto(controller);
 		Host.RunFrame();
@@ -685,5 +686,42 @@ public static class SceneContent
 			for (int i = 0; i < pMorphChannels; i++) morph.channels.Add(new MegaMorphChan { name = "channel " + i, percent = i });
 		}
 		return model;
+	}
+
+	/// <summary>
+	/// The spa: its manager with the category button and prop prefabs (a prop icon that copies the
+	/// prop's sprite and grows and tilts while held), and its UI (the category and prop panels with
+	/// their grids, Back and Next).
+	/// </summary>
+	public static void RegisterSpa()
+	{
+		GameObject ui = Host.CreatePrefab("ui_root_spa");
+		GameObject categoryPanel = Child(ui.transform, "Panel - Spa Category");
+		categoryPanel.tag = "UIPanel_DressCategory";
+		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		GameObject propPanel = Child(ui.transform, "Panel - Spa Prop");
+		propPanel.tag = "UIPanel_DressIcon";
+		propPanel.transform.localPosition = new Vector3(-500f, 200f, 0f);
+		Child(propPanel.transform, "Grid").AddComponent<UIGrid>().cellHeight = 150f;
+		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
+		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+
+		GameObject categoryButton = Host.CreatePrefab("spa_category_button");
+		categoryButton.AddComponent<TallenorUISpriteButton>().target = categoryButton.AddComponent<UISprite>();
+
+		GameObject prop = Host.CreatePrefab("spa_prop_item");
+		prop.AddComponent<UISprite>();
+		prop.AddComponent<BoxCollider>();
+		GameUIMakeUpDragButton drag = prop.AddComponent<GameUIMakeUpDragButton>();
+		drag.propIcon = Child(prop.transform, "Prop Icon").AddComponent<UISprite>();
+		drag.propIcon.gameObject.AddComponent<GameUiMakeupModifyUIScrpit>();
+		drag.targetLocalScale = Vector3.one * 1.3f;
+		drag.targetLocalRotation = new Vector3(0f, 0f, -20f);
+
+		GameSpaSceneManager spa = Host.CreatePrefab("GameSpaSceneManager").AddComponent<GameSpaSceneManager>();
+		spa.uiRootPrefab = ui;
+		spa.backgroundResourceName = "spa_bg";
+		spa.uiCategoryButtonObjectPrefab = categoryButton;
+		spa.uiPropItemObjectPrefab = prop;
 	}
 }

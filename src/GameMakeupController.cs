@@ -81,17 +81,19 @@ public class GameMakeupController
 		mMakeupKit.IsEraseMode = false;
 	}
 
-	// 屏幕上的点落在脸上时，在脸上该处落一笔
-	public void ProcessMakeupUpdate(Vector3 pScreenPos)
+	// 屏幕上的点落在脸上时，在脸上该处落一笔；落在脸上返回true
+	public bool ProcessMakeupUpdate(Vector3 pScreenPos)
 	{
 		if (mMakeupKit == null || mMakeupKit.CurrentBrush == null) {
-			return;
+			return false;
 		}
 		Camera tCamera = Camera.main;
 		RaycastHit tHit;
 		if (mTargetCollider.Raycast(tCamera.ScreenPointToRay(pScreenPos), out tHit, tCamera.farClipPlane)) {
 			mMakeupKit.Paint(tHit.textureCoord);
+			return true;
 		}
+		return false;
 	}
 
 	// 放下当前步骤，画过的留在画布上

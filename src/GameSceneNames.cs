@@ -5,5 +5,6 @@ public enum GameSceneNames
 {
 	None,
 	DressUp,
-	MakeUp
+	MakeUp,
+	SPA
 }

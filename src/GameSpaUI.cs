@@ -194,6 +194,7 @@ PaintKit = null;
 mTallenorMakeupBrush = null;
 mTallenorMakeupMask = null;
 mTallenorMakeupPattern = null;
+hasInitPaintKitData = false;
 Resources.UnloadUnusedAssets();
 GC.Collect();
 }

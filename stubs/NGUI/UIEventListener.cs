@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIEventListener: a component that hands the NGUI press message sent to its
-// object on to the delegate set on it.
+// Stand-in for NGUI's UIEventListener: a component that hands the NGUI press and drag messages sent
+// to its object on to the delegates set on it.
 using UnityEngine;
 
 public class UIEventListener : MonoBehaviour
@@ -19,4 +19,15 @@ public class UIEventListener : MonoBehaviour
 		UIEventListener listener = go.GetComponent<UIEventListener>();
 		return listener != null ? listener : go.AddComponent<UIEventListener>();
 	}
+
+	public delegate void VoidDelegate(GameObject go);
+	public delegate void VectorDelegate(GameObject go, Vector2 delta);
+
+	public VoidDelegate onDragStart;
+	public VectorDelegate onDrag;
+	public VoidDelegate onDragEnd;
+
+	void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
+	void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
+	void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
 }

@@ -21,7 +21,7 @@ public class MapTests : EngineTest
 	GameMapSceneManager StartMap(bool pFirstInvitationDone = true)
 	{
 		if (pFirstInvitationDone) PlayerPrefs.SetInt("FirstInvitation", 0);
-		foreach (string manager in new[] { "GameDressSceneManager", "GameSeniorDressSceneManager", "GameMakeUpSceneManager", "GameSpaSceneManager", "GameRoleSceneManager", "GamePetDressSceneManager", "GamePhotoSceneManager", "GameDanceSceneManager", "GamePlayerChooseSceneManager" })
+		foreach (string manager in new[] { "GameDressSceneManager", "GameSeniorDressSceneManager", "GameMakeUpSceneManager", "GameRoleSceneManager", "GamePetDressSceneManager", "GamePhotoSceneManager", "GameDanceSceneManager", "GamePlayerChooseSceneManager" })
 			Host.CreatePrefab(manager).AddComponent<HeldScene>();
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => SceneContent.FindButton(GameButtonId.Main_Start) != null));

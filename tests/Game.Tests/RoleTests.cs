@@ -8,14 +8,10 @@ using Xunit;
 
 public class RoleTests : EngineTest
 {
-	/// <summary>The scene the role scene leads to, held by this host.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	GameMainController mController;
 
 	void StartMap()
 	{
-		Host.CreatePrefab("GameSpaSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
@@ -212,7 +208,7 @@ public class RoleTests : EngineTest
 	{
 		StartRole();
 		UICamera.Click(SceneContent.FindButton(GameButtonId.Common_Next));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is HeldScene));
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameSpaSceneManager));
 		Assert.Equal(GameSceneId.Spa, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Role}", PsdkAnalyticsLog.Events);
 

@@ -12,12 +12,8 @@ public class StoreTests : EngineTest
 	GameMainController mController;
 	readonly List<GameStoreController.EventState> mStoreEvents = new List<GameStoreController.EventState>();
 
-	/// <summary>The spa, a locked scene, held until it comes in.</summary>
-	class HeldScene : GameSceneManagerBase { }
-
 	void StartOnTheMap()
 	{
-		Host.CreatePrefab("GameSpaSceneManager").AddComponent<HeldScene>();
 		PlayerPrefs.SetInt("FirstInvitation", 0);
 		mController = SceneContent.StartGame();
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
