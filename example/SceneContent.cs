@@ -91,9 +91,7 @@ public static class SceneContent
 	public static void RegisterTransition()
 	{
 		GameObject transition = Host.CreatePrefab("common_scene_transition");
-		Animation anim = transition.AddComponent<Animation>();
-		foreach (string clip in new[] { "transition_in", "transition_idle", "transition_out" })
-			anim.AddClip(new AnimationClip { name = clip, length = 0.4f }, clip);
+		Clips(transition, 0.4f, "transition_in", "transition_idle", "transition_out");
 		transition.AddComponent<UITexture>();
 	}
 
@@ -117,6 +115,14 @@ public static class SceneContent
 		GameObject manager = Host.CreatePrefab("GameMainSceneManager");
 		manager.AddComponent<AudioSource>();
 		manager.AddComponent<GameMainSceneManager>().uiRootPrefab = ui;
+	}
+
+	/// <summary>A scene's manager: a prefab named as its type, with the scene's UI.</summary>
+	static T Manager<T>(GameObject ui) where T : GameSceneManagerBase
+	{
+		T manager = Host.CreatePrefab(typeof(T).Name).AddComponent<T>();
+		manager.uiRootPrefab = ui;
+		return manager;
 	}
 
 	public static GameObject Child(Transform parent, string name)
@@ -239,11 +245,9 @@ public static class SceneContent
 		SpriteButton(ui.transform, "Button - Player Choose", GameButtonId.Map_PlayerChoose).transform.localPosition = new Vector3(-600f, 320f, 0f);
 		SpriteButton(ui.transform, "Button - For Parents", GameButtonId.Main_ForParents).transform.localPosition = new Vector3(600f, 320f, 0f);
 
-		GameObject manager = Host.CreatePrefab("GameMapSceneManager");
-		GameMapSceneManager mapManager = manager.AddComponent<GameMapSceneManager>();
-		mapManager.uiRootPrefab = ui;
+		GameMapSceneManager mapManager = Manager<GameMapSceneManager>(ui);
 		mapManager.birdAndMail = BirdAndMail();
-		GameInvitationController invitation = manager.AddComponent<GameInvitationController>();
+		GameInvitationController invitation = mapManager.gameObject.AddComponent<GameInvitationController>();
 		invitation.remainTimePrefab = Host.CreatePrefab("map_remain_time");
 		Child(invitation.remainTimePrefab.transform, "Label").AddComponent<UILabel>();
 		invitation.dailyPresentObjectPrefab = Host.CreatePrefab("map_invitation_present");
@@ -318,9 +322,15 @@ public static class SceneContent
 		return variants;
 	}
 
+	/// <summary>A new animation on the object with the clips, each this long.</summary>
 	static Animation Clips(GameObject go, float length, params string[] clips)
 	{
-		Animation anim = go.AddComponent<Animation>();
+		return AddClips(go.AddComponent<Animation>(), length, clips);
+	}
+
+	/// <summary>Adds to the animation the clips, each this long, under their names.</summary>
+	static Animation AddClips(Animation anim, float length, params string[] clips)
+	{
 		foreach (string clip in clips) anim.AddClip(new AnimationClip { name = clip, length = length }, clip);
 		return anim;
 	}
@@ -337,30 +347,10 @@ public static class SceneContent
 	/// </summary>
 	public static void RegisterDress()
 	{
-		foreach (string item in DressItemModels)
-		{
-			GameObject model = Host.CreatePrefab(item);
-			model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
-		}
+		foreach (string item in DressItemModels) ItemModel(item);
 
-		GameObject ui = Host.CreatePrefab("ui_root_dress");
-		GameObject categoryTransition = Child(ui.transform, "Panel - Dress Category");
-		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
-		categoryTransition.AddComponent<GameSceneContentAutoEvade>();
-		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
-		categoryPanel.tag = "UIPanel_DressCategory";
-		categoryPanel.AddComponent<UIPanel>();
-		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
-		GameObject iconPanel = Child(ui.transform, "Panel - Dress Icon");
-		iconPanel.tag = "UIPanel_DressIcon";
-		iconPanel.AddComponent<TallenorUITransitionPlayer>();
-		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
-		iconPanel.AddComponent<UIScrollView>();
-		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
-		iconGrid.maxPerLine = 2;
-		iconGrid.cellHeight = 120f;
-		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
-		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		GameObject ui = DressUI("ui_root_dress");
+		ui.transform.Find("Panel - Dress Category").gameObject.AddComponent<GameSceneContentAutoEvade>();
 		Child(ui.transform, "colorButton");
 
 		GameObject categoryButton = Host.CreatePrefab("dress_category_button");
@@ -368,34 +358,21 @@ public static class SceneContent
 		category.target = categoryButton.AddComponent<UISprite>();
 		category.frameTarget = Child(categoryButton.transform, "Frame").AddComponent<UISprite>();
 
-		GameObject iconItem = Host.CreatePrefab("dress_icon_item");
-		GameUIDressIconSpriteButton icon = iconItem.AddComponent<GameUIDressIconSpriteButton>();
-		icon.target = iconItem.AddComponent<UISprite>();
-		iconItem.AddComponent<BoxCollider>();
-		icon.backgroundTarget = Child(iconItem.transform, "Background").AddComponent<UISprite>();
-		icon.selectTarget = Child(iconItem.transform, "Select").AddComponent<UISprite>();
-		icon.lockTarget = Child(iconItem.transform, "Lock").AddComponent<UISprite>();
-		icon.getFreeTarget = Child(iconItem.transform, "Get Free").AddComponent<UISprite>();
-		icon.newTarget = Child(iconItem.transform, "New").AddComponent<UISprite>();
+		GameUIDressIconSpriteButton icon = IconItem("dress_icon_item", true);
 
-		GameObject clearItem = Host.CreatePrefab("dress_icon_clear");
-		GameUIDressIconSpriteButton clear = clearItem.AddComponent<GameUIDressIconSpriteButton>();
-		clear.target = clearItem.AddComponent<UISprite>();
+		GameUIDressIconSpriteButton clear = SpriteButtonPrefab<GameUIDressIconSpriteButton>("dress_icon_clear");
 		clear.contentData.normalSprite = clear.contentData.selectedSprite = "dress_icon_clear";
 
 		GameObject emptyItem = Host.CreatePrefab("dress_icon_empty");
 		emptyItem.AddComponent<UISprite>();
 
-		GameObject manager = Host.CreatePrefab("GameDressSceneManager");
-		GameDressSceneManager dress = manager.AddComponent<GameDressSceneManager>();
-		dress.uiRootPrefab = ui;
+		GameDressSceneManager dress = Manager<GameDressSceneManager>(ui);
 		dress.uiCategoryButtonObjectPrefab = categoryButton;
-		dress.uiIconItemObjectPrefab = iconItem;
-		dress.uiIconClearItemObjectPrefab = clearItem;
+		dress.uiIconItemObjectPrefab = icon.gameObject;
+		dress.uiIconClearItemObjectPrefab = clear.gameObject;
 		dress.uiIconItemEmptyObjectPrefab = emptyItem;
 
-		GameObject colorButton = Host.CreatePrefab("dress_color_button");
-		colorButton.AddComponent<GameDressColorButton>().target = colorButton.AddComponent<UISprite>();
+		GameObject colorButton = SpriteButtonPrefab<GameDressColorButton>("dress_color_button").gameObject;
 		new GameObject("Icon Color Button Controller").AddComponent<GameIconColorButtonController>().IconColorBtnPerfab = colorButton;
 	}
 
@@ -405,12 +382,108 @@ public static class SceneContent
 	/// </summary>
 	public static void RegisterSeniorDress()
 	{
-		GameSeniorDressSceneManager senior = Host.CreatePrefab("GameSeniorDressSceneManager").AddComponent<GameSeniorDressSceneManager>();
-		senior.uiRootPrefab = Resources.Load<GameObject>("ui_root_dress");
+		GameSeniorDressSceneManager senior = Manager<GameSeniorDressSceneManager>(Resources.Load<GameObject>("ui_root_dress"));
 		senior.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
 		senior.uiIconItemObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
 		senior.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
 		senior.uiIconItemEmptyObjectPrefab = Resources.Load<GameObject>("dress_icon_empty");
+	}
+
+	/// <summary>An item's model: a renderer whose material has a blank texture named as the model.</summary>
+	static SkinnedMeshRenderer ItemModel(string pName)
+	{
+		GameObject model = Host.CreatePrefab(pName);
+		SkinnedMeshRenderer renderer = model.AddComponent<SkinnedMeshRenderer>();
+		renderer.sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+		return renderer;
+	}
+
+	/// <summary>
+	/// The UI of the dress scene and of the pet house, registered under the name: the "Dress"
+	/// panels, their icons 120 high, then Back and Next.
+	/// </summary>
+	static GameObject DressUI(string name)
+	{
+		GameObject ui = Host.CreatePrefab(name);
+		DressPanels(ui.transform, "Dress").cellHeight = 120f;
+		BackAndNext(ui.transform);
+		return ui;
+	}
+
+	/// <summary>
+	/// The dress-style panels of a UI, named and tagged for the kind ("Dress", "Role"): the category
+	/// panel's transition "Panel - Dress Category" holding the category panel "Panel", tagged
+	/// "UIPanel_DressCategory", and the icon panel "Panel - Dress Icon", tagged "UIPanel_DressIcon",
+	/// two icons a row. Returns the icon panel's grid.
+	/// </summary>
+	static UIGrid DressPanels(Transform ui, string kind)
+	{
+		GameObject categoryTransition = Child(ui, "Panel - " + kind + " Category");
+		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
+		CategoryPanel(categoryTransition.transform, "Panel", "UIPanel_" + kind + "Category");
+		UIGrid iconGrid = IconPanel(ui, "Panel - " + kind + " Icon", "UIPanel_" + kind + "Icon");
+		iconGrid.maxPerLine = 2;
+		return iconGrid;
+	}
+
+	/// <summary>A category panel, tagged for the scene manager to find, with the grid of its buttons.</summary>
+	static GameObject CategoryPanel(Transform parent, string name, string tag)
+	{
+		GameObject panel = Child(parent, name);
+		panel.tag = tag;
+		panel.AddComponent<UIPanel>();
+		Grid(panel);
+		return panel;
+	}
+
+	/// <summary>An icon panel, tagged for the scene manager to find, with its transition, its clip region, its scroll view and its grid; returns the grid.</summary>
+	static UIGrid IconPanel(Transform ui, string name, string tag)
+	{
+		GameObject panel = Child(ui, name);
+		panel.tag = tag;
+		panel.AddComponent<TallenorUITransitionPlayer>();
+		panel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
+		panel.AddComponent<UIScrollView>();
+		return Grid(panel);
+	}
+
+	/// <summary>The panel's grid, which lays out its buttons.</summary>
+	static UIGrid Grid(GameObject panel)
+	{
+		return Child(panel.transform, "Grid").AddComponent<UIGrid>();
+	}
+
+	/// <summary>The Back and Next buttons of a scene's UI.</summary>
+	static void BackAndNext(Transform ui)
+	{
+		SpriteButton(ui, "Button - Back", GameButtonId.Common_Back);
+		SpriteButton(ui, "Button - Next", GameButtonId.Common_Next);
+	}
+
+	/// <summary>A prefab that is a sprite button, its own sprite the target.</summary>
+	static T SpriteButtonPrefab<T>(string name) where T : TallenorUISpriteButton
+	{
+		GameObject go = Host.CreatePrefab(name);
+		T button = go.AddComponent<T>();
+		button.target = go.AddComponent<UISprite>();
+		return button;
+	}
+
+	/// <summary>
+	/// An icon item prefab: its sprite, the collider it is tapped on, and the sprites of its
+	/// states, a background first when it has one.
+	/// </summary>
+	static GameUIDressIconSpriteButton IconItem(string name, bool withBackground)
+	{
+		GameUIDressIconSpriteButton icon = SpriteButtonPrefab<GameUIDressIconSpriteButton>(name);
+		Transform item = icon.transform;
+		item.gameObject.AddComponent<BoxCollider>();
+		if (withBackground) icon.backgroundTarget = Child(item, "Background").AddComponent<UISprite>();
+		icon.selectTarget = Child(item, "Select").AddComponent<UISprite>();
+		icon.lockTarget = Child(item, "Lock").AddComponent<UISprite>();
+		icon.getFreeTarget = Child(item, "Get Free").AddComponent<UISprite>();
+		icon.newTarget = Child(item, "New").AddComponent<UISprite>();
+		return icon;
 	}
 
 	/// <summary>The photo of the screen (the photo and dance scenes take it): its preview in a frame.</summary>
@@ -443,10 +516,8 @@ public static class SceneContent
 		focusTween.duration = 0.5f;
 		Child(ui.transform, "Tips - Move Background").tag = "Tips_MoveBackground";
 
-		GameObject manager = Host.CreatePrefab("GamePhotoSceneManager");
-		GamePhotoSceneManager photo = manager.AddComponent<GamePhotoSceneManager>();
-		manager.AddComponent<GamePhotoSceneBgController>();
-		photo.uiRootPrefab = ui;
+		GamePhotoSceneManager photo = Manager<GamePhotoSceneManager>(ui);
+		photo.gameObject.AddComponent<GamePhotoSceneBgController>();
 		photo.backCameraShader = Shader.Find("Camera/Back");
 		photo.frontCameraShader = Shader.Find("Camera/Front Mirrored");
 		photo.snowEffects = new[] { Effect("photo_effect_snow"), Effect("photo_effect_star"), Effect("photo_effect_heart") };
@@ -497,24 +568,10 @@ public static class SceneContent
 		foreach (string channel in FaceMorphChannels) morph.channels.Add(new MegaMorphChan { name = channel });
 
 		GameObject ui = Host.CreatePrefab("ui_root_role");
-		GameObject categoryTransition = Child(ui.transform, "Panel - Role Category");
-		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
-		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
-		categoryPanel.tag = "UIPanel_RoleCategory";
-		categoryPanel.AddComponent<UIPanel>();
-		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
-		GameObject iconPanel = Child(ui.transform, "Panel - Role Icon");
-		iconPanel.tag = "UIPanel_RoleIcon";
-		iconPanel.AddComponent<TallenorUITransitionPlayer>();
-		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
-		iconPanel.AddComponent<UIScrollView>();
-		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
-		iconGrid.maxPerLine = 2;
+		DressPanels(ui.transform, "Role");
 		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
 
-		GameObject manager = Host.CreatePrefab("GameRoleSceneManager");
-		GameRoleSceneManager role = manager.AddComponent<GameRoleSceneManager>();
-		role.uiRootPrefab = ui;
+		GameRoleSceneManager role = Manager<GameRoleSceneManager>(ui);
 		role.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
 		role.uiIconItemObjectPrefab = role.uiIconItemHeadObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
 	}
@@ -541,39 +598,20 @@ public static class SceneContent
 	{
 		foreach (string item in PetItemModels)
 		{
-			GameObject model = Host.CreatePrefab(item);
-			SkinnedMeshRenderer renderer = model.AddComponent<SkinnedMeshRenderer>();
-			renderer.sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+			SkinnedMeshRenderer renderer = ItemModel(item);
 			float height = item.Contains("hat") || item.Contains("hair") ? 0.15f : 0.05f;
-			renderer.sharedMesh = new Mesh { name = model.name, bounds = new Bounds(Vector3.up * height, Vector3.one * 0.05f) };
+			renderer.sharedMesh = new Mesh { name = renderer.name, bounds = new Bounds(Vector3.up * height, Vector3.one * 0.05f) };
 		}
 
-		GameObject ui = Host.CreatePrefab("ui_root_pet");
-		GameObject categoryTransition = Child(ui.transform, "Panel - Dress Category");
-		categoryTransition.AddComponent<TallenorUITransitionPlayer>();
-		GameObject categoryPanel = Child(categoryTransition.transform, "Panel");
-		categoryPanel.tag = "UIPanel_DressCategory";
-		categoryPanel.AddComponent<UIPanel>();
-		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
-		GameObject iconPanel = Child(ui.transform, "Panel - Dress Icon");
-		iconPanel.tag = "UIPanel_DressIcon";
-		iconPanel.AddComponent<TallenorUITransitionPlayer>();
-		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
-		iconPanel.AddComponent<UIScrollView>();
-		UIGrid iconGrid = Child(iconPanel.transform, "Grid").AddComponent<UIGrid>();
-		iconGrid.maxPerLine = 2;
-		iconGrid.cellHeight = 120f;
-		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
-		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		GameObject ui = DressUI("ui_root_pet");
 		SpriteButton(ui.transform, "Button - Select Pet", GameButtonId.SelectFace);
 		Child(ui.transform, "Sprite_PetName").AddComponent<UISprite>();
 		Child(ui.transform, "colorButton");
 
-		GamePetDressSceneManager manager = Host.CreatePrefab("GamePetDressSceneManager").AddComponent<GamePetDressSceneManager>();
-		manager.uiRootPrefab = ui;
-		manager.uiCategoryButtonObjectPrefab = Resources.Load("dress_category_button", typeof(GameObject)) as GameObject;
-		manager.uiIconItemObjectPrefab = Resources.Load("dress_icon_item", typeof(GameObject)) as GameObject;
-		manager.uiIconClearItemObjectPrefab = Resources.Load("dress_icon_clear", typeof(GameObject)) as GameObject;
+		GamePetDressSceneManager manager = Manager<GamePetDressSceneManager>(ui);
+		manager.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
+		manager.uiIconItemObjectPrefab = Resources.Load<GameObject>("dress_icon_item");
+		manager.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
 
 		GameObject picker = Host.CreatePrefab("PetHouse/Popup-SelectPet");
 		Transform pickerScale = Child(picker.transform, "ScaleParent").transform;
@@ -632,33 +670,16 @@ public static class SceneContent
 		Host.CreatePrefab("Prop/spa@saihong");
 
 		GameObject ui = Host.CreatePrefab("ui_root_makeup");
-		GameObject categoryPanel = Child(ui.transform, "Panel - Makeup Category");
-		categoryPanel.tag = "UIPanel_DressCategory";
-		categoryPanel.AddComponent<UIPanel>();
-		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
-		GameObject iconPanel = Child(ui.transform, "Panel - Makeup Icon");
-		iconPanel.tag = "UIPanel_DressIcon";
-		iconPanel.AddComponent<TallenorUITransitionPlayer>();
-		iconPanel.AddComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 240f, 600f);
-		iconPanel.AddComponent<UIScrollView>();
-		GameObject iconGrid = Child(iconPanel.transform, "Grid");
-		iconGrid.layer = UILayer;
-		iconGrid.AddComponent<UIGrid>();
-		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
-		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		CategoryPanel(ui.transform, "Panel - Makeup Category", "UIPanel_DressCategory");
+		IconPanel(ui.transform, "Panel - Makeup Icon", "UIPanel_DressIcon").gameObject.layer = UILayer;
+		BackAndNext(ui.transform);
 		GameObject tool = Child(ui.transform, "Makeup Tool");
 		tool.layer = UILayer;
 		tool.AddComponent<UISprite>();
 		tool.AddComponent<GameMakeupToolController>();
 
-		GameObject iconItem = Host.CreatePrefab("makeup_icon_item");
-		GameUIDressIconSpriteButton icon = iconItem.AddComponent<GameUIDressIconSpriteButton>();
-		icon.target = iconItem.AddComponent<UISprite>();
-		iconItem.AddComponent<BoxCollider>();
-		icon.selectTarget = Child(iconItem.transform, "Select").AddComponent<UISprite>();
-		icon.lockTarget = Child(iconItem.transform, "Lock").AddComponent<UISprite>();
-		icon.getFreeTarget = Child(iconItem.transform, "Get Free").AddComponent<UISprite>();
-		icon.newTarget = Child(iconItem.transform, "New").AddComponent<UISprite>();
+		GameUIDressIconSpriteButton icon = IconItem("makeup_icon_item", false);
+		GameObject iconItem = icon.gameObject;
 		iconItem.AddComponent<GameUIButtonRecordScript>();
 		iconItem.AddComponent<GameMakeupDragButton>().selectTarget = icon.selectTarget;
 
@@ -667,8 +688,7 @@ public static class SceneContent
 		cleaner.AddComponent<BoxCollider>();
 		cleaner.AddComponent<GameMakeupCleanerController>().selectTarget = Child(cleaner.transform, "Select").AddComponent<UISprite>();
 
-		GameMakeUpSceneManager makeup = Host.CreatePrefab("GameMakeUpSceneManager").AddComponent<GameMakeUpSceneManager>();
-		makeup.uiRootPrefab = ui;
+		GameMakeUpSceneManager makeup = Manager<GameMakeUpSceneManager>(ui);
 		makeup.backgroundResourceName = "makeup_bg";
 		makeup.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
 		makeup.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
@@ -679,8 +699,7 @@ public static class SceneContent
 	/// <summary>A makeup item's model, with a morph of that many channels when it has any.</summary>
 	static GameObject MakeupModel(string pName, int pMorphChannels)
 	{
-		GameObject model = Host.CreatePrefab(pName);
-		model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material { mainTexture = new Texture2D(4, 4) { name = model.name } };
+		GameObject model = ItemModel(pName).gameObject;
 		if (pMorphChannels > 0)
 		{
 			MegaMorph morph = model.AddComponent<MegaMorph>();
@@ -705,8 +724,7 @@ public static class SceneContent
 	{
 		Object.DontDestroyOnLoad(Camera.main.gameObject);
 		Transform bride = controller.sceneCharacterTrans;
-		foreach (string clip in DanceOrder)
-			bride.GetComponent<Animation>().AddClip(new AnimationClip { name = clip, length = DanceClipLength }, clip);
+		AddClips(bride.GetComponent<Animation>(), DanceClipLength, DanceOrder);
 		Child(bride, "doll L Finger4");
 		Child(bride, "doll R Finger4");
 		Host.CreatePrefab("TrailBox");
@@ -767,8 +785,7 @@ public static class SceneContent
 		SpriteButton(card.transform, "try_again", GameButtonId.Dance_TryAgain).gameObject.AddComponent<BoxCollider>();
 		SpriteButton(card.transform, "Button - Go On", GameButtonId.Dance_GoOn);
 
-		GameDanceSceneManager dance = Host.CreatePrefab("GameDanceSceneManager").AddComponent<GameDanceSceneManager>();
-		dance.uiRootPrefab = ui;
+		GameDanceSceneManager dance = Manager<GameDanceSceneManager>(ui);
 		dance.mPopupDanceTutorial = tutorial;
 		dance.mPopupDancePause = pause;
 		dance.danceNamePrefab = danceName;
@@ -798,16 +815,14 @@ public static class SceneContent
 		GameObject ui = Host.CreatePrefab("ui_root_spa");
 		GameObject categoryPanel = Child(ui.transform, "Panel - Spa Category");
 		categoryPanel.tag = "UIPanel_DressCategory";
-		Child(categoryPanel.transform, "Grid").AddComponent<UIGrid>();
+		Grid(categoryPanel);
 		GameObject propPanel = Child(ui.transform, "Panel - Spa Prop");
 		propPanel.tag = "UIPanel_DressIcon";
 		propPanel.transform.localPosition = new Vector3(-500f, 200f, 0f);
-		Child(propPanel.transform, "Grid").AddComponent<UIGrid>().cellHeight = 150f;
-		SpriteButton(ui.transform, "Button - Back", GameButtonId.Common_Back);
-		SpriteButton(ui.transform, "Button - Next", GameButtonId.Common_Next);
+		Grid(propPanel).cellHeight = 150f;
+		BackAndNext(ui.transform);
 
-		GameObject categoryButton = Host.CreatePrefab("spa_category_button");
-		categoryButton.AddComponent<TallenorUISpriteButton>().target = categoryButton.AddComponent<UISprite>();
+		GameObject categoryButton = SpriteButtonPrefab<TallenorUISpriteButton>("spa_category_button").gameObject;
 
 		GameObject prop = Host.CreatePrefab("spa_prop_item");
 		prop.AddComponent<UISprite>();
@@ -818,8 +833,7 @@ public static class SceneContent
 		drag.targetLocalScale = Vector3.one * 1.3f;
 		drag.targetLocalRotation = new Vector3(0f, 0f, -20f);
 
-		GameSpaSceneManager spa = Host.CreatePrefab("GameSpaSceneManager").AddComponent<GameSpaSceneManager>();
-		spa.uiRootPrefab = ui;
+		GameSpaSceneManager spa = Manager<GameSpaSceneManager>(ui);
 		spa.backgroundResourceName = "spa_bg";
 		spa.uiCategoryButtonObjectPrefab = categoryButton;
 		spa.uiPropItemObjectPrefab = prop;
