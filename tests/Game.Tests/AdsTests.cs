@@ -7,28 +7,12 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using RenreRia.EmbeddedAdvertising;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class AdsTests : EngineTest
 {
-	GameMainController mController;
-
-	void StartTitle()
-	{
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Host.RunFrames(Seconds(0.5f));
-	}
-
-	static void Click(GameButtonId id)
-	{
-		UICamera.Click(SceneContent.FindButton(id));
-		Host.RunFrame();
-	}
-
 	[Fact]
 	public void RewardedVideoEarnsTheItemWithItsEffectMutingMusicWhileItPlaysAndASecondCallGetsNoAnswer()
 	{
@@ -86,8 +70,7 @@ public class AdsTests : EngineTest
 		Assert.True(TallenorAdRewardController.SharedController.mInterstitialEnd);
 
 		Host.RunFrames(Seconds(0.5f));
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
+		Back();
 		Assert.Null(PsdkTestControl.ShownLocation);
 		Assert.True(Host.RunUntil(() => mController.CurSceneId == GameSceneId.Main && mController.SceneSwitchTransitionFinished));
 		Host.RunFrames(Seconds(60));

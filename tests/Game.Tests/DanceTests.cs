@@ -9,21 +9,13 @@ using ZenmeNia.StoreLib;
 
 public class DanceTests : EngineTest
 {
-	GameMainController mController;
-
 	/// <summary>Goes from the title through the map's Dance building into the dance, past its first visit unless told.</summary>
 	void StartDance(bool pBought = true, bool pFirstVisit = false)
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
 		if (!pFirstVisit) PlayerPrefs.SetInt("isFristOpenInvitation", 0);
 		if (pBought) GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.GroomDress }, true);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => SceneContent.FindButton(GameButtonId.Main_Start) != null));
-		Click(GameButtonId.Main_Start);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-		Click(GameButtonId.Map_Dance);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameDanceSceneManager && mController.SceneSwitchTransitionFinished));
+		StartMap(pUntilStartShows: true);
+		EnterScene<GameDanceSceneManager>(GameButtonId.Map_Dance, pSwitchFinished: true);
 	}
 
 	/// <summary>Runs the entrance until the choice of beginner or master shows, and takes one.</summary>
@@ -33,16 +25,10 @@ public class DanceTests : EngineTest
 		Click(pLevel);
 	}
 
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
-	}
-
+	/// <summary>A dance button is given one frame.</summary>
 	static void Tap(DanceSceneButton pButton)
 	{
-		UICamera.Click(pButton.gameObject);
-		Host.RunFrame();
+		EngineTest.Tap(pButton, 1);
 	}
 
 	static DanceSceneButton[] Buttons()

@@ -3,94 +3,20 @@ using System.Linq;
 using System.Reflection;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class DressTests : EngineTest
 {
-	GameMainController mController;
 	TallenorDressController mDressController;
 
 	void StartDress()
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Main_Start));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Map_Dressup));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameDressSceneManager));
+		StartMap();
+		EnterScene<GameDressSceneManager>(GameButtonId.Map_Dressup);
 		mDressController = TallenorDressController.SharedController;
 		Settle();
-	}
-
-	/// <summary>Runs until both panels show again and the view has focused.</summary>
-	static void Settle()
-	{
-		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_DressIcon") != null && Transition("UIPanel_DressIcon").IsShowed && Transition("UIPanel_DressCategory").IsShowed));
-		Host.RunFrames(Seconds(2.1f));
-	}
-
-	static TallenorUITransitionPlayer Transition(string pTag)
-	{
-		return TallenorGlobalDefs.FindInParents<TallenorUITransitionPlayer>(GameObject.FindWithTag(pTag));
-	}
-
-	static string[] Categories()
-	{
-		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
-	}
-
-	static GameUIDressIconSpriteButton[] Icons()
-	{
-		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).ToArray();
-	}
-
-	static GameUIDressIconSpriteButton Icon(string pItemName)
-	{
-		return Icons().Single(b => b.ItemData.itemInfo.name == pItemName);
-	}
-
-	static void Tap(Component pWidget)
-	{
-		UICamera.Click(pWidget.gameObject);
-		Host.RunFrames(2);
-	}
-
-	static void TapCategory(string pName)
-	{
-		UICamera.Click(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == pName).gameObject);
-		Settle();
-	}
-
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
-	}
-
-	string Worn(string pSlot)
-	{
-		SkinnedMeshRenderer linked;
-		return mDressController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
-	}
-
-	static GameUIStoreProductSpriteButton MiniStoreProduct()
-	{
-		return UnityEngine.Object.FindObjectsOfType<GameUIStoreProductSpriteButton>().SingleOrDefault();
-	}
-
-	/// <summary>Buys the Dresses product in its mini store, paid by the billing stand-in.</summary>
-	void BuyDresses()
-	{
-		mController.StartCoroutine(GameStoreController.SharedController.UpdateProductInfosAndShowMiniStore(GameStoreProductId.Dresses, true));
-		Host.RunFrames(2);
-		ZenmeNia.StoreLib.StoreTestControl.PayNextPurchase();
-		UICamera.Click(MiniStoreProduct().gameObject);
-		Host.RunFrames(2);
 	}
 
 	[Fact]
@@ -167,8 +93,7 @@ public class DressTests : EngineTest
 		Assert.Equal("dress_101", Worn("dress"));
 		Assert.Equal("shoes_101", Worn("shoes"));
 		Assert.True(mDressController.StyleItemIsDressed("suit_party"));
-		UICamera.Click(GameObject.Find("__Clear"));
-		Host.RunFrames(2);
+		TapClear();
 		Assert.Null(Worn("dress"));
 		Assert.Null(Worn("shoes"));
 	}

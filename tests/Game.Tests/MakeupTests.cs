@@ -2,7 +2,6 @@ using System.Linq;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
 using RenreRia.MakeupSalon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
@@ -12,85 +11,32 @@ public class MakeupTests : EngineTest
 	/// <summary>The pet house, which the makeup scene leads to, held by this host.</summary>
 	class HeldScene : GameSceneManagerBase { }
 
-	GameMainController mController;
-
 	void StartMakeup()
 	{
 		Host.CreatePrefab("GamePetDressSceneManager").AddComponent<HeldScene>();
-		PlayerPrefs.SetInt("FirstInvitation", 0);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Click(GameButtonId.Main_Start);
-		WaitForScene(GameSceneId.Map);
+		LeaveTheTitle();
+		WaitForScene(GameSceneId.Map, 2000);
 		Click(GameButtonId.Map_Makeup);
-		WaitForScene(GameSceneId.Makeup);
+		WaitForScene(GameSceneId.Makeup, 2000);
 		Settle();
 	}
 
-	void WaitForScene(GameSceneId pId)
-	{
-		Assert.True(Host.RunUntil(() => mController.CurSceneId == pId && mController.SceneSwitchTransitionFinished
-			&& mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay, 2000));
-		Host.RunFrames(Seconds(0.5f));
-	}
-
 	/// <summary>Runs until the icon panel shows again and the view has focused.</summary>
-	static void Settle()
+	protected override void Settle()
 	{
 		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_DressIcon").GetComponent<TallenorUITransitionPlayer>().IsShowed));
 		Host.RunFrames(Seconds(2.1f));
 	}
 
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
-	}
-
-	static string[] Categories()
-	{
-		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
-	}
-
-	static void TapCategory(string pName)
-	{
-		UICamera.Click(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == pName).gameObject);
-		Settle();
-	}
-
-	static GameUIDressIconSpriteButton[] Icons()
-	{
-		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).ToArray();
-	}
-
-	static GameUIDressIconSpriteButton Icon(string pItemName)
-	{
-		return Icons().Single(b => b.ItemData.itemInfo.name == pItemName);
-	}
-
+	/// <summary>A makeup item is given half a second.</summary>
 	static void Tap(Component pWidget)
 	{
-		UICamera.Click(pWidget.gameObject);
-		Host.RunFrames(Seconds(0.5f));
-	}
-
-	static string Worn(string pSlot)
-	{
-		SkinnedMeshRenderer linked;
-		return TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
+		EngineTest.Tap(pWidget, Seconds(0.5f));
 	}
 
 	static GameMakeupToolController Tool()
 	{
 		return (GameMakeupToolController)Object.FindObjectOfType(typeof(GameMakeupToolController));
-	}
-
-	/// <summary>Where a point of the face's texture is on the screen.</summary>
-	static Vector2 FaceOnScreen(float pU, float pV)
-	{
-		BoxCollider face = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<BoxCollider>();
-		Vector3 local = face.center + Vector3.Scale(face.size, new Vector3(pU - 0.5f, pV - 0.5f, 0f));
-		return Camera.main.WorldToScreenPoint(face.transform.TransformPoint(local));
 	}
 
 	/// <summary>Drags a tool across the face from one texture point to another, then lets it go.</summary>
@@ -106,18 +52,6 @@ public class MakeupTests : EngineTest
 		}
 		UICamera.DragEnd(pTool.gameObject);
 		Host.RunFrame();
-	}
-
-	/// <summary>The face's makeup canvas at a point of its texture.</summary>
-	static Color Face(float pU, float pV)
-	{
-		Texture2D canvas = (Texture2D)TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].material.GetTexture("_DetailTex3");
-		return canvas.GetPixel((int)(pU * canvas.width), (int)(pV * canvas.height));
-	}
-
-	static GameUIStoreProductSpriteButton MiniStoreProduct()
-	{
-		return Object.FindObjectsOfType(typeof(GameUIStoreProductSpriteButton)).Cast<GameUIStoreProductSpriteButton>().SingleOrDefault();
 	}
 
 	// Past the corners of the lips, where the brush reaches but the lips mask takes no paint.
@@ -136,8 +70,7 @@ public class MakeupTests : EngineTest
 		Tap(Icon("eyebrow_002"));
 		Assert.Null(Worn("eyebrow"));
 		Tap(Icon("eyebrow_001"));
-		UICamera.Click(GameObject.Find("__Clear"));
-		Host.RunFrames(2);
+		TapClear();
 		Assert.Null(Worn("eyebrow"));
 
 		TapCategory("lipstick");
@@ -187,15 +120,12 @@ public class MakeupTests : EngineTest
 		Assert.Equal(GameStoreProductId.Dresses, MiniStoreProduct().storeProductId);
 		UICamera.Click(MiniStoreProduct().gameObject);
 		Host.RunFrames(2);
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
+		Back();
 		Click(GameButtonId.Store_Close);
 		Assert.True(Icon("lipstick_201").Locked);
 
 		Tap(Icon("lipstick_201"));
-		ZenmeNia.StoreLib.StoreTestControl.PayNextPurchase();
-		UICamera.Click(MiniStoreProduct().gameObject);
-		Host.RunFrames(2);
+		PayInMiniStore();
 		Assert.False(Icon("lipstick_201").Locked);
 		Assert.True(Icon("lipstick_201").GetComponent<GameMakeupDragButton>().AllowDrag);
 		Tap(Icon("lipstick_201"));
@@ -228,7 +158,7 @@ public class MakeupTests : EngineTest
 		DragAcrossFace(Tool(), LipsLeft, LipsRight);
 		TapCategory("cheek");
 		Click(GameButtonId.Common_Next);
-		WaitForScene(GameSceneId.PetHouse);
+		WaitForScene(GameSceneId.PetHouse, 2000);
 		Assert.Equal(200, GameScoreManager.SharedScore.SceneScore(GameSceneNames.MakeUp));
 		Assert.Contains("Done {From_Scene: Makeup}", PsdkAnalyticsLog.Events);
 	}
@@ -238,14 +168,13 @@ public class MakeupTests : EngineTest
 	{
 		StartMakeup();
 		Click(GameButtonId.Common_Back);
-		WaitForScene(GameSceneId.Dress);
+		WaitForScene(GameSceneId.Dress, 2000);
 		Click(GameButtonId.Common_Back);
-		WaitForScene(GameSceneId.Map);
+		WaitForScene(GameSceneId.Map, 2000);
 		Click(GameButtonId.Map_Makeup);
-		WaitForScene(GameSceneId.Makeup);
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
-		WaitForScene(GameSceneId.Map);
+		WaitForScene(GameSceneId.Makeup, 2000);
+		Back();
+		WaitForScene(GameSceneId.Map, 2000);
 	}
 
 	/// <summary>A texture of one colour, with a block of another at [x0, x1) x [y0, y1).</summary>

@@ -8,8 +8,6 @@ using Xunit;
 
 public class MapTests : EngineTest
 {
-	GameMainController mController;
-
 	/// <summary>A scene this host holds, unlocked, so a job can be seen to enter it.</summary>
 	class HeldScene : GameSceneManagerBase
 	{
@@ -18,29 +16,12 @@ public class MapTests : EngineTest
 		public void Leave(GameSceneId pSceneId) { EnterGameScene(pSceneId); }
 	}
 
-	GameMapSceneManager StartMap(bool pFirstInvitationDone = true)
+	/// <summary>The map, with every scene it leads to held, Start clicked as soon as it shows.</summary>
+	void StartMap(bool pFirstInvitationDone = true)
 	{
-		if (pFirstInvitationDone) PlayerPrefs.SetInt("FirstInvitation", 0);
 		foreach (string manager in new[] { "GameDressSceneManager", "GameSeniorDressSceneManager", "GameMakeUpSceneManager", "GameRoleSceneManager", "GamePetDressSceneManager", "GamePhotoSceneManager", "GameDanceSceneManager", "GamePlayerChooseSceneManager" })
 			Host.CreatePrefab(manager).AddComponent<HeldScene>();
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => SceneContent.FindButton(GameButtonId.Main_Start) != null));
-		Click(GameButtonId.Main_Start);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-		return (GameMapSceneManager)mController.CurSceneManager;
-	}
-
-	static void Click(GameButtonId id)
-	{
-		UICamera.Click(SceneContent.FindButton(id));
-		Host.RunFrame();
-	}
-
-	static void Back()
-	{
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
+		base.StartMap(pFirstInvitationDone, pUntilStartShows: true);
 	}
 
 	GameSceneId NextScene()

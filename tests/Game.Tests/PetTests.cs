@@ -1,28 +1,22 @@
 using System.Linq;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class PetTests : EngineTest
 {
-	GameMainController mController;
-
 	static GamePetController Pet { get { return GamePetController.ShareController; } }
+
+	protected override TallenorDressController DressController { get { return TallenorPetDressController.SharedController; } }
 
 	/// <summary>From the title to the map and into the pet house, until its picker shows.</summary>
 	void StartPetHouse()
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Main_Start));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
+		StartMap();
 		Assert.False(Pet.CurPetRootTrans.gameObject.activeSelf);
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Map_PetHouse));
+		Click(GameButtonId.Map_PetHouse);
 		Assert.True(Host.RunUntil(() => SceneContent.FindButton(GameButtonId.Role_A) != null));
 		Host.RunFrame();
 	}
@@ -35,49 +29,17 @@ public class PetTests : EngineTest
 		Settle();
 	}
 
-	static void Settle()
+	/// <summary>The pet house's panels are there from its start: only their showing is waited for.</summary>
+	protected override void Settle()
 	{
-		Assert.True(Host.RunUntil(() => Transition("UIPanel_DressIcon").IsShowed && Transition("UIPanel_DressCategory").IsShowed));
+		Assert.True(Host.RunUntil(() => Transition(IconPanelTag).IsShowed && Transition(CategoryPanelTag).IsShowed));
 		Host.RunFrames(Seconds(2.1f));
 	}
 
-	static TallenorUITransitionPlayer Transition(string pTag)
-	{
-		return TallenorGlobalDefs.FindInParents<TallenorUITransitionPlayer>(GameObject.FindWithTag(pTag));
-	}
-
+	/// <summary>The pet house's buttons are given two frames.</summary>
 	static void Click(GameButtonId pId)
 	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrames(2);
-	}
-
-	static string[] Categories()
-	{
-		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
-	}
-
-	static GameUIDressIconSpriteButton Icon(string pItemName)
-	{
-		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Single(b => b.ItemData != null && b.ItemData.itemInfo.name == pItemName);
-	}
-
-	static void Tap(Component pWidget)
-	{
-		UICamera.Click(pWidget.gameObject);
-		Host.RunFrames(2);
-	}
-
-	static void TapCategory(string pName)
-	{
-		UICamera.Click(GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Single(b => b.ItemData.Name == pName).gameObject);
-		Settle();
-	}
-
-	static string Worn(string pSlot)
-	{
-		SkinnedMeshRenderer linked;
-		return TallenorPetDressController.SharedController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
+		EngineTest.Click(pId, 2);
 	}
 
 	static bool PartShows(string pPart)
@@ -88,11 +50,6 @@ public class PetTests : EngineTest
 	static string[] Colours()
 	{
 		return GameObject.Find("colorButton").GetComponentsInChildren<GameDressColorButton>().Select(c => c.mainColorName).ToArray();
-	}
-
-	static GameUIStoreProductSpriteButton MiniStoreProduct()
-	{
-		return Object.FindObjectsOfType<GameUIStoreProductSpriteButton>().SingleOrDefault();
 	}
 
 	[Fact]
@@ -128,9 +85,7 @@ public class PetTests : EngineTest
 		Assert.True(SceneContent.FindButton(GameButtonId.Role_D).transform.Find("Lock").gameObject.activeSelf);
 		Click(GameButtonId.Role_D);
 		Host.RunFrames(Seconds(0.6f));
-		ZenmeNia.StoreLib.StoreTestControl.PayNextPurchase();
-		UICamera.Click(MiniStoreProduct().gameObject);
-		Host.RunFrames(2);
+		PayInMiniStore();
 		Assert.True(GameData.SharedData.PetsIsUnlock);
 		Assert.False(SceneContent.FindButton(GameButtonId.Role_D).transform.Find("Lock").gameObject.activeSelf);
 		Click(GameButtonId.Role_D);
@@ -154,8 +109,7 @@ public class PetTests : EngineTest
 		Tap(Icon("puppy_hat_001"));
 		Assert.Null(Worn("puppy_hat"));
 		Tap(Icon("puppy_hat_001"));
-		UICamera.Click(GameObject.Find("__Clear"));
-		Host.RunFrames(2);
+		TapClear();
 		Assert.Null(Worn("puppy_hat"));
 		Assert.Equal("basic_puppy_body", Worn("puppy_body"));
 
@@ -202,8 +156,7 @@ public class PetTests : EngineTest
 
 		Click(GameButtonId.Common_Back);
 		Settle();
-		UICamera.Click(GameObject.Find("__Clear"));
-		Host.RunFrames(2);
+		TapClear();
 		Assert.Null(Worn("pony_hair"));
 		Assert.True(PartShows("asset_pony_hair_001_item_009"));
 
@@ -300,8 +253,7 @@ public class PetTests : EngineTest
 	public void BackClosesThePickerThenStepsBackThenGoesToTheMap()
 	{
 		StartPetHouse();
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
+		Back();
 		Assert.False(Host.QuitRequested);
 		Settle();
 		Click(GameButtonId.Common_Next);

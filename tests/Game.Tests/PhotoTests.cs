@@ -2,39 +2,27 @@ using System.IO;
 using System.Linq;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using UnityEngine;
 using Xunit;
 
 public class PhotoTests : EngineTest
 {
-	GameMainController mController;
 	GamePhotoSceneBgController mBackground;
 
 	void StartPhoto()
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
 		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.Photo }, true);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Click(GameButtonId.Main_Start);
+		LeaveTheTitle();
 		EnterFromMap();
 	}
 
+	/// <summary>Once the map has come, into the photo scene until its preset picture shows.</summary>
 	void EnterFromMap()
 	{
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-		Click(GameButtonId.Map_Photo);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GamePhotoSceneManager && mController.SceneSwitchTransitionFinished));
+		WaitForMap();
+		EnterScene<GamePhotoSceneManager>(GameButtonId.Map_Photo, pSwitchFinished: true);
 		mBackground = mController.CurSceneManager.GetComponent<GamePhotoSceneBgController>();
 		Assert.True(Host.RunUntil(() => mBackground.CurrBackgroundMode == GamePhotoSceneBgController.BackgroundMode.ImageMode));
-	}
-
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
 	}
 
 	static void Raise(Gesture pGesture)
@@ -304,8 +292,7 @@ public class PhotoTests : EngineTest
 	public void BackGoesToTheMapAndNextToTheDance()
 	{
 		StartPhoto();
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
+		Back();
 		EnterFromMap();
 		Click(GameButtonId.Common_Next);
 		Assert.True(Host.RunUntil(() => mController.CurSceneId == GameSceneId.GroomDress && mController.CurSceneManager is GameDanceSceneManager));

@@ -1,65 +1,26 @@
 using System.Linq;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class RoleTests : EngineTest
 {
-	GameMainController mController;
+	protected override string IconPanelTag { get { return "UIPanel_RoleIcon"; } }
 
-	void StartMap()
-	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Main_Start));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-	}
+	protected override string CategoryPanelTag { get { return "UIPanel_RoleCategory"; } }
 
 	void StartRole()
 	{
 		StartMap();
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Map_Role));
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
+		EnterScene<GameRoleSceneManager>(GameButtonId.Map_Role);
 		Settle();
 	}
 
-	/// <summary>Runs until both panels show again and the view has focused.</summary>
-	static void Settle()
+	void Tap(string pItemName)
 	{
-		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_RoleIcon") != null && Transition("UIPanel_RoleIcon").IsShowed && Transition("UIPanel_RoleCategory").IsShowed));
-		Host.RunFrames(Seconds(2.1f));
-	}
-
-	static TallenorUITransitionPlayer Transition(string pTag)
-	{
-		return TallenorGlobalDefs.FindInParents<TallenorUITransitionPlayer>(GameObject.FindWithTag(pTag));
-	}
-
-	static GameUIDressCategoryFrameSpriteButton[] CategoryButtons()
-	{
-		return GameObject.FindWithTag("UIPanel_RoleCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
-	}
-
-	static GameUIDressIconSpriteButton[] Icons()
-	{
-		return GameObject.FindWithTag("UIPanel_RoleIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).ToArray();
-	}
-
-	static void Tap(string pItemName)
-	{
-		UICamera.Click(Icons().Single(b => b.ItemData.itemInfo.name == pItemName).gameObject);
-		Host.RunFrames(2);
-	}
-
-	static void TapCategory(string pName)
-	{
-		UICamera.Click(CategoryButtons().Single(b => b.ItemData.Name == pName).gameObject);
-		Settle();
+		Tap(Icon(pItemName));
 	}
 
 	static Material Material(string pSlot)
@@ -155,8 +116,7 @@ public class RoleTests : EngineTest
 		Assert.True(Icons()[2].Locked);
 		Tap("roleskin_03");
 		Assert.Equal(GameStoreProductId.Dresses, Object.FindObjectsOfType<GameUIStoreProductSpriteButton>().Single().storeProductId);
-		UICamera.Click(SceneContent.FindButton(GameButtonId.Store_Close));
-		Host.RunFrame();
+		Click(GameButtonId.Store_Close);
 		Assert.Equal(before, Material("body").color);
 
 		PsdkTestControl.SetRewardedAdReady(true);
@@ -171,11 +131,7 @@ public class RoleTests : EngineTest
 		Restart();
 		StartRole();
 		Assert.True(Icons()[2].Locked);
-		GameMainController.SharedController.StartCoroutine(GameStoreController.SharedController.UpdateProductInfosAndShowMiniStore(GameStoreProductId.Dresses, true));
-		Host.RunFrames(2);
-		ZenmeNia.StoreLib.StoreTestControl.PayNextPurchase();
-		UICamera.Click(Object.FindObjectsOfType<GameUIStoreProductSpriteButton>().Single().gameObject);
-		Host.RunFrames(2);
+		BuyDresses();
 		Assert.False(Icons()[2].Locked);
 	}
 

@@ -1,65 +1,18 @@
 using System.Linq;
 using RenreRia.DressOrganization;
-using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class SeniorDressTests : EngineTest
 {
-	GameMainController mController;
-
 	/// <summary>Enters the senior dress scene, released, from the map's Dressup01 building.</summary>
 	void StartSeniorDress()
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
 		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.Dress01 }, true);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Click(GameButtonId.Main_Start);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager && mController.SceneSwitchTransitionFinished));
-		Host.RunFrames(Seconds(0.5f));
-		Click(GameButtonId.Map_Dressup01);
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameSeniorDressSceneManager));
+		StartMap();
+		EnterScene<GameSeniorDressSceneManager>(GameButtonId.Map_Dressup01);
 		Settle();
-	}
-
-	/// <summary>Runs until both panels show again and the view has focused.</summary>
-	static void Settle()
-	{
-		Assert.True(Host.RunUntil(() => GameObject.FindWithTag("UIPanel_DressIcon") != null
-			&& GameObject.FindWithTag("UIPanel_DressIcon").FindInParents<TallenorUITransitionPlayer>().IsShowed
-			&& GameObject.FindWithTag("UIPanel_DressCategory").FindInParents<TallenorUITransitionPlayer>().IsShowed));
-		Host.RunFrames(Seconds(2.1f));
-	}
-
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
-	}
-
-	static string[] Categories()
-	{
-		return GameObject.FindWithTag("UIPanel_DressCategory").GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>().Select(b => b.ItemData.Name).ToArray();
-	}
-
-	static GameUIDressIconSpriteButton Icon(string pItemName)
-	{
-		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Single(b => b.ItemData != null && b.ItemData.itemInfo.name == pItemName);
-	}
-
-	static void Tap(Component pWidget)
-	{
-		UICamera.Click(pWidget.gameObject);
-		Host.RunFrames(2);
-	}
-
-	static string Worn(string pSlot)
-	{
-		SkinnedMeshRenderer linked;
-		return TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers.TryGetValue(pSlot, out linked) ? linked.name : null;
 	}
 
 	[Fact]

@@ -1,38 +1,18 @@
 using System.Linq;
-using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class SpaTests : EngineTest
 {
-	GameMainController mController;
-
 	void StartSpa(bool pReleased = true)
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
 		if (pReleased) GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.Spa }, true);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Click(GameButtonId.Main_Start);
-		WaitForScene(GameSceneId.Map);
+		LeaveTheTitle();
+		WaitForScene(GameSceneId.Map, 2000);
 		Click(GameButtonId.Map_SPA);
-		WaitForScene(GameSceneId.Spa);
-	}
-
-	void WaitForScene(GameSceneId pId)
-	{
-		Assert.True(Host.RunUntil(() => mController.CurSceneId == pId && mController.SceneSwitchTransitionFinished
-			&& mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay, 2000));
-		Host.RunFrames(Seconds(0.5f));
-	}
-
-	static void Click(GameButtonId pId)
-	{
-		UICamera.Click(SceneContent.FindButton(pId));
-		Host.RunFrame();
+		WaitForScene(GameSceneId.Spa, 2000);
 	}
 
 	static string[] Names<T>(string pPanelTag) where T : Component
@@ -40,7 +20,8 @@ public class SpaTests : EngineTest
 		return GameObject.FindWithTag(pPanelTag).GetComponentsInChildren<T>().Select(c => c.name).ToArray();
 	}
 
-	static void TapCategory(string pName)
+	/// <summary>The spa's categories are buttons found by name, given a frame.</summary>
+	static new void TapCategory(string pName)
 	{
 		UICamera.Click(GameObject.Find(pName));
 		Host.RunFrame();
@@ -49,14 +30,6 @@ public class SpaTests : EngineTest
 	static GameUIMakeUpDragButton Prop(string pName)
 	{
 		return GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIMakeUpDragButton>().Single(b => b.name == pName);
-	}
-
-	/// <summary>Where a point of the face's texture is on the screen.</summary>
-	static Vector2 FaceOnScreen(float pU, float pV)
-	{
-		BoxCollider face = TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<BoxCollider>();
-		Vector3 local = face.center + Vector3.Scale(face.size, new Vector3(pU - 0.5f, pV - 0.5f, 0f));
-		return Camera.main.WorldToScreenPoint(face.transform.TransformPoint(local));
 	}
 
 	/// <summary>Drags a prop from its place to a screen point and lets it go there.</summary>
@@ -69,13 +42,6 @@ public class SpaTests : EngineTest
 		Host.RunFrame();
 		UICamera.DragEnd(prop);
 		Host.RunFrames(Seconds(0.2f));
-	}
-
-	/// <summary>The face's makeup canvas at a point of its texture.</summary>
-	static Color Face(float pU, float pV)
-	{
-		Texture2D canvas = (Texture2D)TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].material.GetTexture("_DetailTex3");
-		return canvas.GetPixel((int)(pU * canvas.width), (int)(pV * canvas.height));
 	}
 
 	[Fact]
@@ -152,20 +118,19 @@ public class SpaTests : EngineTest
 		Drop("cream_towel", FaceOnScreen(0.5f, 0.45f));
 		Drop("cream_001", new Vector2(200f, 600f));
 		Click(GameButtonId.Common_Next);
-		WaitForScene(GameSceneId.Makeup);
+		WaitForScene(GameSceneId.Makeup, 2000);
 		Assert.Equal(100, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
 		Assert.Contains("Done {From_Scene: SPA}", PsdkAnalyticsLog.Events);
 
 		Restart();
 		StartSpa();
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
-		WaitForScene(GameSceneId.Map);
+		Back();
+		WaitForScene(GameSceneId.Map, 2000);
 		Assert.Contains("Back_to_Map {From_Scene: SPA}", PsdkAnalyticsLog.Events);
 		Assert.Equal(0, GameScoreManager.SharedScore.SceneScore(GameSceneNames.SPA));
 		Click(GameButtonId.Map_SPA);
-		WaitForScene(GameSceneId.Spa);
+		WaitForScene(GameSceneId.Spa, 2000);
 		Click(GameButtonId.Common_Back);
-		WaitForScene(GameSceneId.Map);
+		WaitForScene(GameSceneId.Map, 2000);
 	}
 }

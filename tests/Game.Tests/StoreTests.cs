@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using RenreRia.DressOrganization;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
@@ -9,37 +8,14 @@ using ZenmeNia.StoreLib;
 
 public class StoreTests : EngineTest
 {
-	GameMainController mController;
 	readonly List<GameStoreController.EventState> mStoreEvents = new List<GameStoreController.EventState>();
 
 	void StartOnTheMap()
 	{
-		PlayerPrefs.SetInt("FirstInvitation", 0);
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Click(GameButtonId.Main_Start);
+		LeaveTheTitle();
 		WaitForScene(GameSceneId.Map);
 		mStoreEvents.Clear();
 		GameStoreController.SharedController.onStoreEvent += mStoreEvents.Add;
-	}
-
-	void WaitForScene(GameSceneId id)
-	{
-		Assert.True(Host.RunUntil(() => mController.CurSceneId == id && mController.SceneSwitchTransitionFinished
-			&& mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Host.RunFrames(Seconds(0.5f));
-	}
-
-	static void Click(GameButtonId id)
-	{
-		UICamera.Click(SceneContent.FindButton(id));
-		Host.RunFrame();
-	}
-
-	static void Back()
-	{
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
 	}
 
 	static GameUIStoreProductSpriteButton[] Products()

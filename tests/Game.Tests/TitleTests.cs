@@ -1,34 +1,11 @@
 using System.Linq;
 using RenreRia.GlobalCommon;
-using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
 public class TitleTests : EngineTest
 {
-	GameMainController mController;
-
-	GameMainController StartTitle()
-	{
-		mController = SceneContent.StartGame();
-		Assert.True(Host.RunUntil(() => mController.CurSceneManager != null && mController.CurSceneManager.CurrSceneStatus == SceneStatus.ScenePlay));
-		Host.RunFrames(Seconds(0.5f));
-		return mController;
-	}
-
-	static void Click(GameButtonId id)
-	{
-		UICamera.Click(SceneContent.FindButton(id));
-		Host.RunFrame();
-	}
-
-	static void Back()
-	{
-		Host.PressKey(KeyCode.Escape);
-		Host.RunFrame();
-	}
-
 	[Fact]
 	public void TitleStartsWithItsMusicTheStartButtonAndNoMoreGamesOrFacebook()
 	{
