@@ -674,8 +674,8 @@ public class GameMainSceneManager : GameSceneManagerBase
 			yield break;
 		}
 		
-		// Changing the status here makes AllowUITouch false and ProcessBackEvent return false
-		// until verification ends.
+		// Changing the status here makes AllowUITouch false and ProcessBackEvent swallow the back
+		// press until verification ends.
 		mPlayStatus = PlayStatus.VerifyParentalGate;
 		
 		// When the gate is disabled the check counts as passed and the action runs at once.

@@ -4,7 +4,9 @@
 // play is state that can be read.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -82,20 +84,48 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return Host.LevelIsPending; } }
 	}
 
-	/// <summary>Kept in memory for the run; Host.Reset clears them.</summary>
+	/// <summary>Kept in the file run/PlayerPrefs.json beside the program, as on a device from one start to the next: read at
+	/// the first use, written when a value changes; DeleteAll empties it. Each value is kept with its type ("i:", "f:", "s:").</summary>
 	public static class PlayerPrefs
 	{
-		static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
+		static Dictionary<string, string> sValues;
 
-		public static int GetInt(string key, int defaultValue = 0) { object v; return sValues.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return sValues.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { object v; return sValues.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-		public static void SetInt(string key, int value) { sValues[key] = value; }
-		public static void SetFloat(string key, float value) { sValues[key] = value; }
-		public static void SetString(string key, string value) { sValues[key] = value; }
-		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
-		public static void DeleteKey(string key) { sValues.Remove(key); }
-		public static void DeleteAll() { sValues.Clear(); }
+		static string FilePath { get { return Path.Combine(AppContext.BaseDirectory, "run", "PlayerPrefs.json"); } }
+
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				if (sValues == null) sValues = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+				return sValues;
+			}
+		}
+
+		static string Get(string key, string type) { string v; return Values.TryGetValue(key, out v) && v.StartsWith(type) ? v.Substring(type.Length) : null; }
+
+		static void Set(string key, string value)
+		{
+			string v;
+			if (Values.TryGetValue(key, out v) && v == value) return;
+			sValues[key] = value;
+			Write();
+		}
+
+		static void Write()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(sValues));
+		}
+
+		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
+		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetString(string key, string value) { Set(key, "s:" + value); }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
+		public static void DeleteAll() { Values.Clear(); Write(); }
 		public static void Save() { }
 	}
 

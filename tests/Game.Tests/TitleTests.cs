@@ -92,6 +92,19 @@ public class TitleTests : EngineTest
 	}
 
 	[Fact]
+	public void MusicSwitchShowsTheMusicOffAfterANewStart()
+	{
+		StartTitle();
+		Click(GameButtonId.Common_Music);
+		Restart();
+		StartTitle();
+		GameUISwitchSpriteIDButton music = SceneContent.FindButton(GameButtonId.Common_Music).GetComponent<GameUISwitchSpriteIDButton>();
+		Assert.False(music.IsOn);
+		Assert.Equal("btn_music_off", music.target.spriteName);
+		Assert.True(music.GetComponent<UIPlaySound>().enabled);
+	}
+
+	[Fact]
 	public void BackOnTheTitleQuitsAndDuringASceneSwitchIsSwallowed()
 	{
 		StartTitle();

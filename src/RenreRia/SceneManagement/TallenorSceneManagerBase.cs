@@ -86,6 +86,7 @@ namespace RenreRia.SceneManagement
 			InitSceneGestureMaps();
 			RecordInitSceneInfos();
 			ProcessWhenSceneInited();
+			SwitchSceneSound(mMainController.MusicIsOn);
 
 			mSceneStatus = SceneStatus.ScenePlay;
 			FingerGestures.OnGestureEvent += OnGesture;
