@@ -37,6 +37,7 @@ public class GameData
 		{GameSceneId.Makeup, "Makeup"},
 		{GameSceneId.Spa, "SPA"},
 		{GameSceneId.Role, "Role"},
+		{GameSceneId.PlayerChoose, "Role"},
 		{GameSceneId.PetHouse, "Pet_House"},
 		{GameSceneId.Photo, "Photo"},
 		{GameSceneId.GroomDress, "Dance"}

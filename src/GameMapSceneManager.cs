@@ -185,8 +185,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
         }
         yield return new WaitForSeconds(0.3f);
         if (mData.canShowRateus) {
-            // Blocks touch while ShowRateus runs and is cleared right after, since ShowRateus
-            // returns at once.
+            // Blocks touch while the rate-us popup shows; OnRetausProcessFinished clears it.
             mInitPopupCanShow = true;
 
             if(!mData.nextDailyPresentMessageIsShowed && !mData.IsSceneAllowEnter(GameSceneId.GroomDress) && mData.isEnterThreeScene)
@@ -194,7 +193,6 @@ public class GameMapSceneManager : GameSceneManagerBase {
                 mData.NewInviation = true;
             }
             ShowRateus();
-            mInitPopupCanShow = false;
         }
         // Play is set only here, so all input stays locked until the scene transition ends.
         mPlayStatus = PlayStatus.Play;
@@ -907,6 +905,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 
     private void OnRetausProcessFinished() {
         mRetausIsProcessing = false;
+        mInitPopupCanShow = false;
     }
     #endregion
 

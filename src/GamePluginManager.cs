@@ -2,12 +2,11 @@ using System;
 using System.Collections;
 using UnityEngine;
 using TabTale.Plugins.PSDK;
-using RenreRia.EmbeddedAdvertising;
 using RenreRia.GlobalCommon;
 
 /// <summary>
 /// The device's and the ad service's features that the scenes call: the parental gate, the For
-/// Parents and contest pages, the more-apps button, the embedded ads' downloads, the native alert,
+/// Parents and contest pages, the more-apps button, the native alert,
 /// the photo album and the cameras.
 /// </summary>
 public class GamePluginManager : MonoBehaviour
@@ -69,24 +68,6 @@ public class GamePluginManager : MonoBehaviour
 		}
 	}
 
-	#region 内嵌广告
-	// 内嵌广告索引的下载地址
-	public string adIndexUrl = string.Empty;
-
-	private TallenorAdDownloadManager mAdDownloadManager = new TallenorAdDownloadManager();
-
-	// 下载内嵌广告索引，下载失败时读取上次的缓存，都没有时回报null
-	public IEnumerator DownloadAdIndex(Action<TallenorAdIndexData> pEndAction)
-	{
-		return mAdDownloadManager.DownloadIndexData(adIndexUrl, pEndAction);
-	}
-
-	// 下载一条广告的图片，同一版本的图片只下载一次
-	public IEnumerator DownloadAdImage(TallenorAdItemData pAdItem, Action<Texture2D> pEndAction)
-	{
-		return mAdDownloadManager.DownloadImage(pAdItem.imageUrl, pAdItem.imageVersion, pEndAction);
-	}
-	#endregion
 	// 地图场景的拖动与缩放
 	public bool mapSceneAllowGesture = true;
 

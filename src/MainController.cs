@@ -94,7 +94,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		AddSceneData(new GameSceneData(GameSceneId.PetHouse, "GamePetDressSceneManager"));
 		AddSceneData(new GameSceneData(GameSceneId.Photo, "GamePhotoSceneManager"));
 		AddSceneData(new GameSceneData(GameSceneId.GroomDress, "GameDanceSceneManager"));
-		AddSceneData(new GameSceneData(GameSceneId.PlayerChoose, "GamePlayerChooseSceneManager"));
+		AddSceneData(new GameSceneData(GameSceneId.PlayerChoose, "GameRoleSceneManager"));
 
 		mBgMusicSource = gameObject.AddComponent<AudioSource>();
 		mBgMusicSource.playOnAwake = false;

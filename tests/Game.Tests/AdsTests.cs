@@ -183,19 +183,20 @@ public class AdsTests : EngineTest
 		File.Delete(cache);
 		StartTitle();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		GamePluginManager plugins = GamePluginManager.ShareManager;
+		TallenorAdDownloadManager ads = new TallenorAdDownloadManager();
+		string url = null;
 		using (LocalServer server = new LocalServer())
 		{
 			server.Files["ads_index.json"] = Encoding.UTF8.GetBytes("{\"ads\": [{\"image\": \"" + server.Url + "pony.png\", \"version\": 3}, {\"image\": \"" + server.Url + "kitty.png\"}]}");
-			plugins.adIndexUrl = server.Url + "ads_index.json";
-			TallenorAdIndexData index = Download<TallenorAdIndexData>(plugins.DownloadAdIndex);
+			url = server.Url + "ads_index.json";
+			TallenorAdIndexData index = Download<TallenorAdIndexData>(r => ads.DownloadIndexData(url, r));
 			Assert.Equal(new[] { server.Url + "pony.png", server.Url + "kitty.png" }, index.ads.ConvertAll(a => a.imageUrl));
 			Assert.Equal(new[] { 3, 0 }, index.ads.ConvertAll(a => a.imageVersion));
 			Assert.True(File.Exists(cache));
 		}
-		Assert.Equal(2, Download<TallenorAdIndexData>(plugins.DownloadAdIndex).ads.Count);
+		Assert.Equal(2, Download<TallenorAdIndexData>(r => ads.DownloadIndexData(url, r)).ads.Count);
 		File.Delete(cache);
-		Assert.Null(Download<TallenorAdIndexData>(plugins.DownloadAdIndex));
+		Assert.Null(Download<TallenorAdIndexData>(r => ads.DownloadIndexData(url, r)));
 	}
 
 	[Fact]
@@ -205,18 +206,17 @@ public class AdsTests : EngineTest
 		StartTitle();
 		Texture2D png = new Texture2D(4, 2);
 		png.SetPixel(1, 1, Color.red);
-		GamePluginManager plugins = GamePluginManager.ShareManager;
-		TallenorAdItemData ad;
+		TallenorAdDownloadManager ads = new TallenorAdDownloadManager();
+		string url = null;
 		using (LocalServer server = new LocalServer())
 		{
 			server.Files["pony.png"] = png.EncodeToPNG();
-			ad = new TallenorAdItemData(server.Url + "pony.png", 3);
-			Texture2D texture = Download<Texture2D>(r => plugins.DownloadAdImage(ad, r));
+			url = server.Url + "pony.png";
+			Texture2D texture = Download<Texture2D>(r => ads.DownloadImage(url, 3, r));
 			Assert.Equal(4, texture.width);
 			Assert.Equal(Color.red, texture.GetPixel(1, 1));
 		}
-		Assert.Equal(Color.red, Download<Texture2D>(r => plugins.DownloadAdImage(ad, r)).GetPixel(1, 1));
-		ad.imageVersion = 4;
-		Assert.Null(Download<Texture2D>(r => plugins.DownloadAdImage(ad, r)));
+		Assert.Equal(Color.red, Download<Texture2D>(r => ads.DownloadImage(url, 3, r)).GetPixel(1, 1));
+		Assert.Null(Download<Texture2D>(r => ads.DownloadImage(url, 4, r)));
 	}
 }

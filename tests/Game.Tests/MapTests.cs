@@ -8,19 +8,9 @@ using Xunit;
 
 public class MapTests : EngineTest
 {
-	/// <summary>A scene this host holds, unlocked, so a job can be seen to enter it.</summary>
-	class HeldScene : GameSceneManagerBase
-	{
-		protected override bool ShouldLockScene { get { return false; } }
-
-		public void Leave(GameSceneId pSceneId) { EnterGameScene(pSceneId); }
-	}
-
-	/// <summary>The map, with every scene it leads to held, Start clicked as soon as it shows.</summary>
+	/// <summary>The map, Start clicked as soon as it shows.</summary>
 	void StartMap(bool pFirstInvitationDone = true)
 	{
-		foreach (string manager in new[] { "GameDressSceneManager", "GameSeniorDressSceneManager", "GameMakeUpSceneManager", "GameRoleSceneManager", "GamePetDressSceneManager", "GamePhotoSceneManager", "GameDanceSceneManager", "GamePlayerChooseSceneManager" })
-			Host.CreatePrefab(manager).AddComponent<HeldScene>();
 		base.StartMap(pFirstInvitationDone, pUntilStartShows: true);
 	}
 
@@ -168,8 +158,9 @@ public class MapTests : EngineTest
 		Click(GameButtonId.Invitation_Close);
 		Assert.True(Host.RunUntil(() => Popup == null));
 		Click(GameButtonId.Map_PlayerChoose);
-		Assert.Equal(GameSceneId.PlayerChoose, NextScene());
-		((HeldScene)mController.CurSceneManager).Leave(GameSceneId.Map);
+		WaitForScene(GameSceneId.PlayerChoose);
+		Assert.IsType<GameRoleSceneManager>(mController.CurSceneManager);
+		Back();
 		Assert.True(Host.RunUntil(() => GameMailController.ShareController != null && GameMailController.ShareController.PlayStatus == GameMailController.BirdStatus.Standing));
 		TapBird();
 		Assert.True(Host.RunUntil(() => Showing("Reminder")));
@@ -280,6 +271,17 @@ public class MapTests : EngineTest
 		Host.RunFrame();
 		GameData.SharedData.RateusSceneList.AddRange(new[] { GameSceneId.Dress, GameSceneId.Makeup, GameSceneId.Role });
 		Assert.False(GameData.SharedData.canShowRateus);
+	}
+
+	[Fact]
+	public void ABuildingTappedWhileRateUsShowsLeavesTheMapWhereItIs()
+	{
+		GameData.SharedData.RateusSceneList.AddRange(new[] { GameSceneId.Dress, GameSceneId.Makeup, GameSceneId.Role });
+		StartMap();
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameRetaus>());
+		Click(GameButtonId.Map_Makeup, Seconds(1f));
+		Assert.Equal(1f, MapRoot.localScale.x);
+		Assert.Equal(GameSceneId.Map, mController.CurSceneId);
 	}
 
 	[Fact]
