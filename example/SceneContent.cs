@@ -710,7 +710,7 @@ public static class SceneContent
 
 	/// <summary>The bride's dance: the clips she plays in turn, each this long.</summary>
 	public static readonly string[] DanceOrder = { "dance_01", "dance_02" };
-	public const float DanceClipLength = 2.5f;
+	public const float DanceClipLength = 50f;
 
 	/// <summary>
 	/// The dance scene: its level (the set with the camera rig and its clips, the effects), built
@@ -733,10 +733,11 @@ public static class SceneContent
 			new GameObject("3D_Scene_Root").tag = "DanceScene";
 			Child(new GameObject("Effect_Ice").transform, "Snow").AddComponent<ParticleSystem>();
 			Clips(new GameObject("Effect_Floor"), 1f, "floor");
-			new GameObject("Effect_Scene");
+			new GameObject("Effect_Scene").AddComponent<Animation>().clip = new AnimationClip { name = "scene", length = 13f };
 			GameObject rig = new GameObject("Camera Dance");
 			rig.tag = "CameraDance";
 			Clips(rig, 0.2f, "entrance_00", "entrance_01", "entrance_02", "entrance_03", "entrance_04", "entrance_05");
+			AddClips(rig.GetComponent<Animation>(), 12.5f, "dance_001", "dance_002", "dance_003", "dance_004", "dance_005", "dance_006", "dance_007", "dance_008");
 			Child(rig.transform, "Position").tag = "CameraDance_Pos";
 			Child(rig.transform, "Focus").tag = "CameraDance_Focus";
 			Child(new GameObject("CongratulationParticle").transform, "Stars").AddComponent<ParticleSystem>();

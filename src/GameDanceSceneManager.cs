@@ -1732,9 +1732,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
             {
                 EffectScene.GetComponent<AudioSource>().Play();
             }
-            // This plays the ice object's animations for the scene effect. StopDanceEfeect stops
-            // the same set.
-            Animation[] tAnimations = EffectIce.GetComponentsInChildren<Animation>();
+            // Plays the scene object's own animations. StopDanceEfeect stops the same set.
+            Animation[] tAnimations = EffectScene.GetComponentsInChildren<Animation>();
             foreach (Animation temp in tAnimations)
             {
                 temp.Play();
@@ -1747,12 +1746,16 @@ public class GameDanceSceneManager : GameSceneManagerBase
     }
     
     /// <summary>
-    /// Index 1 has no timed stop, so the ice effect stays active until the scene leaves.
+    /// Each effect (1 ice, 2 floor, 3 scene) stops after its time.
     /// </summary>
     private IEnumerator StopDanceEfeect(float time, int index)
     {
         switch (index)
         {
+        case 1:
+            yield return new WaitForSeconds(time);
+            EffectIce.SetActive(false);
+            break;
         case 2:
             yield return new WaitForSeconds(time);
             EffectFloor.SetActive(false);
@@ -1760,7 +1763,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             break;
         case 3:
             yield return new WaitForSeconds(time);
-            Animation[] tAnimations = EffectIce.GetComponentsInChildren<Animation>();
+            Animation[] tAnimations = EffectScene.GetComponentsInChildren<Animation>();
             foreach (Animation temp in tAnimations)
             {
                 temp.Stop();

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RenreRia.EmbeddedAdvertising;
@@ -10,12 +11,14 @@ using ZenmeNia.StoreLib;
 public class DanceTests : EngineTest
 {
 	/// <summary>Goes from the title through the map's Dance building into the dance, past its first visit unless told.</summary>
-	void StartDance(bool pBought = true, bool pFirstVisit = false)
+	void StartDance(bool pBought = true, bool pFirstVisit = false, bool pWholeDance = false)
 	{
 		if (!pFirstVisit) PlayerPrefs.SetInt("isFristOpenInvitation", 0);
 		if (pBought) GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.GroomDress }, true);
 		StartMap(pUntilStartShows: true);
 		EnterScene<GameDanceSceneManager>(GameButtonId.Map_Dance, pSwitchFinished: true);
+		// The dance ends with the bride's clips: unless the whole dance is asked, they are cut to its first 5 s.
+		if (!pWholeDance) foreach (string clip in SceneContent.DanceOrder) mController.SceneCharacterTrans.GetComponent<Animation>().GetClip(clip).length = 2.5f;
 	}
 
 	/// <summary>Runs the entrance until the choice of beginner or master shows, and takes one.</summary>
@@ -34,6 +37,16 @@ public class DanceTests : EngineTest
 	static DanceSceneButton[] Buttons()
 	{
 		return Object.FindObjectsOfType(typeof(DanceSceneButton)).Cast<DanceSceneButton>().ToArray();
+	}
+
+	/// <summary>Taps each button on its beat, a second after it shows (a double tap twice), until the awards come.</summary>
+	static void DanceWell()
+	{
+		Dictionary<DanceSceneButton, int> beats = new Dictionary<DanceSceneButton, int>();
+		for (int frame = 0; !Awarded() && frame < Seconds(110f); frame++, Host.RunFrame())
+			foreach (DanceSceneButton button in Buttons())
+				if (!beats.ContainsKey(button)) beats[button] = frame + Seconds(1f);
+				else if (beats[button] == frame) { UICamera.Click(button.gameObject); UICamera.Click(button.gameObject); }
 	}
 
 	static DanceSceneButton NextButton()
@@ -163,20 +176,42 @@ public class DanceTests : EngineTest
 	}
 
 	[Fact]
+	public void EachEffectOfTheDanceStopsAfterItsTime()
+	{
+		StartDance(pWholeDance: true);
+		Choose(GameButtonId.Dance_Beginner);
+		// The camera's steps last 12.5 s: the scene effect plays 5 s from the first, the floor 3.5 s from 5 s into the
+		// second, the ice 6 s from 3.5 s into the third.
+		Assert.True(Host.RunUntil(() => GameObject.Find("Effect_Scene") != null));
+		GameObject scene = GameObject.Find("Effect_Scene");
+		Assert.True(scene.GetComponent<Animation>().isPlaying);
+		Host.RunFrames(Seconds(5.1f));
+		Assert.False(scene.activeSelf);
+		Assert.False(scene.GetComponent<Animation>().isPlaying);
+		Host.RunFrames(Seconds(13f));
+		GameObject floor = GameObject.Find("Effect_Floor");
+		Host.RunFrames(Seconds(3.5f));
+		Assert.False(floor.activeSelf);
+		Host.RunFrames(Seconds(8f));
+		GameObject ice = GameObject.Find("Effect_Ice");
+		Host.RunFrames(Seconds(6f));
+		Assert.False(ice.activeSelf);
+	}
+
+	[Fact]
 	public void AGoodTotalBringsTheAwardsAndAStarredCardWithANewHighScoreAndContinueTakesThePhotoToTheMap()
 	{
-		StartDance();
-		GameScoreManager.SharedScore.setModelWithoutItem(GameSceneNames.MakeUp, 2000);
+		StartDance(pWholeDance: true);
 		Choose(GameButtonId.Dance_Beginner);
-		Assert.True(Host.RunUntil(Awarded, Seconds(12f)));
+		DanceWell();
 		Assert.True(Capture().delayShotCapture);
 		RunToTheScoreCard();
-		Assert.Equal("2000", CardLabel("MakeUp"));
+		Assert.Equal("5300", CardLabel("Dance"));
 		Assert.Equal("0", CardLabel("Spa"));
 		int total = int.Parse(CardLabel("Total"));
 		Assert.Equal(new[] { "Dance", "DressUp", "MakeUp", "Spa" }.Sum(s => int.Parse(CardLabel(s))), total);
-		Assert.InRange(total, 2001, 4000);
-		Assert.True(StarsPlay(3));
+		Assert.InRange(total, 5001, 6000);
+		Assert.True(StarsPlay(5));
 		Assert.True(CardShows("UI - Sprite - NewHigh"));
 		Assert.Equal(total, PlayerPrefs.GetInt("HighScore"));
 		// No rewarded ad is ready and not everything is owned: retry is greyed out.
