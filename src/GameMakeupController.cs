@@ -96,12 +96,11 @@ public class GameMakeupController
 		return false;
 	}
 
-	// 放下当前步骤，画过的留在画布上
+	// 放下当前步骤，画过的留在画布上；橡皮擦留着，换分类后仍可擦当前图层
 	public void ClearMakeupData()
 	{
 		mCurrentStepData = null;
 		mPaintBrush = null;
-		mEraseBrush = null;
 		if (mMakeupKit != null) {
 			mMakeupKit.CurrentPaintMask = null;
 			mMakeupKit.CurrentPattern = null;

@@ -110,6 +110,19 @@ public class MakeupTests : EngineTest
 	}
 
 	[Fact]
+	public void TheEraserRubsOutTheLipsAfterACategorySwitch()
+	{
+		StartMakeup();
+		TapCategory("lipstick");
+		Tap(Icon("lipstick_001"));
+		DragAcrossFace(Tool(), LipsLeft, LipsRight);
+		TapCategory("cheek");
+		TapCategory("lipstick");
+		DragAcrossFace(GameObject.Find("__lipstick_cleaner").transform, LipsLeft, LipsRight);
+		Assert.Equal(Color.clear, Face(0.5f, 0.25f));
+	}
+
+	[Fact]
 	public void ALockedLipstickPaintsOnlyOnceBoughtInTheDressesMiniStoreOrUnlockedByARewardedAd()
 	{
 		StartMakeup();
