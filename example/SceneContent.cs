@@ -664,10 +664,15 @@ public static class SceneContent
 		faceCollider.size = new Vector3(0.02f, 0.02f, 0.001f);
 		MakeupModel("basic/eyecolor_001", 4);
 		MakeupModel("basic/eyelash_001", 4);
-		foreach (string item in new[] { "basic/eyebrow_001", "basic/eyebrow_002", "basic/lipstick_001", "basic/lipstick_002", "basic/cheek_001", "princess/lipstick_201" })
+		MakeupModel("basic/eyecolor_002", 4);
+		MakeupModel("basic/eyelash_002", 4);
+		foreach (string item in new[] { "basic/eyebrow_001", "basic/eyebrow_002", "basic/lipstick_001", "basic/lipstick_002", "basic/cheek_001", "princess/lipstick_201",
+			"basic/lip_gloss_001", "basic/eyeshadow_001", "basic/eyeliner_001", "basic/painting_001" })
 			MakeupModel(item, 0);
 		Host.CreatePrefab("Prop/spa@zuichun");
 		Host.CreatePrefab("Prop/spa@saihong");
+		Host.CreatePrefab("Prop/spa@yanying");
+		Host.CreatePrefab("Prop/spa@yanxian");
 
 		GameObject ui = Host.CreatePrefab("ui_root_makeup");
 		CategoryPanel(ui.transform, "Panel - Makeup Category", "UIPanel_DressCategory");
@@ -693,6 +698,8 @@ public static class SceneContent
 		makeup.uiCategoryButtonObjectPrefab = Resources.Load<GameObject>("dress_category_button");
 		makeup.uiIconClearItemObjectPrefab = Resources.Load<GameObject>("dress_icon_clear");
 		makeup.uiIconItemObjectPrefab_lipstick = makeup.uiIconItemObjectPrefab_rouge = makeup.uiIconItemObjectPrefab_eyebrows_shap = iconItem;
+		makeup.uiIconItemObjectPrefab_lip_gloss = makeup.uiIconItemObjectPrefab_eyeshadow = makeup.uiIconItemObjectPrefab_eyeline = iconItem;
+		makeup.uiIconItemObjectPrefab_eyelash = makeup.uiIconItemObjectPrefab_pupil = makeup.uiIconItemObjectPrefab_painting = iconItem;
 		makeup.uiIconItemObjectPrefab_Cleaner = cleaner;
 	}
 

@@ -61,7 +61,7 @@ public class MakeupTests : EngineTest
 	public void ACategoryShowsItsItemsAFaceItemTogglesOnAndOffAndClearTakesItOff()
 	{
 		StartMakeup();
-		Assert.Equal(new[] { "eyebrow", "lipstick", "cheek" }, Categories());
+		Assert.Equal(new[] { "eyebrow", "lipstick", "lip_gloss", "cheek", "eyeshadow", "eyeliner", "eyelash", "eyecolor", "painting" }, Categories());
 		Assert.Equal(new[] { "eyebrow_001", "eyebrow_002" }, Icons().Select(b => b.ItemData.itemInfo.name));
 		TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<MegaMorph>().SetPercent(2, 20f);
 		Tap(Icon("eyebrow_002"));
@@ -120,6 +120,41 @@ public class MakeupTests : EngineTest
 		TapCategory("lipstick");
 		DragAcrossFace(GameObject.Find("__lipstick_cleaner").transform, LipsLeft, LipsRight);
 		Assert.Equal(Color.clear, Face(0.5f, 0.25f));
+	}
+
+	[Fact]
+	public void LipGlossEyeshadowAndEyelinerPaintTheirPartsOfTheFaceInTheirColours()
+	{
+		StartMakeup();
+		foreach (var (step, v) in new[] { ("lip_gloss", 0.25f), ("eyeshadow", 0.64f), ("eyeliner", 0.58f) })
+		{
+			TapCategory(step);
+			Tap(Icon(step + "_001"));
+			DragAcrossFace(Tool(), new Vector2(0.2f, v), new Vector2(0.8f, v));
+		}
+		Assert.Equal(new Color(1f, 20f / 255f, 147f / 255f, 1f), Face(0.4f, 0.25f));
+		Color shadow = Face(0.3f, 0.64f);
+		Assert.Equal(new Color(65f / 255f, 105f / 255f, 225f / 255f, shadow.a), shadow);
+		Assert.Equal(Color.black, Face(0.3f, 0.58f));
+		Assert.Equal(Color.clear, Face(0.5f, 0.6f));
+	}
+
+	[Fact]
+	public void NewEyelashesAndEyesTakeTheFacesMorphsAndAFacePaintingIsPutOn()
+	{
+		StartMakeup();
+		TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers["face"].GetComponent<MegaMorph>().SetPercent(3, 30f);
+		foreach (string step in new[] { "eyelash", "eyecolor", "painting" })
+		{
+			TapCategory(step);
+			Tap(Icon(step + (step == "painting" ? "_001" : "_002")));
+		}
+		Assert.Equal("painting_001", Worn("painting"));
+		foreach (string slot in new[] { "eyelash", "eyecolor" })
+		{
+			Assert.Equal(slot + "_002", Worn(slot));
+			Assert.Equal(30f, TallenorDressController.SharedController.mDressedSytleItemLinkedRenderers[slot].GetComponent<MegaMorph>().GetPercent(1));
+		}
 	}
 
 	[Fact]
