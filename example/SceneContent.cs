@@ -50,10 +50,10 @@ public static class SceneContent
 		uiCamera.cullingMask = 1 << UILayer;
 		uiCamera.orthographicSize = Screen.height / 2f;
 		controller.sceneUIRootTrans.gameObject.AddComponent<UICamera>();
-		controller.sceneBackgroundRootTrans = Child(root.transform, "Scene Background Root").transform;
 		GameObject contentRoot = Child(root.transform, "Scene Content Root");
 		contentRoot.tag = "Scene_Content_Root";
 		controller.sceneRootTrans = contentRoot.transform;
+		controller.sceneBackgroundRootTrans = Child(contentRoot.transform, "Scene Background Root").transform;
 		controller.sceneCharacterRootTrans = Child(contentRoot.transform, "Character Root").transform;
 		controller.sceneCharacterRootTrans.gameObject.AddComponent<WindowAutoYaw>().uiCamera = cameraObject.GetComponent<Camera>();
 		GameObject character = Child(controller.sceneCharacterRootTrans, "doll");
