@@ -151,6 +151,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     {
         base.Init();
         mData = GameData.SharedData;
+        mData.IsFristEnterGroomDress = false;
         mDressController = TallenorDressController.SharedController;
         mGameMainController.CopyDressStartPrepared = false;
 		// The dance set is loaded additively as its own level. InitContent then looks up its

@@ -51,7 +51,10 @@ public class DressTests : EngineTest
 		Assert.Equal(GameSceneId.Makeup, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
 
-		GameData.SharedData.IsFristEnterGroomDress = false;
+		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.GroomDress }, true);
+		Restart();
+		StartMap();
+		EnterScene<GameDanceSceneManager>(GameButtonId.Map_Dance, true);
 		Restart();
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }

@@ -274,10 +274,9 @@ public class PetTests : EngineTest
 		Settle();
 		Click(GameButtonId.Common_Next);
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameDanceSceneManager));
-		Assert.Equal(GameSceneId.GroomDress, mController.CurSceneId);
+		WaitForScene(GameSceneId.GroomDress);
 		Assert.Contains("Done {From_Scene: Pet_House}", PsdkAnalyticsLog.Events);
 
-		GameData.SharedData.IsFristEnterGroomDress = false;
 		Restart();
 		StartDressing();
 		Click(GameButtonId.Common_Next);
