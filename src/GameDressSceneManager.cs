@@ -224,7 +224,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 						GamePetController.ShareController.CurPetRootTrans.localScale = Vector3.one*7f;
 				}
 
-		// Pet audio is muted in this scene.
+		// Pet audio is muted in this scene; PlayEnd turns it up again.
 		GamePetController.ShareController.curAudioSourceVolume = 0f;
 	}
 	
@@ -505,6 +505,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		// IsSceneReadyForExit can become true.
 		UpdateDressPanel(true);
 		UpdatePopularValue();
+		GamePetController.ShareController.curAudioSourceVolume = 1f;
 		
 		base.PlayEnd();
 	}

@@ -436,6 +436,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     UpdateDressPanel(true);
 
     UpdatePopularValue();
+    GamePetController.ShareController.curAudioSourceVolume = 1f;
 
     base.PlayEnd();
   }

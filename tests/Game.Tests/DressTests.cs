@@ -63,6 +63,17 @@ public class DressTests : EngineTest
 	}
 
 	[Fact]
+	public void ThePetIsSilentWhileDressingAndHasItsVolumeBackAfter()
+	{
+		StartDress();
+		AudioSource sound = GamePetController.ShareController.CurPetRootTrans.GetComponentInChildren<AudioSource>(true);
+		Assert.Equal(0f, sound.volume);
+		Click(GameButtonId.Common_Back);
+		WaitForMap();
+		Assert.Equal(1f, sound.volume);
+	}
+
+	[Fact]
 	public void TappingACategoryShowsItsItems()
 	{
 		StartDress();

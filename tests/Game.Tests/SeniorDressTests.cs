@@ -42,6 +42,7 @@ public class SeniorDressTests : EngineTest
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
 		Assert.Equal(GameSceneId.Role, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up_Senior}", PsdkAnalyticsLog.Events);
+		Assert.Equal(1f, GamePetController.ShareController.CurPetRootTrans.GetComponentInChildren<AudioSource>(true).volume);
 	}
 
 	[Fact]
