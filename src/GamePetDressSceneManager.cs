@@ -1753,6 +1753,11 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                         }
 
                         mCurrUICategoryData = hUICategoryData;
+                        // The steps after the current one are built in order up to this one, as Next builds them.
+                        while (mCurrDressUICategoryStepIndex < uiCategoryStepIndex) {
+                            mCurrDressUICategoryStepIndex++;
+                            InitUICategoryStepData();
+                        }
                         mCurrDressUICategoryStepIndex = uiCategoryStepIndex;
                         break;
                     }

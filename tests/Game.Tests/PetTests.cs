@@ -16,6 +16,12 @@ public class PetTests : EngineTest
 	{
 		StartMap();
 		Assert.False(Pet.CurPetRootTrans.gameObject.activeSelf);
+		EnterPetHouse();
+	}
+
+	/// <summary>Clicks the map's pet house and runs until its picker shows.</summary>
+	void EnterPetHouse()
+	{
 		Click(GameButtonId.Map_PetHouse);
 		Assert.True(Host.RunUntil(() => SceneContent.FindButton(GameButtonId.Role_A) != null));
 		Host.RunFrame();
@@ -218,12 +224,37 @@ public class PetTests : EngineTest
 		TapCategory("puppy_suit");
 		Tap(Icon("puppy_suit_001"));
 		Host.RunFrames(Seconds(2.1f));
-		SkinnedMeshRenderer hat = TallenorPetDressController.SharedController.mDressedSytleItemLinkedRenderers["puppy_hat"];
-		Vector3 screen = Camera.main.WorldToScreenPoint(hat.transform.TransformPoint(hat.sharedMesh.bounds.center));
-		FingerGestures.Raise(new TapGesture { Position = new Vector2(screen.x, screen.y) });
-		Settle();
+		TapWorn("puppy_hat");
 		Assert.Equal(new[] { "puppy_hat" }, Categories());
 		Assert.Equal(new[] { "puppy_hat_001", "puppy_hat_002" }, GameObject.FindWithTag("UIPanel_DressIcon").GetComponentsInChildren<GameUIDressIconSpriteButton>().Where(b => b.ItemData != null).Select(b => b.ItemData.itemInfo.name));
+	}
+
+	/// <summary>Taps what the pet wears in the slot, on the screen, and runs until the panels settle.</summary>
+	void TapWorn(string pSlot)
+	{
+		SkinnedMeshRenderer item = TallenorPetDressController.SharedController.mDressedSytleItemLinkedRenderers[pSlot];
+		Vector3 screen = Camera.main.WorldToScreenPoint(item.transform.TransformPoint(item.sharedMesh.bounds.center));
+		FingerGestures.Raise(new TapGesture { Position = new Vector2(screen.x, screen.y) });
+		Settle();
+	}
+
+	[Fact]
+	public void TappingAWornItemOfAStepNotBuiltInThisVisitShowsThatStepsIcons()
+	{
+		StartDressing();
+		Click(GameButtonId.Common_Next);
+		Settle();
+		Tap(Icon("puppy_cloth_001"));
+		Click(GameButtonId.Common_Back);
+		Settle();
+		Click(GameButtonId.Common_Back);
+		WaitForMap();
+		EnterPetHouse();
+		Click(GameButtonId.Pet_SelectPetClose);
+		Settle();
+		TapWorn("puppy_cloth");
+		Assert.Equal(new[] { "puppy_cloth", "puppy_suit" }, Categories());
+		Assert.Equal(new[] { "puppy_cloth_001", "puppy_cloth_002" }, Icons().Select(b => b.ItemData.itemInfo.name));
 	}
 
 	[Fact]
