@@ -622,7 +622,7 @@ public static class SceneContent
 			GameSelectPetTextureIDButton pet = PetButton(pickerScale, roles[i]);
 			pet.petType = (PetType)i;
 			pet.shouldCheckLock = pet.petType == PetType.Bunny || pet.petType == PetType.Kitty;
-			pet.lockTarget = Child(pet.transform, "Lock");
+			if (pet.shouldCheckLock) pet.lockTarget = Child(pet.transform, "Lock");
 		}
 		SpriteButton(pickerScale, "Button - Close", GameButtonId.Pet_SelectPetClose);
 

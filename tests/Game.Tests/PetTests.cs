@@ -65,6 +65,7 @@ public class PetTests : EngineTest
 		Assert.Equal(PetType.Puppy, Pet.CurPetType);
 		Assert.Equal("basic_puppy_ear", Worn("puppy_ear"));
 		Assert.Contains("Character_Selection {pets: Open}", PsdkAnalyticsLog.Events);
+		Assert.All(new[] { GameButtonId.Role_A, GameButtonId.Role_C }, id => Assert.Null(SceneContent.FindButton(id).transform.Find("Lock")));
 
 		Click(GameButtonId.Role_B);
 		Host.RunFrames(Seconds(0.6f));
