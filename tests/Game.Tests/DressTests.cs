@@ -51,12 +51,26 @@ public class DressTests : EngineTest
 		Assert.Equal(GameSceneId.Makeup, mController.CurSceneId);
 		Assert.Contains("Done {From_Scene: Dress_Up}", PsdkAnalyticsLog.Events);
 
-		GameData.SharedData.IsFristEnterGroomDress = false;
+		GameData.SharedData.ReleaseSceneAllowEnter(new[] { GameSceneId.GroomDress }, true);
+		Restart();
+		StartMap();
+		EnterScene<GameDanceSceneManager>(GameButtonId.Map_Dance, true);
 		Restart();
 		StartDress();
 		for (int i = 0; i < 2; i++) { Click(GameButtonId.Common_Next); Settle(); }
 		Click(GameButtonId.Common_Next);
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameRoleSceneManager));
+	}
+
+	[Fact]
+	public void ThePetIsSilentWhileDressingAndHasItsVolumeBackAfter()
+	{
+		StartDress();
+		AudioSource sound = GamePetController.ShareController.CurPetRootTrans.GetComponentInChildren<AudioSource>(true);
+		Assert.Equal(0f, sound.volume);
+		Click(GameButtonId.Common_Back);
+		WaitForMap();
+		Assert.Equal(1f, sound.volume);
 	}
 
 	[Fact]
@@ -174,6 +188,19 @@ public class DressTests : EngineTest
 		Assert.Equal(0.6f, content.localPosition.y, 3);
 		Assert.Equal(-30f, TallenorGlobalDefs.WrapAngle(mController.SceneCharacterTrans.localEulerAngles.y), 3);
 		Assert.True(mController.SceneCharacterRootTrans.GetComponent<WindowAutoYaw>().xawAmount < 0f);
+	}
+
+	[Fact]
+	public void ALongVerticalDragStopsWhereTheBackgroundOfTheContentMeetsItsStoredEdge()
+	{
+		StartDress();
+		Transform background = mController.SceneRootTrans.GetComponentInChildren<UITexture>().transform;
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = new Vector2(683f, 384f), DeltaMove = new Vector2(0f, -5f) });
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = new Vector2(683f, -20000f) });
+		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended });
+		float stored = (float)typeof(GameDressSceneManager).GetField("mBackgroundUpperEdgeScreenPosY", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mController.CurSceneManager);
+		// The upper edge is at 90% of the background's half height.
+		Assert.Equal(stored, Camera.main.WorldToScreenPoint(background.TransformPoint(0f, 0.9f, 0f)).y, 1);
 	}
 
 	[Fact]
