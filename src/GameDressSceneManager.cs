@@ -129,9 +129,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 		base.InitBackground ();
 		
 		mBackground = GenerateBackgroundUiTexture (new Vector3 (1.2f, 1.0f, 1.0f), 0, null, backgroundResourceName);
-		// This overrides the scale passed when the background was created. The background moves
-		// with the content, and 2.5 screens high it holds every category's focus view within its edges.
-		mBackground.transform.localScale=new Vector3(3.75f, 2.5f, 1.0f);
+		// This overrides the scale passed when the background was created.
+		mBackground.transform.localScale=new Vector3(1.5f, 1.0f, 1.0f);
 		TallenorGlobalDefs.NormalizeUITextureUVRect (mBackground, false);
 		mBackgroundTrans = mBackground.transform;
 

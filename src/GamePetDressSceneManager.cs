@@ -241,8 +241,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                                                   , 0
                                                   , null
                                                   , backgroundResourceName);
-        // The background moves with the content; 2.5 screens high, it holds every category's focus view within its edges.
-        mBackground.transform.localScale = new Vector3(3.75f, 2.5f, 1.0f);
+        mBackground.transform.localScale = new Vector3(1.5f, 1.0f, 1.0f);
         TallenorGlobalDefs.NormalizeUITextureUVRect(mBackground, false);
 
         mBackgroundTrans = mBackground.transform;

@@ -65,8 +65,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     mBackground = GenerateBackgroundUiTexture(new Vector3(1.2f, 1f, 1f), 0,
                                               null, backgroundResourceName);
     // This overrides the scale passed to GenerateBackgroundUiTexture. The edge maths below reads
-    // this final localScale; 2.5 screens high, the background holds every focus view within its edges.
-    mBackground.transform.localScale = new Vector3(3.75f, 2.5f, 1f);
+    // this final localScale.
+    mBackground.transform.localScale = new Vector3(1.5f, 1f, 1f);
 
     TallenorGlobalDefs.NormalizeUITextureUVRect(mBackground, false);
 

@@ -194,13 +194,13 @@ public class DressTests : EngineTest
 	public void ALongVerticalDragStopsWhereTheBackgroundOfTheContentMeetsItsStoredEdge()
 	{
 		StartDress();
-		Transform background = mController.SceneRootTrans.GetComponentInChildren<UITexture>().transform;
+		UITexture background = mController.SceneRootTrans.GetComponentInChildren<UITexture>();
 		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Started, Position = new Vector2(683f, 384f), DeltaMove = new Vector2(0f, -5f) });
 		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Updated, Position = new Vector2(683f, -20000f) });
 		FingerGestures.Raise(new DragGesture { Phase = ContinuousGesturePhase.Ended });
 		float stored = (float)typeof(GameDressSceneManager).GetField("mBackgroundUpperEdgeScreenPosY", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mController.CurSceneManager);
 		// The upper edge is at 90% of the background's half height.
-		Assert.Equal(stored, Camera.main.WorldToScreenPoint(background.TransformPoint(0f, 0.9f, 0f)).y, 1);
+		Assert.Equal(stored, Camera.main.WorldToScreenPoint(background.transform.TransformPoint(0f, 0.9f * background.height / 2f, 0f)).y, 1);
 	}
 
 	[Fact]

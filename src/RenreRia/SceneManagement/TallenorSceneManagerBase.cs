@@ -257,8 +257,9 @@ namespace RenreRia.SceneManagement
 		}
 
 		/// <summary>
-		/// A 2x2 UITexture under the background root, scaled by pScale so that 1 covers the screen's
-		/// height; pPrefab, when given, is the object it is made from.
+		/// A 5x5 UITexture under the background root, scaled by pScale so that 1 covers two and a half times
+		/// the screen's height (room for a scene's content to pan and zoom over it); pPrefab, when given, is
+		/// the object it is made from.
 		/// </summary>
 		protected UITexture GenerateBackgroundUiTexture(Vector3 pScale, int pDepth, GameObject pPrefab, string pTextureResName)
 		{
@@ -269,8 +270,8 @@ namespace RenreRia.SceneManagement
 				uiTexture = go.AddComponent<UITexture>();
 			}
 			uiTexture.depth = pDepth;
-			uiTexture.width = 2;
-			uiTexture.height = 2;
+			uiTexture.width = 5;
+			uiTexture.height = 5;
 			float aspect = (float)Screen.width / Screen.height;
 			go.transform.localScale = new Vector3(pScale.x * aspect, pScale.y, pScale.z);
 			if (!string.IsNullOrEmpty(pTextureResName)) {
