@@ -25,7 +25,7 @@ public class BallBounce : MonoBehaviour
         float dt = Time.fixedDeltaTime * timescale;
 
 		// Apply gravity
-        float acc = -9.81f * dt;
+        float acc = -9.81f;
 
 		// If we are below ground apply spring strength
         if (py < ground)

@@ -183,6 +183,7 @@ public class GameInvitationController : MonoBehaviour {
 		if(tGameObject != null)
 		{
 			mInvitationPresent = tGameObject.GetComponent<GameInvitationPresent>();
+			mDailyPresentIsShowing = true;
 			
 			StartCoroutine(mInvitationPresent.PresentInvitation(1,Vector3.zero,OnPresentPopupClosed,tType));
 			

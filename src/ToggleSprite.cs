@@ -7,9 +7,9 @@ public class ToggleSprite : MonoBehaviour
     public string selected;
     private UISprite uiSprite;
     /// <summary>
-    /// uiSprite is only fetched here, so IsSelected can be used only after Start.
+    /// uiSprite is fetched here, so IsSelected can be used as soon as the object is awake.
     /// </summary>
-    void Start()
+    void Awake()
     {
 
         uiSprite = this.GetComponent<UISprite>();

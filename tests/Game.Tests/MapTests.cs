@@ -193,9 +193,12 @@ public class MapTests : EngineTest
 		Assert.Equal(0, PlayerPrefs.GetInt("isFristTouchBrid", 1));
 		Assert.True(Host.RunUntil(() => Showing("Finished")));
 		Assert.True(mController.ScreenPopupIsShowing);
+		GameInvitationController invitation = mController.CurSceneManager.GetComponent<GameInvitationController>();
+		Assert.True(invitation.DailyPresentIsProcessing);
 		Click(GameButtonId.Invitation_Close);
 		Assert.True(Host.RunUntil(() => Popup == null));
 		Assert.False(mController.ScreenPopupIsShowing);
+		Assert.False(invitation.DailyPresentIsProcessing);
 		Assert.False(GameData.SharedData.HasNewMessage());
 		Click(GameButtonId.Map_PlayerChoose);
 		Assert.Equal(GameSceneId.PlayerChoose, NextScene());

@@ -22,9 +22,9 @@ public class SmallComponentsTests : EngineTest
 		ToggleSprite toggle = Make<UISprite>("toggle").gameObject.AddComponent<ToggleSprite>();
 		toggle.normal = "btn_off";
 		toggle.selected = "btn_on";
-		Host.RunFrame();
 		toggle.IsSelected = true;
 		Assert.Equal("btn_on", toggle.GetComponent<UISprite>().spriteName);
+		Host.RunFrame();
 		toggle.IsSelected = false;
 		Assert.Equal("btn_off", toggle.GetComponent<UISprite>().spriteName);
 
@@ -168,6 +168,9 @@ public class SmallComponentsTests : EngineTest
 		ball.AddComponent<MegaModifyObject>();
 		MegaStretch stretch = ball.AddComponent<MegaStretch>();
 		BallBounce bounce = ball.AddComponent<BallBounce>();
+		// Dropped from 1 m, the ball reaches the ground within half a second, as under gravity.
+		Host.RunFrames(Seconds(0.5f));
+		Assert.True(bounce.py < bounce.ground);
 		float lowest = bounce.py, lowestStretch = 0f;
 		bool rose = false;
 		for (int i = 0; i < Seconds(8f); i++)
