@@ -236,8 +236,8 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
         if (mDoubleParentTrans != null)
         {
-            // The shared parent is only detached from the hierarchy here, not destroyed.
-            mDoubleParentTrans.parent = null;
+            // InitCharacter makes a new shared parent on each visit, so this one is destroyed.
+            Destroy(mDoubleParentTrans.gameObject);
         }
         if (mCharacterRootTrans != null)
         {

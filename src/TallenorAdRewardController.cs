@@ -605,9 +605,9 @@ public class TallenorAdRewardController : MonoBehaviour
 
         IPsdkLocationManagerService pm = PSDKMgr.Instance.GetLocationManagerService();
         // Retries about every half second for up to 35 seconds while a connectivity check
-        // succeeds; a failed check ends the loop at once with time set to -1.
-        float time = 35;
-        while ((_show = pm.Show("sessionStart")) == 0L && time > 0)
+        // succeeds; a failed check, or no location service, ends the loop at once with time -1.
+        float time = pm != null ? 35 : -1;
+        while (pm != null && (_show = pm.Show("sessionStart")) == 0L && time > 0)
         {
             Debug.Log("sessionStart location not ready " + _show);
 
@@ -625,6 +625,7 @@ public class TallenorAdRewardController : MonoBehaviour
                 yield return new WaitForSeconds(0.5f);
                 time -= 0.5f; 
             }
+            www.Dispose();
             
         }
         // time is above zero only when the popup was shown before the budget ran out; input is
