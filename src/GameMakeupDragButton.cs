@@ -151,6 +151,8 @@ public class GameMakeupDragButton : UIDragDropItem
             dragTarget.transform.localScale = mOriginScale;
             //返回原始位置
             dragTarget.transform.localPosition = mOriginPosition;
+            // The press hid selectTarget; a tool still selected shows it again.
+            selectTarget.gameObject.SetActive(mSelected);
         }
     }
 

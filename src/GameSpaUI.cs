@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using ZenmeNia;
 using RenreRia.MakeupSalon;
 
@@ -217,7 +218,7 @@ return pNode.Attributes[pAttribute] != null ? Convert.ToInt32(pNode.Attributes[p
 
 public static float FloatNodeValue(XmlNode pNode, string pAttribute)
 {
-return pNode.Attributes[pAttribute] != null ? Convert.ToSingle(pNode.Attributes[pAttribute].Value) : 0f;
+return pNode.Attributes[pAttribute] != null ? Convert.ToSingle(pNode.Attributes[pAttribute].Value, CultureInfo.InvariantCulture) : 0f;
 }
 
 public static bool BoolNodeValue(XmlNode pNode, string pAttribute)
@@ -304,9 +305,9 @@ if(posStrings != null)
 // dropped, so "1,,2" has only two parts.
 string[] mAxis = (posStrings).Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
 
-pos.x = float.Parse(mAxis[0]);
-pos.y = float.Parse(mAxis[1]);
-pos.z = float.Parse(mAxis[2]);
+pos.x = float.Parse(mAxis[0], CultureInfo.InvariantCulture);
+pos.y = float.Parse(mAxis[1], CultureInfo.InvariantCulture);
+pos.z = float.Parse(mAxis[2], CultureInfo.InvariantCulture);
 
 return pos;
 }

@@ -197,6 +197,22 @@ public class MakeupTests : EngineTest
 	}
 
 	[Fact]
+	public void ABoughtIconKeepsItsSelectFrameWhenDraggedAgainOrTapped()
+	{
+		StartMakeup();
+		TapCategory("lipstick");
+		Tap(Icon("lipstick_201"));
+		PayInMiniStore();
+		GameMakeupDragButton drag = Icon("lipstick_201").GetComponent<GameMakeupDragButton>();
+		DragAcrossFace(drag, LipsLeft, LipsRight);
+		DragAcrossFace(drag, LipsLeft, LipsRight);
+		Host.RunFrame();
+		Assert.True(drag.selectTarget.gameObject.activeSelf);
+		Tap(drag);
+		Assert.True(drag.selectTarget.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void LeavingScores100ForEachCategoryUsedAndNextGoesToThePetHouse()
 	{
 		StartMakeup();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using RenreRia.GlobalCommon;
 using TabTale.Plugins.PSDK;
@@ -80,6 +81,24 @@ public class SpaTests : EngineTest
 		Assert.Equal(Color.clear, Face(0.3f, 0.4f));
 		Drop("facemask_001", FaceOnScreen(0.5f, 0.6f));
 		Assert.Equal(Color.green, Face(0.5f, 0.6f));
+	}
+
+	[Fact]
+	public void OnADeviceWithADecimalCommaAPropReadsItsBrushSizeAndPointAsWritten()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			StartSpa();
+			SpaItemPropModel sponge = Prop("facemask_sponge").ItemData;
+			Assert.Equal(4.5f, sponge.brushSize);
+			Assert.Equal(new Vector3(0f, 0.5f, 0f), sponge.resPointPos);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
