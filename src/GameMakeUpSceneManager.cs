@@ -389,9 +389,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			mScreenUICamera.allowMultiTouch = mScreenUICameraMultiTouch;
 		}
 
-		if(mNeedMatchedUIAtlas != null) {
-			mNeedMatchedUIAtlas = null;
-		}
 		if (mUiDressIconPanel != null) {
 			SwitchUiDressIconButtons(mUiDressIconPanel, null);
 			mUiDressIconPanel = null;
@@ -405,10 +402,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 
 		CleanUsingAssets();
 
-		// mNeedMatchedUIAtlas is already set to null above, so this unload branch never runs.
 		if(mNeedMatchedUIAtlas != null) {
 			Texture tAtlasTexture = mNeedMatchedUIAtlas.texture;
 			Resources.UnloadAsset(tAtlasTexture);
+			mNeedMatchedUIAtlas = null;
 		}
 		uiCategoryButtonObjectPrefab = null;
 		uiIconItemObjectPrefab_Cleaner = null;
@@ -1161,13 +1158,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 				tIconItemButton.selectTarget.depth = -1;
 				tIconItemButton.ItemData = tIconItemData;
 
-				// Unlocked items get a leading underscore, and OnDressupModeIconItemClicked strips
-				// it again before using the name as a style item key. With alphabetic grid sorting
-				// the name also decides the position in the grid. Locked is read here before it is
-				// assigned further down, so the prefix reflects the button's state at the moment
-				// the name is set.
-				tIconItemButton.name = (tIconItemButton.Locked ? string.Empty : "_") + tIconItemData.itemInfo.name;
-
 				if (tIconItemData is TallenorDressStyleCategoryItemData) {
 					TallenorDressStyleCategoryItemData tStyleItemData = tIconItemData as TallenorDressStyleCategoryItemData;
 					TallenorDressStyleItemInfo tStyleItemInfo = tStyleItemData.StyleItemInfo;
@@ -1190,6 +1180,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 					// newly unlocked in their pack.
 					tIconItemButton.IsNew	= !tIconItemButton.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemInfo.id);
 				}
+				// Unlocked items get a leading underscore, and OnDressupModeIconItemClicked strips
+				// it again before using the name as a style item key. With alphabetic grid sorting
+				// the name also decides the position in the grid, so locked items come last.
+				tIconItemButton.name = (tIconItemButton.Locked ? string.Empty : "_") + tIconItemData.itemInfo.name;
 				
 				BoxCollider tBoxCollider = tIconItemButton.gameObject.GetComponent<BoxCollider> ();
 				tBoxCollider.center = new Vector3 (0, 0, 0);

@@ -277,7 +277,7 @@ public class GameUIMakeUpDragButton : MonoBehaviour {
 		
 		mIsDraging = false;
 		
-		UpdateDragIconPosition(mIconOriginPosition);
+		UpdateDragIconPosition(mOriginPos);
 		
 	}
 
