@@ -1180,10 +1180,10 @@ public class GameDressSceneManager : GameSceneManagerBase
 			if(pUICategoryData.IsNew)
 			{
 				// Row count is rounded up, e.g. 13 items with maxPerLine 2 gives 7 rows; the
-				// offset then multiplies by rowN twice, so 7 rows of cellHeight 100 shift the
-				// panel by 4900.
+				// offset is rowN times cellHeight, so 7 rows of cellHeight 100 shift the
+				// panel by 700.
 				int rowN = (itemDatas.Count + uiGrid.maxPerLine - 1)/uiGrid.maxPerLine;
-				float offset = rowN * uiGrid.cellHeight * rowN;
+				float offset = rowN * uiGrid.cellHeight;
 				pUIPanel.transform.localPosition += new Vector3(0, offset, 0);
 				// Panel position and clipOffset move by the same amount in opposite directions, so
 				// the visible content stays put while the scroll starts lower.
@@ -1566,6 +1566,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 		characterEulerAngles.y = TallenorGlobalDefs.WrapAngle(characterEulerAngles.y);
 		pCharacterAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle);
 		float angle = TallenorGlobalDefs.WrapAngle(pCharacterAngle-characterEulerAngles.y);
+		// The target lies the wrapped difference away, so the turn takes the short way round.
+		pCharacterAngle = characterEulerAngles.y + angle;
 		
 		if(pDuration<0)
 		{

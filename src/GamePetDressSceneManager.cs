@@ -772,6 +772,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
 
         // Cleanup temp bake mesh colliders
         foreach (var hMeshCollider in hMeshColliders) {
+            Destroy(hMeshCollider.sharedMesh);
             Destroy(hMeshCollider);
         }
 
@@ -1552,11 +1553,11 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
             pUIPanel.transform.localPosition = hPosition;
             pUIPanel.clipOffset = Vector2.zero;
             if (pUICategoryData.IsNew == true) {
-                // When the category is new, the panel is pushed up by rows * cellHeight * rows,
-                // with rows rounded up from item count over maxPerLine; 7 items at 3 per line and
-                // cellHeight 100 gives 3 rows and an offset of 900.
+                // When the category is new, the panel is pushed up by rows * cellHeight, with rows
+                // rounded up from item count over maxPerLine; 7 items at 3 per line and
+                // cellHeight 100 gives 3 rows and an offset of 300.
                 var line = (hItemDatas.Count + hGrid.maxPerLine - 1) / hGrid.maxPerLine;
-                var value = line * hGrid.cellHeight * line;
+                var value = line * hGrid.cellHeight;
                 pUIPanel.transform.localPosition += new Vector3(0.0f, value, 0.0f);
                 pUIPanel.clipOffset -= new Vector2(0.0f, value);
             }
@@ -1625,8 +1626,12 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         }
         else {
             // Going back below step 0 leaves for the map; going back into an earlier step reuses
-            // its stored data and does not rebuild it.
+            // its stored data and does not rebuild it, and skips the empty steps that going forward
+            // skipped.
             mCurrDressUICategoryStepIndex--;
+            while (mCurrDressUICategoryStepIndex >= 0 && !mDressUICategoryStepDatas[mCurrDressUICategoryStepIndex].HasAvailableIconItemData) {
+                mCurrDressUICategoryStepIndex--;
+            }
             if (mCurrDressUICategoryStepIndex < 0) {
                 mGameMainController.WillSwitchNextScene(GameSceneId.Map);
                 PSDKBackToMapFromScene();
@@ -1909,6 +1914,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         pCharacterAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle);
         // Angles are wrapped before the difference is taken, so the pet turns the short way round.
         var hEulerAngleDistance = TallenorGlobalDefs.WrapAngle(pCharacterAngle - hEulerAngles.y);
+        pCharacterAngle = hEulerAngles.y + hEulerAngleDistance;
 
         if (pDuration < 0.0f) {
             // With a negative duration, the time comes from the work left: a quarter of the

@@ -549,7 +549,11 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 				return;
 			}
 		} else {
+			// Going back skips the empty steps that going forward skipped.
 			mCurrRoleUICategoryStepIndex--;
+			while(mCurrRoleUICategoryStepIndex >= 0 && !mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].HasAvailableIconItemData) {
+				mCurrRoleUICategoryStepIndex--;
+			}
 			if(mCurrRoleUICategoryStepIndex < 0) {
 				mGameMainController.WillSwitchNextScene(GameSceneId.Map);
 				PlayEnd();
@@ -557,8 +561,8 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 			}
 		}
 		// On the backward path this reads the step data saved earlier, so a step can only be
-		// revisited if LoadRoleData filled it in. Taking element [0] assumes the step lists at
-		// least one category, with at least one category name.
+		// revisited if LoadRoleData filled it in. Both directions skip empty steps, so the step
+		// lists at least one category; taking its name [0] assumes it has at least one.
 		List<TallenorUIDressCategoryData> availableUICategoryDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].AvailableUICategoryDatas;
 		mCurrUICategoryData = availableUICategoryDatas[0];
 		mCurCategory = mCurrUICategoryData.Categories [0];
@@ -647,7 +651,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		}
 
 		// <2/3> 重置UI着装按钮
-		if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.DressCategoryStepOrders.Length) {
+		if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.RoleCategoryStepOrders.Length) {
 			bool isMusicOn = mMainController.MusicIsOn;
 
 			List<TallenorUIDressCategoryData> availableCategoryDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].AvailableUICategoryDatas;
@@ -790,7 +794,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 			if(pUICategoryData.IsNew) {
 				// clamp position
 				int hang = ( availableIconItemDatas.Count + uiGrid.maxPerLine - 1) / uiGrid.maxPerLine;
-				var uiheight = hang * uiGrid.cellHeight * hang;
+				var uiheight = hang * uiGrid.cellHeight;
 				// Moving the panel by uiheight and the clip offset by -uiheight together shifts
 				// the view and leaves the clip region where it is on screen.
 				pUIPanel.transform.localPosition += new Vector3(0, uiheight, 0);
@@ -1083,6 +1087,8 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		characterEulerAngles.y = TallenorGlobalDefs.WrapAngle(characterEulerAngles.y);
 		pCharacterAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle);
 		float angle = TallenorGlobalDefs.WrapAngle(pCharacterAngle - characterEulerAngles.y);
+		// The target lies the wrapped difference away, so the turn takes the short way round.
+		pCharacterAngle = characterEulerAngles.y + angle;
 		if(pDuration < 0f) {
 			// When no duration is given, it grows with the distance moved, the scale change and
 			// the turn, in 90° units, and is clamped to 1–2 s. For example, moving 4 with no scale

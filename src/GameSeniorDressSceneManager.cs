@@ -1022,9 +1022,9 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
       pUIPanel.clipOffset = Vector2.zero;
       if (pUICategoryData.IsNew) {
         // The row count is rounded up. For example, 7 items at 3 per line gives 3 rows. The offset
-        // uses rowCount squared times cellHeight.
+        // is rowCount times cellHeight.
         int rowCount = (tCategoryItems.Count + tUIGrid.maxPerLine - 1) / tUIGrid.maxPerLine;
-        float distance = rowCount * tUIGrid.cellHeight * rowCount;
+        float distance = rowCount * tUIGrid.cellHeight;
         pUIPanel.transform.localPosition += new Vector3(0f, distance, 0f);
         pUIPanel.clipOffset -= new Vector2(0f, distance);
       }
@@ -1261,9 +1261,10 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     var tUIGrid = mUiDressIconPanel.GetComponentInChildren<UIGrid>();
     var tItems = tUIGrid.gameObject.GetComponentsInChildren<TallenorUIWidget<TallenorUISpriteButtonData>>();
     foreach (var tItem in tItems) {
-      // Every grid child is cast to the dress icon button type without a check.
+      // Every grid child is cast to the dress icon button type without a check; items that are
+      // not style items are skipped.
       var tIconItem = (GameUIDressIconSpriteButton)tItem;
-      var styleItemData = (TallenorDressStyleCategoryItemData)tIconItem.ItemData;
+      var styleItemData = tIconItem.ItemData as TallenorDressStyleCategoryItemData;
       if (styleItemData == null) { continue; }
       bool isDressed = mDressController.StyleItemIsDressed(styleItemData.itemInfo.name);
       tIconItem.selectTarget.gameObject.SetActive(isDressed);
@@ -1327,10 +1328,11 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     if (mCurrUICategoryData is TallenorUIDressStyleCategoryData) {
       var styleName = mCurrUICategoryData.Categories[0];
       if (styleName != "shoes") {
-        // Only non-shoe categories reset the target sway. For shoes, pAutoYawX keeps its previous
-        // value.
+        // Non-shoe categories reset the target sway. Shoes reverse it, as their pose does.
         pAutoYawX = mWindowAutoYawXawAmount;
         pIsShoes = false;
+      } else {
+        pAutoYawX = -mWindowAutoYawXawAmount;
       }
       var styleData = mDressAssetManager.GetDressCategoryInfo(styleName);
       StartCoroutine(FocusSceneContent(styleData.focusPos, Vector3.one * styleData.focusScale,
@@ -1369,9 +1371,10 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     var tFixedEulerAngles = mCharacterTrans.localEulerAngles;
     tFixedEulerAngles.y = TallenorGlobalDefs.WrapAngle(tFixedEulerAngles.y);
     pCharacterAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle);
-    // The wrapped difference is used only to estimate the duration. The frame lerp below runs on
-    // the wrapped angles themselves.
+    // The wrapped difference estimates the duration and places the target, so the frame lerp
+    // below turns the short way round.
     var tAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle - tFixedEulerAngles.y);
+    pCharacterAngle = tFixedEulerAngles.y + tAngle;
     if (pDuration < 0f) {
       // Worked example: moving 2 units (0.5), scaling from 1 to 1.5 (about 0.87 for a uniform
       // Vector3) and turning 45 degrees (0.5) gives about 1.87 seconds, which lies inside the 1..2

@@ -119,6 +119,8 @@ public class PetTests : EngineTest
 		TapClear();
 		Assert.Null(Worn("puppy_hat"));
 		Assert.Equal("basic_puppy_body", Worn("puppy_body"));
+		Host.RunFrames(Seconds(0.5f));
+		Assert.True(GameObject.Find("colorButton").transform.localScale.x < 0.01f);
 
 		Click(GameButtonId.Common_Next);
 		Settle();
@@ -296,6 +298,19 @@ public class PetTests : EngineTest
 		Host.PressKey(KeyCode.Escape);
 		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager));
 		Assert.Contains("Back_to_Map {From_Scene: Pet_House}", PsdkAnalyticsLog.Events);
+	}
+
+	[Fact]
+	public void BackOverAnEmptyFirstStepGoesToTheMap()
+	{
+		StartMap();
+		TallenorDressAssetManager.SharedManager.DressUICategoryData("puppy_hat").ShouldShowInPanel = false;
+		EnterPetHouse();
+		Click(GameButtonId.Pet_SelectPetClose);
+		Settle();
+		Assert.Equal(new[] { "puppy_cloth", "puppy_suit" }, Categories());
+		Click(GameButtonId.Common_Back);
+		Assert.True(Host.RunUntil(() => mController.CurSceneManager is GameMapSceneManager));
 	}
 
 	[Fact]

@@ -64,6 +64,23 @@ public class RoleTests : EngineTest
 	}
 
 	[Fact]
+	public void ANewCategoryStartsItsIconsTheirRowsHighAboveTheirPlace()
+	{
+		StartRole();
+		TallenorDressAssetManager.SharedManager.DressUICategoryData("roledress").IsNew = true;
+		UIPanel panel = GameObject.FindWithTag(IconPanelTag).GetComponent<UIPanel>();
+		UICamera.Click(CategoryButtons().Single(b => b.ItemData.Name == "roledress").gameObject);
+		float lowest = 0f;
+		for (int i = 0; i < Seconds(3f); i++) {
+			Host.RunFrame();
+			lowest = Mathf.Min(lowest, panel.clipOffset.y);
+		}
+		// Two rows of 170 high: the list starts at most that far above its place (the spring has
+		// moved it a step by the frame's end).
+		Assert.InRange(lowest, -340f, -170f);
+	}
+
+	[Fact]
 	public void ASkinItemColoursTheBodyAndTheFace()
 	{
 		StartRole();

@@ -69,6 +69,21 @@ public class SeniorDressTests : EngineTest
 	}
 
 	[Fact]
+	public void AnItemThatIsNoStyleItemStaysInTheListWhenADressChangeRefreshesIt()
+	{
+		TallenorDressCategoryItemPackData pack = TallenorDressAssetManager.SharedManager.DressUICategoryData("dress").CategoryItemPackDatas[0];
+		TallenorDressIconCategoryItemData dress = pack.ItemDatas["dress_001"];
+		pack.ItemDatas["skin_001"] = new TallenorDressSkinCategoryItemData {
+			itemInfo = new TallenorDressSkinItemInfo { name = "skin_001", icon = dress.itemInfo.icon, iconInUiAtlas = dress.itemInfo.iconInUiAtlas },
+			linkedIconPackBundleData = dress.linkedIconPackBundleData };
+		StartSeniorDress();
+		Tap(Icon("dress_002"));
+		Assert.Equal("dress_002", Worn("dress"));
+		Assert.True(Icon("dress_002").selectTarget.gameObject.activeSelf);
+		Assert.NotNull(Icon("skin_001"));
+	}
+
+	[Fact]
 	public void ALockedItemOpensTheDressesMiniStoreOrUnlocksByARewardedAd()
 	{
 		StartSeniorDress();
