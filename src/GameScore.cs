@@ -106,7 +106,7 @@ mSceneItem.Add(value);
 /// With nothing recorded, the stored score is returned unchanged and without randomness. Otherwise
 /// the score is rebuilt from zero.
 /// </summary>
-public int GetSceneScore(Dictionary<string, GameCategoryModel> mCategorys)
+public int GetSceneScore(Dictionary<string, GameCategoryModel> pCategorys)
 {
 if(mSceneCategory.Count == 0 && mSceneItem.Count == 0)
 {
@@ -120,53 +120,53 @@ bool fIsEarring = false;
 
 // Dress, hair and shoes are scored from the character's renderers, so the scene character must
 // exist.
-SkinnedMeshRenderer[] mKeyWordSkins = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
-foreach(string mCategoryKeyWord in mSceneCategory)
+SkinnedMeshRenderer[] fCharacterSkins = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
+foreach(string fCategoryKeyWord in mSceneCategory)
 {
-if(mCategorys.ContainsKey(mCategoryKeyWord))
+if(pCategorys.ContainsKey(fCategoryKeyWord))
 {
 // Matching uses Contains, so any category whose name includes "dress", "hair" or "shoes" takes the
 // renderer path.
-if(!mCategoryKeyWord.Contains("dress") && !mCategoryKeyWord.Contains("hair") && !mCategoryKeyWord.Contains("shoes"))
+if(!fCategoryKeyWord.Contains("dress") && !fCategoryKeyWord.Contains("hair") && !fCategoryKeyWord.Contains("shoes"))
 {
-if(mCategoryKeyWord.Contains("earrings") || mCategoryKeyWord.Contains("necklace") || mCategoryKeyWord.Contains("gloves"))
+if(fCategoryKeyWord.Contains("earrings") || fCategoryKeyWord.Contains("necklace") || fCategoryKeyWord.Contains("gloves"))
 {
 if(!fIsEarring)
 {
 fIsEarring = true;
-mSceneScore += mCategorys[mCategoryKeyWord].Score;
+mSceneScore += pCategorys[fCategoryKeyWord].Score;
 }
 continue;
 }
 else
 {
-mSceneScore += mCategorys[mCategoryKeyWord].Score;
+mSceneScore += pCategorys[fCategoryKeyWord].Score;
 }
 }
 else
 {
-foreach(SkinnedMeshRenderer skinmeshsender in mKeyWordSkins)
+foreach(SkinnedMeshRenderer skinRenderer in fCharacterSkins)
 {
-if(skinmeshsender.name.Contains(mCategoryKeyWord))
+if(skinRenderer.name.Contains(fCategoryKeyWord))
 {
 int skinscore = 0;
 // Certain textures override the configured value. For example, a dress_004 texture scores 10
 // whatever the config says.
-if (skinmeshsender.sharedMaterial.mainTexture.name.Contains("dress_004"))
+if (skinRenderer.sharedMaterial.mainTexture.name.Contains("dress_004"))
 {
 skinscore = 10;
 }
-else if (skinmeshsender.sharedMaterial.mainTexture.name.Contains("hair_005"))
+else if (skinRenderer.sharedMaterial.mainTexture.name.Contains("hair_005"))
 {
 skinscore= 5;
 }
-else if (skinmeshsender.sharedMaterial.mainTexture.name.Contains("shoes_003"))
+else if (skinRenderer.sharedMaterial.mainTexture.name.Contains("shoes_003"))
 {
 skinscore= 5;
 }
 
 // Zero means no override was found, so the configured category score is used.
-skinscore = (skinscore == 0) ? mCategorys[mCategoryKeyWord].Score : skinscore;
+skinscore = (skinscore == 0) ? pCategorys[fCategoryKeyWord].Score : skinscore;
 
 mSceneScore += skinscore;
 // Only the first renderer whose name matches counts.
@@ -175,7 +175,7 @@ break;
 }
 
 }
-Debug.LogWarning(mCategoryKeyWord + "  name " + mSceneScore);
+Debug.LogWarning(fCategoryKeyWord + "  name " + mSceneScore);
 }
 }
 
@@ -196,7 +196,7 @@ set{mSceneScore = value;}
 
 public bool hasItem
 {
-get{return mSceneItem.Count > 0 ? true : false;}
+get{return mSceneItem.Count > 0;}
 }
 }
 
@@ -376,8 +376,7 @@ setModelItem(fTallenorDressStyleDataItemSet);
 // A scene with neither worn items nor a set score gives 0.
 if(mSceneScores.ContainsKey(pGameScemeName))
 {
-int fTmpSceneScore = mSceneScores[pGameScemeName].GetSceneScore(mCategorys);
-return fTmpSceneScore;
+return mSceneScores[pGameScemeName].GetSceneScore(mCategorys);
 }
 
 return 0;
