@@ -72,7 +72,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 	private Transform mChangeColorParent;
 	private WindowAutoYaw mPetWindowAutoYaw;
 	private float mWindowAutoYawXawAmount = 6.5f;
-	private float pAutoYawX;
+	private float mAutoYawX;
 	
 	private bool mShouldPlayAppearAnim;
 	private bool mShouldPlayDisappearAnim;
@@ -788,7 +788,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			else
 			{
 				mDressAssetManager.DressStylePackCancelNewUnlockFlag(
-					(TallenorDressStylePackInfo)(iconItemData.linkedIconPackBundleData.IconPackInfo), iconItemData.StyleItemInfo.id);
+					iconItemData.linkedIconPackBundleData.IconPackInfo, iconItemData.StyleItemInfo.id);
 				iconItem.IsNew = false;
 				mDressController.PrepareAddStyleItem(iconName, iconItemData);
 			}
@@ -1121,7 +1121,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 						uiItem.Selected = mDressController.StyleItemIsDressed(itemData.itemInfo.name);
 						uiItem.Locked = mDressAssetManager.DressModelPackIsLocked(itemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(styleData.StyleItemInfo.modelItem);
 						// The new flag is shown only on unlocked items.
-						uiItem.IsNew = !uiItem.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)styleData.linkedIconPackBundleData.IconPackInfo, itemInfo.id);
+						uiItem.IsNew = !uiItem.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked(styleData.linkedIconPackBundleData.IconPackInfo, itemInfo.id);
 				}
 				
 				UIPlaySound uiPlaySound = uiItem.GetComponent<UIPlaySound>();
@@ -1141,7 +1141,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 				itemCount++;
 			}
 			
-			int activeItemCount = (int)uiGrid.transform.childCount;
+			int activeItemCount = uiGrid.transform.childCount;
 			// An odd item count leaves a half-filled row; a dummy cell with its collider disabled
 			// completes it so the alternating left/right backgrounds stay paired.
 			if(itemCount%2 == 1)
@@ -1149,16 +1149,16 @@ public class GameDressSceneManager : GameSceneManagerBase
 				// The "yEmpty" and "zEmpty" names together with Sorting.None keep the fillers
 				// after the real items in child order.
 				var itemObj = TallenorGlobalDefs.AddChild(uiGrid.gameObject, "yEmpty", uiIconItemObjectPrefab);
-					var uiItem0 = itemObj.GetComponent<BoxCollider>();
-					if(uiItem0 != null)
+					var emptyCollider = itemObj.GetComponent<BoxCollider>();
+					if(emptyCollider != null)
 					{
-						uiItem0.enabled = false;
+						emptyCollider.enabled = false;
 					}
 					var uiItem = itemObj.GetComponent<GameUIDressIconSpriteButton>();
 					uiItem.backgroundTarget.transform.localEulerAngles = new Vector3(0, -180, 0);
 			}
 
-			activeItemCount = (int)uiGrid.transform.childCount;
+			activeItemCount = uiGrid.transform.childCount;
 			// The grid is padded with empty cells up to 12 children, e.g. 5 real cells plus 1
 			// odd-row filler gives 6 padding cells.
 			if(activeItemCount<12)
@@ -1533,11 +1533,11 @@ public class GameDressSceneManager : GameSceneManagerBase
 			{
 				// Shoe categories tilt the auto-yaw the other way; FocusSceneContent eases
 				// xawAmount toward this value.
-				pAutoYawX=-mWindowAutoYawXawAmount;
+				mAutoYawX=-mWindowAutoYawXawAmount;
 			}
 			else
 			{
-				pAutoYawX=mWindowAutoYawXawAmount;
+				mAutoYawX=mWindowAutoYawXawAmount;
 			}
 			TallenorDressGlobalCatetoryInfo categoryInfo=mDressAssetManager.GetDressCategoryInfo(categoryname);
 			StartCoroutine(FocusSceneContent(categoryInfo.focusPos, Vector3.one*categoryInfo.focusScale, categoryInfo.focusAngle, -1f));
@@ -1600,7 +1600,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 			
 			FitToBackgroundEdges();
 
-			mCharacterAutoYaw.xawAmount= Mathf.Lerp(mCharacterAutoYaw.xawAmount, pAutoYawX, Time.deltaTime * 3.0f);
+			mCharacterAutoYaw.xawAmount= Mathf.Lerp(mCharacterAutoYaw.xawAmount, mAutoYawX, Time.deltaTime * 3.0f);
 			// A drag or pinch sets the force-stop flag, so user gestures interrupt focusing,
 			// leaving the content wherever it is.
 			if(mContentFocusForceStop)
