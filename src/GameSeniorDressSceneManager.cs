@@ -695,7 +695,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
         mDressController.PrepareRemoveStyleItem(tItemName, tStyleItemData);
         GameIconColorButtonController.ShareController.HideColorBtn(null);
       } else {
-        mDressAssetManager.DressStylePackCancelNewUnlockFlag((TallenorDressStylePackInfo)tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemData.StyleItemInfo.id);
+        mDressAssetManager.DressStylePackCancelNewUnlockFlag(tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemData.StyleItemInfo.id);
         iconItem.IsNew = false;
 
         mDressController.PrepareAddStyleItem(tItemName, tStyleItemData);
@@ -923,7 +923,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     var tOldItems = tUIGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
     foreach (var oldItem in tOldItems) {
       if (oldItem.ItemData != null && oldItem.ItemData.linkedIconPackBundleData != null) {
-        bundleRefDatas.Add((TallenorAssetBundleRefData)oldItem.ItemData.linkedIconPackBundleData);
+        bundleRefDatas.Add(oldItem.ItemData.linkedIconPackBundleData);
         oldItem.ItemData = null;
       }
       oldItem.gameObject.SetActive(false);
@@ -973,7 +973,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
           tIconItem.Selected = mDressController.StyleItemIsDressed(tCategoryItem.itemInfo.name);
           tIconItem.Locked = mDressAssetManager.DressModelPackIsLocked(tStyleItemInfo.modelPack)
               && !mDressController.DressItemIsRewardUnlocked(tStyleItemData.StyleItemInfo.modelItem);
-          tIconItem.IsNew = !tIconItem.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemInfo.id);
+          tIconItem.IsNew = !tIconItem.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked(tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemInfo.id);
         }
 
         UIPlaySound tSound = tIconItem.GetComponent<UIPlaySound>();
@@ -1001,8 +1001,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
         if (tCollider != null) {
           tCollider.enabled = false;
         }
-        var tTestItem = tEmptyGameObject.GetComponent<GameUIDressIconSpriteButton>();
-        tTestItem.backgroundTarget.transform.localEulerAngles = new Vector3(0f, -180f, 0f);
+        var tEmptyItem = tEmptyGameObject.GetComponent<GameUIDressIconSpriteButton>();
+        tEmptyItem.backgroundTarget.transform.localEulerAngles = new Vector3(0f, -180f, 0f);
       }
 
       tOldChildrenCount = tUIGrid.transform.childCount;
@@ -1050,7 +1050,7 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
     mCurrSelectedCategoryButton = pCategoryButton;
     if (mCurrSelectedCategoryButton != null) {
       mCurrSelectedCategoryButton.Selected = true;
-      mCurrUICategoryData = ((GameUIDressCategoryFrameSpriteButton)mCurrSelectedCategoryButton).ItemData;
+      mCurrUICategoryData = mCurrSelectedCategoryButton.ItemData;
     }
     return true;
   }
@@ -1058,8 +1058,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   private void UpdateIdleAnimation()
   {
     if (mCurrUICategoryData is TallenorUIDressStyleCategoryData) {
-      var style = mCurrUICategoryData.Categories[0];
-      if (style.Contains("shoes")) {
+      var categoryName = mCurrUICategoryData.Categories[0];
+      if (categoryName.Contains("shoes")) {
         mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterDressShoesPoseAnimPlayerData, true, true);
         if (mCharacterAutoYaw != null) {
           mCharacterAutoYaw.xawAmount = -mWindowAutoYawXawAmount;
@@ -1315,8 +1315,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   private void UpdatePopularValue()
   {
     var tCategoryStepNames = new List<string>();
-    foreach (string tStyleName in mDressController.mDressedSytleItemLinkedRenderers.Keys) {
-      var tItemData = mDressController.CurrStyleItemData(tStyleName);
+    foreach (string tCategoryName in mDressController.mDressedSytleItemLinkedRenderers.Keys) {
+      var tItemData = mDressController.CurrStyleItemData(tCategoryName);
       if (tItemData == null) { continue; }
       tCategoryStepNames.Add(tItemData.StyleItemInfo.category);
     }
@@ -1326,17 +1326,17 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   {
     if (mCurrUICategoryData == null) { return; }
     if (mCurrUICategoryData is TallenorUIDressStyleCategoryData) {
-      var styleName = mCurrUICategoryData.Categories[0];
-      if (styleName != "shoes") {
+      var categoryName = mCurrUICategoryData.Categories[0];
+      if (categoryName != "shoes") {
         // Non-shoe categories reset the target sway. Shoes reverse it, as their pose does.
-        pAutoYawX = mWindowAutoYawXawAmount;
-        pIsShoes = false;
+        mAutoYawX = mWindowAutoYawXawAmount;
+        mIsShoes = false;
       } else {
-        pAutoYawX = -mWindowAutoYawXawAmount;
+        mAutoYawX = -mWindowAutoYawXawAmount;
       }
-      var styleData = mDressAssetManager.GetDressCategoryInfo(styleName);
-      StartCoroutine(FocusSceneContent(styleData.focusPos, Vector3.one * styleData.focusScale,
-                                       styleData.focusAngle, -1f));
+      var categoryInfo = mDressAssetManager.GetDressCategoryInfo(categoryName);
+      StartCoroutine(FocusSceneContent(categoryInfo.focusPos, Vector3.one * categoryInfo.focusScale,
+                                       categoryInfo.focusAngle, -1f));
     }
   }
 
@@ -1349,9 +1349,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   private IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle,
                                         float pDuration)
   {
-    // pIsShoes is never set to true in the shown code, so this override only takes effect if
-    // something else sets it.
-    if (pIsShoes) {
+    // mIsShoes is never set to true, so this override does not take effect.
+    if (mIsShoes) {
       pScale = Vector3.one * 1.5f;
     }
 
@@ -1406,9 +1405,9 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
 
       FitToBackgroundEdges();
 
-      // The sway amount eases toward pAutoYawX on its own rate, which is independent of the focus
+      // The sway amount eases toward mAutoYawX on its own rate, which is independent of the focus
       // duration.
-      mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, pAutoYawX, Time.deltaTime * 3f);
+      mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, mAutoYawX, Time.deltaTime * 3f);
 
       // The stop request is only checked after this frame's step has been applied. The flags are
       // cleared here so the next focus can start.
@@ -1599,8 +1598,8 @@ public class GameSeniorDressSceneManager : GameSceneManagerBase
   private WindowAutoYaw mPetWindowAutoYaw;
 
   private float mWindowAutoYawXawAmount = 6.5f;
-  private float pAutoYawX;
-  private bool pIsShoes;
+  private float mAutoYawX;
+  private bool mIsShoes;
 
   private bool mShouldPlayAppearAnim;
   private bool mShouldPlayDisappearAnim;
