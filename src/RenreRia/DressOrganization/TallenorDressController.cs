@@ -235,7 +235,7 @@ namespace RenreRia.DressOrganization
 		private void AddStyleItemRenderer(string pSlot, TallenorDressStyleCategoryItemData pItemData)
 		{
 			RemoveStyleItemRenderer(pSlot);
-			GameObject itemObject = (GameObject)Instantiate(mStyleItemModels[pItemData.itemInfo.name]);
+			GameObject itemObject = Instantiate(mStyleItemModels[pItemData.itemInfo.name]);
 			itemObject.name = pItemData.itemInfo.name;
 			itemObject.transform.SetParent(mCharacterTrans, false);
 			mDressedSytleItemLinkedRenderers[pSlot] = itemObject.GetComponentInChildren<SkinnedMeshRenderer>(true);
