@@ -398,15 +398,15 @@ public class GameDanceSceneManager : GameSceneManagerBase
         mDanceNameObjects = new GameObject();
         mCharacterTrans.position = new Vector3(0, 0, 0);
         mAnimFlowRoles[0] = new TallenorAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
-        mDanceNameObjects = mDanceNameObjects = TallenorGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
+        mDanceNameObjects = TallenorGlobalDefs.AddChild(m3DSceneRoot, null, danceNamePrefab);
         mPlayerName = mData.CurrentPlayerDatas(mData.CurrentPlayerType).playerName;
         mDanceNameObjects.GetComponentInChildren<UILabel>().text = string.Empty;
         mDanceNameObjects.transform.localPosition = new Vector3(mDanceNameObjects.transform.localPosition.x, mDanceNameObjects.transform.localPosition.y, 0.5f);
         
-        GroomData mGroomdata = mData.GetGroomDatas()[mData.CurrentGroomDress];
-        mGroomTrans = this.AddDynamicChildObject<Transform>(m3DSceneRoot, Resources.Load(mGroomdata.groomPerfab) as GameObject);
-        SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "head", mGroomdata.groomSkinColor);
-        SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "body", mGroomdata.groomSkinColor);
+        GroomData tGroomData = mData.GetGroomDatas()[mData.CurrentGroomDress];
+        mGroomTrans = this.AddDynamicChildObject<Transform>(m3DSceneRoot, Resources.Load(tGroomData.groomPerfab) as GameObject);
+        SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "head", tGroomData.groomSkinColor);
+        SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "body", tGroomData.groomSkinColor);
         mGroomTrans.localPosition = new Vector3(0, 0, 0);
         mGroomTrans.name = "groom";
         
@@ -512,10 +512,10 @@ public class GameDanceSceneManager : GameSceneManagerBase
                 
             }
 
-            Vector3 pPos = GamePetController.ShareController.CurPetTrans.localPosition;
+            Vector3 tPetPos = GamePetController.ShareController.CurPetTrans.localPosition;
             // Holds the pet just below the floor on each step. ResumeShadows sets y back to 0.
-            pPos.y = -0.0011f;
-            GamePetController.ShareController.CurPetTrans.localPosition = pPos;
+            tPetPos.y = -0.0011f;
+            GamePetController.ShareController.CurPetTrans.localPosition = tPetPos;
 
             tAnimClipLength = StartDesignAnim(i.ToString());
             string name = "entrance_0" + i.ToString();
@@ -873,8 +873,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
         yield return new WaitForSeconds(0.3f);
         tSpa.enabled = true;
         tTotal.enabled = true;
-        int tBrideScoreInt = mBrideTotalScore;
-        float tBrideScore = (float)tBrideScoreInt;
+        float tBrideScore = (float)mBrideTotalScore;
         float tCountScore = 0;
         AudioSource tAudioSource = tTotal.transform.GetComponentInChildren<AudioSource>();
         if (TallenorGlobalDefs.Settings_MusicIsOn)
@@ -1017,9 +1016,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
         tPlayerToScreenPointPos.y = 0;
         tPlayerToScreenPointPos.z = 0;
         
-        Camera mUiCamera = mMainController.SceneUIRootTrans.GetComponent<Camera>();
+        Camera tUiCamera = mMainController.SceneUIRootTrans.GetComponent<Camera>();
         
-        Vector3 tPosInSceneUi = mUiCamera.ScreenToWorldPoint(tPlayerToScreenPointPos);
+        Vector3 tPosInSceneUi = tUiCamera.ScreenToWorldPoint(tPlayerToScreenPointPos);
         tPosInSceneUi.y = 0;
         
         // Offsets dancers 1 and 2 apart on the UI. This requires at least three roles.
@@ -1161,7 +1160,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
             
             // 提前一秒显示按钮
 			while (mCurDanceBtnIndex < mDanceIndexData.AppDatas.Length && mDanceIndexData.AppDatas[mCurDanceBtnIndex].
-				ShowTime - 1 <= Time.time - mStartDanceTime - MiniStoreShowTime )
+				ShowTime - DanceSceneButton.BeatDelay <= Time.time - mStartDanceTime - MiniStoreShowTime )
 			{
 				if (mDanceIndexData.AppDatas[mCurDanceBtnIndex].oneButtonClickDatas != null)
 				{
@@ -1176,10 +1175,10 @@ public class GameDanceSceneManager : GameSceneManagerBase
 						
 						if (!TallenorGlobalDefs.Settings_MusicIsOn)
 						{
-							UIPlaySound[] tui = tButton.GetComponentsInChildren<UIPlaySound>();
-							foreach (UIPlaySound ui in tui)
+							UIPlaySound[] tSounds = tButton.GetComponentsInChildren<UIPlaySound>();
+							foreach (UIPlaySound tSound in tSounds)
 							{
-								ui.enabled = false;
+								tSound.enabled = false;
 							}
 						}
 					}
@@ -1199,10 +1198,10 @@ public class GameDanceSceneManager : GameSceneManagerBase
 						
 						if (!TallenorGlobalDefs.Settings_MusicIsOn)
 						{
-							UIPlaySound[] tui = tButton.GetComponentsInChildren<UIPlaySound>();
-							foreach (UIPlaySound ui in tui)
+							UIPlaySound[] tSounds = tButton.GetComponentsInChildren<UIPlaySound>();
+							foreach (UIPlaySound tSound in tSounds)
 							{
-								ui.enabled = false;
+								tSound.enabled = false;
 							}
 						}
 					}
@@ -1259,9 +1258,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
             StartCoroutine("StartEffect", i);
             if (i == 4 && mHeartsPartticleParentObj != null)
             {
-                ParticleSystem[] pParticles = mHeartsPartticleParentObj.GetComponentsInChildren<ParticleSystem>();
-                for (int j = 0; j < pParticles.Length; ++j)
-                    pParticles[j].Play();
+                ParticleSystem[] tParticles = mHeartsPartticleParentObj.GetComponentsInChildren<ParticleSystem>();
+                for (int j = 0; j < tParticles.Length; ++j)
+                    tParticles[j].Play();
             }
             while (mCameraDanceTrans.GetComponent<Animation>().isPlaying)
             {
@@ -1269,9 +1268,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
             }
             if (i == 4 && mHeartsPartticleParentObj != null)
             {
-                ParticleSystem[] pParticles = mHeartsPartticleParentObj.GetComponentsInChildren<ParticleSystem>();
-                for (int j = 0; j < pParticles.Length; ++j)
-                    pParticles[j].Stop();
+                ParticleSystem[] tParticles = mHeartsPartticleParentObj.GetComponentsInChildren<ParticleSystem>();
+                for (int j = 0; j < tParticles.Length; ++j)
+                    tParticles[j].Stop();
             }
         }
     }
@@ -1683,8 +1682,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
     /// </summary>
     private IEnumerator PlayDanceEffectForPrincess()
     {
-        Vector3 pPos =  EffectFloor.transform.localPosition;
-        bool pIsActive = EffectFloor.activeSelf;
+        Vector3 tPos =  EffectFloor.transform.localPosition;
+        bool tIsActive = EffectFloor.activeSelf;
 
         EffectFloor.transform.localPosition = new Vector3(0.055f, 0.05f,-0.62f);
            
@@ -1700,8 +1699,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
         {
             EffectFloor.GetComponentInChildren<Animation>().Rewind();
         }
-       EffectFloor.transform.localPosition = pPos;
-        EffectFloor.SetActive(pIsActive);
+       EffectFloor.transform.localPosition = tPos;
+        EffectFloor.SetActive(tIsActive);
     }
     private void PlayDanceEffect(float time, int index)
     {
@@ -2028,16 +2027,16 @@ public class GameDanceSceneManager : GameSceneManagerBase
     {
         if (pIsExplosion)
         {
-            foreach (ParticleSystem tP in mExplosionParticles)
+            foreach (ParticleSystem tParticle in mExplosionParticles)
             {
-                tP.Stop();
+                tParticle.Stop();
             }
         }
         else
         {
-            foreach (ParticleSystem tH in mHeartParticles)
+            foreach (ParticleSystem tParticle in mHeartParticles)
             {
-                tH.Stop();
+                tParticle.Stop();
             }
         }
     }
@@ -2273,8 +2272,8 @@ public class GameDanceSceneManager : GameSceneManagerBase
 
 
 	private string[] mDanceName = {"Anna","Betty","Cindy","Diana","Emily","Jenny","Kate","Lisa","Susan","Tracy","Wendy"};
-	private int tScondIndex = 1;
-	private int tThirdIndex = 2;
+	private int mScondIndex = 1;
+	private int mThirdIndex = 2;
 
 	private string[] mBridemaidsdress = {"bridemaidsdress1", "bridemaidsdress2", "bridemaidsdress3"};
 	private string[] mBridemaidshair = {"bridemaidshair1", "bridemaidshair2", "bridemaidshair3"};
@@ -2346,7 +2345,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
     // Final value
     private bool mDanceResult = false;
 
-    int tFristIndex = 0;
+    int mFristIndex = 0;
 
     private GameObject EffectFloor = null;
 
