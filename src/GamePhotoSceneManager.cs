@@ -77,9 +77,9 @@ public class GamePhotoSceneManager : GameSceneManagerBase
     private Vector3 mPlayerCapsuleColliderCenter;
     private float mPlayerCapsuleColliderRadius;
     private float mPlayerCapsuleColliderHeight;
-    private bool pIsDoubleMode;
-    private float pDoubleTimeDuration;
-    private float pSingleTimeDuration;
+    private bool mIsDoubleMode;
+    private float mDoubleTimeDuration;
+    private float mSingleTimeDuration;
     #endregion
 
     #region 接口
@@ -463,13 +463,13 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         if (mPhotoType == PhotoTypes.WithPrince || mPhotoType == PhotoTypes.All)
         {
             //双人牵动作播放
-            if (pDoubleTimeDuration < Time.time)
+            if (mDoubleTimeDuration < Time.time)
             {
                 // The clip name comes from game data on each reschedule, so both figures switch to
                 // the same clip at the same moment.
                 var tmpDoubleBrideAnimDatas = mData.GamePhotoSceneDoubleBrideAnimDatas();
                 //set the time
-                pDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[tmpDoubleBrideAnimDatas.TargetAnimName].length - Time.deltaTime;
+                mDoubleTimeDuration = Time.time + mCharacterTrans.GetComponent<Animation>()[tmpDoubleBrideAnimDatas.TargetAnimName].length - Time.deltaTime;
                 // Only the breathing clip is set to loop, so the pair keeps moving between
                 // reschedules. Other clips keep the wrap mode they already have.
                 if (tmpDoubleBrideAnimDatas.TargetAnimName == "photo_s_breath")
@@ -943,7 +943,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         {
             return false;
         }
-        bool flag = true;
+        bool isProcessed = true;
         switch (pButton.ButtonId)
         {
             case GameButtonId.Photo_ImageAlbum:
@@ -1041,15 +1041,15 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 mSingleToDoubleSprite.MakePixelPerfect();
                 break;
             default:
-                flag = false;
+                isProcessed = false;
                 break;
         }
         // Only button ids not handled here are passed to the base class.
-        if (!flag)
+        if (!isProcessed)
         {
-            flag = base.ProcessButtonClick(pButton);
+            isProcessed = base.ProcessButtonClick(pButton);
         }
-        return flag;
+        return isProcessed;
     }
     #endregion
 
@@ -1316,17 +1316,17 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         // Renderers that are null, or that have no category data, are skipped.
         foreach (KeyValuePair<string, SkinnedMeshRenderer> pair in mDressController.mDressedSytleItemLinkedRenderers)
         {
-            SkinnedMeshRenderer pRenderer = pair.Value;
-            if (pRenderer != null)
+            SkinnedMeshRenderer dressedRenderer = pair.Value;
+            if (dressedRenderer != null)
             {
-                TallenorDressStyleCategoryItemData pStyleCategoryItemData = mDressController.GetDressStyleCategoryItemData(pRenderer.gameObject);
-                if (pStyleCategoryItemData != null)
+                TallenorDressStyleCategoryItemData styleCategoryItemData = mDressController.GetDressStyleCategoryItemData(dressedRenderer.gameObject);
+                if (styleCategoryItemData != null)
                 {
                     // Categories are compared without regard to case. The first dressed renderer
                     // that matches is returned.
-                    if (pStyleCategoryItemData.StyleItemInfo.category.Equals(categoryName, StringComparison.OrdinalIgnoreCase))
+                    if (styleCategoryItemData.StyleItemInfo.category.Equals(categoryName, StringComparison.OrdinalIgnoreCase))
                     {
-                        return pRenderer;
+                        return dressedRenderer;
                     }
                 }
             }
