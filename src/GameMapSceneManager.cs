@@ -315,9 +315,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
             for (int i = 0; i < sprites.Length; i++) {
                 sprites[i].color = new Color(1, 1, 1);
             }
-            // Runs only after every child sprite was greyed to 0.61, so restoring white on the
-            // root sprite and then on all children undoes the locked look; GetComponentsInChildren
-            // includes the button's own sprite.
+            // Restoring white on the root sprite and then on all children undoes the locked look;
+            // GetComponentsInChildren includes the button's own sprite.
             pButton.transform.GetComponentInChildren<GameUIMapFrameAnimManager>().enabled = true;
         }
     }
@@ -441,11 +440,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
                 passedTime += Time.deltaTime;
                 // Lerps from the current value each frame rather than the start value, so the zoom
                 // eases out quickly and then lands exactly on the target when t reaches 1.
-                Vector3 scale = Vector3.Lerp(mSceneTransPlayer.transform.localScale, targetScale, passedTime / targetTime);
-                mSceneTransPlayer.transform.localScale = scale;
+                mSceneTransPlayer.transform.localScale = Vector3.Lerp(mSceneTransPlayer.transform.localScale, targetScale, passedTime / targetTime);
 
-                Vector3 pos = Vector3.Lerp(mSceneTransPlayer.transform.localPosition, targetPosition, passedTime / targetTime);
-                mSceneTransPlayer.transform.localPosition = pos;
+                mSceneTransPlayer.transform.localPosition = Vector3.Lerp(mSceneTransPlayer.transform.localPosition, targetPosition, passedTime / targetTime);
 
 
                 yield return new WaitForEndOfFrame();
@@ -611,11 +608,11 @@ public class GameMapSceneManager : GameSceneManagerBase {
             RaycastHit hit;
             // A line from 100 units in front of to 100 units behind the tap point, so the bird's
             // collider is hit whatever its depth.
-            Vector3 sPoint0 = camera.ScreenToWorldPoint((Vector3)pTapGesture.Position);
-            sPoint0.z = sPoint0.z - 100.0f;
-            Vector3 sPoint1 = camera.ScreenToWorldPoint((Vector3)pTapGesture.Position);
-            sPoint1.z = sPoint1.z + 100.0f;
-            if (Physics.Linecast(sPoint0, sPoint1, out hit) && hit.transform != null && hit.transform.gameObject == mBirdGO) {
+            Vector3 lineStart = camera.ScreenToWorldPoint((Vector3)pTapGesture.Position);
+            lineStart.z = lineStart.z - 100.0f;
+            Vector3 lineEnd = camera.ScreenToWorldPoint((Vector3)pTapGesture.Position);
+            lineEnd.z = lineEnd.z + 100.0f;
+            if (Physics.Linecast(lineStart, lineEnd, out hit) && hit.transform != null && hit.transform.gameObject == mBirdGO) {
                 Debug.LogWarning("tap brid");
 				if(mData.isFristTouchBrid)
 				{
@@ -623,8 +620,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
 					// Saving 0 keeps the first-touch bird prompt from showing again in later
 					// sessions.
 					PlayerPrefs.SetInt("isFristTouchBrid",0);	//点击第一次游戏提示更短文件中保存的数据，下次进入游戏不会再显示了
-					GameBridPrompt mBridPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
-                    mBridPrompt.setPrompt(false);
+					GameBridPrompt bridPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
+                    bridPrompt.setPrompt(false);
 				}
                 StartCoroutine(HideBird());
 
@@ -700,8 +697,6 @@ public class GameMapSceneManager : GameSceneManagerBase {
     }
     private Vector3 mHitPointPos;
     private void UpdateFingerGestureTransform(Vector3 pOffset, float pScale) {
-        Vector3 offset = pOffset;
-
         Camera camera = NGUITools.FindCameraForLayer(mFingerGestureTrans.gameObject.layer);       
         // The applied scale is never below mClampScaleX or mClampScaleY, so the map can never
         // shrink smaller than the screen on either axis; e.g. a map 2732 px wide on a 1366 px
@@ -718,7 +713,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 
         // Works in screen space so the drag offset in pixels applies directly; the clamped point
         // is turned back into world space below.
-        Vector3 screenPos = camera.WorldToScreenPoint(mFingerGestureTrans.position) + offset;
+        Vector3 screenPos = camera.WorldToScreenPoint(mFingerGestureTrans.position) + pOffset;
         screenPos.x = Mathf.Clamp(screenPos.x, topLeft.x, bottomRight.x);
         screenPos.y = Mathf.Clamp(screenPos.y, topLeft.y, bottomRight.y);
         
@@ -728,9 +723,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
         mFingerGestureTrans.position = camera.ScreenToWorldPoint(screenPos);
     }
 
-    void OnApplicationFocus(bool paused) {
-        Debug.Log("OnApplicationFocus " + paused);        
-        if (paused) {
+    void OnApplicationFocus(bool hasFocus) {
+        Debug.Log("OnApplicationFocus " + hasFocus);        
+        if (hasFocus) {
             Time.timeScale = 1;
         } else {
             Time.timeScale = 0;
@@ -868,9 +863,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
     }
     private bool mFirstGameTutorialIsProcessing = false;
     /// <summary>
-    /// Keeps the default 0 when the tutorial is closed with Back, so no action runs afterward.
+    /// Keeps None when the tutorial is closed with Back, so no action runs afterward.
     /// </summary>
-    private GameButtonId mTutorialClickedButtonId = 0;
+    private GameButtonId mTutorialClickedButtonId = GameButtonId.None;
 
     private void OnTutorialButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pButton) {
         IGameUIButtonIdentifier button = (IGameUIButtonIdentifier)pButton;
@@ -972,8 +967,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
         } else {
 			if(mData.isFristTouchBrid)
 			{
-				GameBridPrompt mBridPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
-                mBridPrompt.setPrompt(true);
+				GameBridPrompt bridPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
+                bridPrompt.setPrompt(true);
 			}
         }
         mIsShowingBird = false;
