@@ -117,8 +117,7 @@ public class GameInvitationController : MonoBehaviour {
 			if(mRemainingTimeLabel != null)
 			{
 				mRemainingTimeLabel.transform.localPosition = new Vector3(-2f,-161f,0f);
-				UILabel remainTimeLabel = mRemainingTimeLabel.GetComponentInChildren<UILabel>();
-				StartCoroutine(UpdateRemainingTimeLabel(remainTimeLabel));
+				StartCoroutine(UpdateRemainingTimeLabel(mRemainingTimeLabel.GetComponentInChildren<UILabel>()));
 			}
 		}
 	}

@@ -69,8 +69,7 @@ public class GameInvitationPresent : MonoBehaviour {
 			
 			mTipPos.z = mPopupPanel.transform.localPosition.z;
 			
-			GameUiInvitationAutoController tGameUiInvitationAutoController = popupObj.GetComponentInChildren<GameUiInvitationAutoController>();
-			tGameUiInvitationAutoController.PopupMessageType = pMessageType ; 
+			popupObj.GetComponentInChildren<GameUiInvitationAutoController>().PopupMessageType = pMessageType ; 
 			
 			PSDKFirstInvitationImpression();
 			

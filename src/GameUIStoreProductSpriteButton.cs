@@ -71,12 +71,12 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton
 			// UILocalize so a language switch keeps it.
 			if (mProductData.IsContentsObtained && mProductData is GameStoreProductItemData) 
 			{
-				GameStoreProductItemData iData = (GameStoreProductItemData)mProductData;
-				string obtainedTitle = Localization.Get(iData.obtainedTitle);
+				GameStoreProductItemData itemData = (GameStoreProductItemData)mProductData;
+				string obtainedTitle = Localization.Get(itemData.obtainedTitle);
 				if (!string.IsNullOrEmpty(obtainedTitle)) 
 				{
 					priceLabel.gameObject.SetActive(false);
-					titleLabel.GetComponent<UILocalize>().key = iData.obtainedTitle;
+					titleLabel.GetComponent<UILocalize>().key = itemData.obtainedTitle;
 					titleLabel.alignment = NGUIText.Alignment.Center;
 					titleLabel.transform.localPosition = Vector3.zero;
 					title = obtainedTitle;

@@ -109,9 +109,9 @@ public class GameUiInvitationAutoController : MonoBehaviour
     /// Labels are styled by name substring: "classcontent", "classbtn" or "classtime". Other labels
     /// are left unchanged.
     /// </summary>
-    private void SetStyle(GameObject tGo)
+    private void SetStyle(GameObject pMessageObj)
     {
-        UILabel[] eachLbl = tGo.GetComponentsInChildren<UILabel>();
+        UILabel[] eachLbl = pMessageObj.GetComponentsInChildren<UILabel>();
         foreach (UILabel child in eachLbl)
         {
             if (child.name.Contains("classcontent"))
