@@ -212,7 +212,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			yield break;
 		}
 
-		GameObject managerObject = Instantiate(managerPrefab) as GameObject;
+		GameObject managerObject = Instantiate(managerPrefab);
 		mCurSceneId = pSceneId;
 		mCurSceneManager = managerObject.GetComponent<GameSceneManagerBase>();
 		mCurSceneManager.SceneId = pSceneId;
@@ -484,18 +484,18 @@ public class GameMainSceneManager : GameSceneManagerBase
 		
 		// 如果开启了家长关卡，将音乐按钮整体向内添加少许空间
 		if (GamePluginManager.ShareManager.IsParentalGateEnabled) {
-			Vector3 pMusicPosition = mMusicButton.transform.localPosition;
+			Vector3 musicPosition = mMusicButton.transform.localPosition;
 			// Shrinks the distance from centre by a twentieth while keeping the side, so the
 			// button moves inward. Example: x = 400 becomes 380, x = -400 becomes -380; x = 0
 			// stays 0.
-			float parentalGateOffsetXValue = Mathf.Abs (pMusicPosition.x) * 19f / 20f;
-			if (pMusicPosition.x > 0) {
-				pMusicPosition.x = parentalGateOffsetXValue;
+			float parentalGateOffsetXValue = Mathf.Abs (musicPosition.x) * 19f / 20f;
+			if (musicPosition.x > 0) {
+				musicPosition.x = parentalGateOffsetXValue;
 			} else {
-				pMusicPosition.x = -parentalGateOffsetXValue;
+				musicPosition.x = -parentalGateOffsetXValue;
 			}
 			
-			mMusicButton.transform.localPosition = pMusicPosition;
+			mMusicButton.transform.localPosition = musicPosition;
 		}
 
 		GameUISpriteIDButton[] spriteButtonArray = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton> ();
@@ -512,14 +512,14 @@ public class GameMainSceneManager : GameSceneManagerBase
 			// inward twice (400 to 380 to 361).
 			case GameButtonId.Main_Contest:
 			case GameButtonId.Common_Music:
-				Vector3 pButtonPosition = spriteButton.transform.localPosition;
-				float parentalGateOffsetXValue = Mathf.Abs (pButtonPosition.x) * 19f / 20f;
-				if (pButtonPosition.x > 0) {
-					pButtonPosition.x = parentalGateOffsetXValue;
+				Vector3 buttonPosition = spriteButton.transform.localPosition;
+				float parentalGateOffsetXValue = Mathf.Abs (buttonPosition.x) * 19f / 20f;
+				if (buttonPosition.x > 0) {
+					buttonPosition.x = parentalGateOffsetXValue;
 				} else {
-					pButtonPosition.x = -parentalGateOffsetXValue;
+					buttonPosition.x = -parentalGateOffsetXValue;
 				}
-				spriteButton.transform.localPosition = pButtonPosition;
+				spriteButton.transform.localPosition = buttonPosition;
 				break;
 			}
 
