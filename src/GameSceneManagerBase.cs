@@ -282,8 +282,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
     protected virtual bool ProcessButtonPress(IGameUIButtonIdentifier pButton, bool pIsPressDown)
     {
         bool processed = true;
-        GameButtonId currButtonId = pButton.ButtonId;
-        switch (currButtonId)
+        switch (pButton.ButtonId)
         {
             default:
                 processed = false;
@@ -516,8 +515,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
         GameObject go = TallenorGlobalDefs.AddChild(pParent, null, pPrefab);
         mDynamicGenerateObjects.Add(go);
 
-        T t = go.GetComponentInChildren<T>();
-        return t;
+        return go.GetComponentInChildren<T>();
     }
     /// <summary>
     /// Only destroys objects created through AddDynamicChildObject; others are ignored.
@@ -656,12 +654,12 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
     /// </summary>
     protected UITexture GenerateMirrorBackgroundUiTexture(Vector3 pScale, int pDepth = 0, bool pLeft = true, string pTextureResName = null)
     {
-        GameObject spirteGo = pLeft ? sceneLeftMirrorBackgroundPrefab : sceneRightMirrorBackgroundPrefab;
-        if (spirteGo == null)
+        GameObject backgroundPrefab = pLeft ? sceneLeftMirrorBackgroundPrefab : sceneRightMirrorBackgroundPrefab;
+        if (backgroundPrefab == null)
         {
             return null;
         }
-        GameObject go = TallenorGlobalDefs.AddChild(mBackgroundRootTrans.gameObject, spirteGo);
+        GameObject go = TallenorGlobalDefs.AddChild(mBackgroundRootTrans.gameObject, backgroundPrefab);
         if (!go)
         {
             return null;
@@ -726,11 +724,11 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
             return;
         }
 
-        Transform t = pParentTrans.FindChild(pNodeName);
+        Transform node = pParentTrans.FindChild(pNodeName);
 
-        if (t != null)
+        if (node != null)
         {
-            SkinnedMeshRenderer smr = t.GetComponentInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer smr = node.GetComponentInChildren<SkinnedMeshRenderer>();
             if (smr != null)
             {
                 smr.material.color = pColor;
@@ -740,49 +738,49 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 
     protected void PSDKAnimationScene(string pValName)
     {
-		Dictionary<string, string> d = new Dictionary<string, string> ();
+		Dictionary<string, string> parameters = new Dictionary<string, string> ();
 		if (string.IsNullOrEmpty (pValName)) {
 			return;
 		}
-        d.Add("Steps", pValName);
+        parameters.Add("Steps", pValName);
         
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Animation_Scene", d);
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Animation_Scene", parameters);
     }
     protected void PSDKDoneFromScene()
     {
-        Dictionary<string, string> d = new Dictionary<string, string>();
-        d.Add("From_Scene", GameMainController.SharedController.CurSceneName);
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Done", d);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("From_Scene", GameMainController.SharedController.CurSceneName);
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Done", parameters);
     }
 
     protected void PSDKBackToMapFromScene(string pName = "")
     {
-        Dictionary<string, string> d = new Dictionary<string, string>();
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
         // A non-empty pName becomes a prefix. For example, "Shop" with the scene "Beach" gives
         // "Shop_Beach".
-        var str = string.IsNullOrEmpty(pName) ? string.Empty : pName + "_";
-        d.Add("From_Scene", str + GameMainController.SharedController.CurSceneName);
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Back_to_Map", d);
+        var prefix = string.IsNullOrEmpty(pName) ? string.Empty : pName + "_";
+        parameters.Add("From_Scene", prefix + GameMainController.SharedController.CurSceneName);
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Back_to_Map", parameters);
     }
 
     protected void PSDKCharacterSelectionOpen(string pCategory)
     {
-        Dictionary<string, string> d = new Dictionary<string, string>();
-        d.Add(pCategory, "Open");
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", d);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add(pCategory, "Open");
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", parameters);
     }
     protected void PSDKCharacterSelectionId(string pCategory, string pId)
     {
-        Dictionary<string, string> d = new Dictionary<string, string>();
-        d.Add(pCategory, pId);
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", d);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add(pCategory, pId);
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", parameters);
     }
 
     protected void PSDKCharacterSelectionClose(string pCategory)
     {
-        Dictionary<string, string> d = new Dictionary<string, string>();
-        d.Add(pCategory, "Close");
-        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", d);
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add(pCategory, "Close");
+        TallenorAdRewardController.SharedController.ActivitiesNumberCount("Character_Selection", parameters);
     }
     private bool mIsNeedCreatLockMask;
     private bool mNoLock;
