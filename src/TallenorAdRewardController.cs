@@ -48,8 +48,7 @@ public class TallenorAdRewardController : MonoBehaviour
         {
             if (  mTallenorAdRewardController==null)
             {   
-                GameObject t_GmObj = new GameObject("TallenorAdRewardController");
-                mTallenorAdRewardController = t_GmObj.AddComponent<TallenorAdRewardController>();
+                mTallenorAdRewardController = new GameObject("TallenorAdRewardController").AddComponent<TallenorAdRewardController>();
             }
             return mTallenorAdRewardController;
         }
@@ -250,7 +249,7 @@ public class TallenorAdRewardController : MonoBehaviour
 
         // The music setting is saved before ShowRewardedAd turns music off, and restored
         // afterwards whatever the result.
-        bool pIsMusicOn = mGameMainController.MusicIsOn;
+        bool isMusicOn = mGameMainController.MusicIsOn;
         this.ShowRewardedAd();
         // Waits each frame until the close handler or a failure path sets mIsAdsClosed;
         // ShowRewardedAd clears it first, so a stale true cannot end the wait early.
@@ -259,7 +258,7 @@ public class TallenorAdRewardController : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         /*  resume music.    */
-        mGameMainController.MusicIsOn = pIsMusicOn;
+        mGameMainController.MusicIsOn = isMusicOn;
 
         result = mShouldReward;
 
@@ -436,8 +435,7 @@ public class TallenorAdRewardController : MonoBehaviour
         if (_locationManager.IsLocationReady("moreApps"))
         {
             Debug.LogWarning("show app shelf !!!");
-            // The returned value is not used.
-            long res = _locationManager.Show("moreApps");
+            _locationManager.Show("moreApps");
         }
         else
         {
@@ -550,9 +548,9 @@ public class TallenorAdRewardController : MonoBehaviour
         // Input was turned off when the popup was shown, so it is turned back on when it closes.
         if(location=="sessionStart")
         {
-            UICamera[] ities = FindObjectsOfType<UICamera>();
+            UICamera[] uiCameras = FindObjectsOfType<UICamera>();
             
-            foreach (UICamera rayCasterObject in ities)
+            foreach (UICamera rayCasterObject in uiCameras)
             {
                 
                 rayCasterObject.useTouch = true;
@@ -585,7 +583,7 @@ public class TallenorAdRewardController : MonoBehaviour
     /// </summary>
     private IEnumerator showSessionStartCoro(Action finishDelegate)
     {
-        long _show = 0L;
+        long showResult = 0L;
         if (_showSessionStartCoroInProgress)
         {
             if (finishDelegate != null)
@@ -603,13 +601,13 @@ public class TallenorAdRewardController : MonoBehaviour
         // Waits one frame before the first show attempt.
         yield return new WaitForEndOfFrame();
 
-        IPsdkLocationManagerService pm = PSDKMgr.Instance.GetLocationManagerService();
+        IPsdkLocationManagerService locationManager = PSDKMgr.Instance.GetLocationManagerService();
         // Retries about every half second for up to 35 seconds while a connectivity check
         // succeeds; a failed check, or no location service, ends the loop at once with time -1.
-        float time = pm != null ? 35 : -1;
-        while (pm != null && (_show = pm.Show("sessionStart")) == 0L && time > 0)
+        float time = locationManager != null ? 35 : -1;
+        while (locationManager != null && (showResult = locationManager.Show("sessionStart")) == 0L && time > 0)
         {
-            Debug.Log("sessionStart location not ready " + _show);
+            Debug.Log("sessionStart location not ready " + showResult);
 
             WWW www = new WWW("http://connectivity-check.example/availability-test");
             yield return www;
@@ -633,9 +631,9 @@ public class TallenorAdRewardController : MonoBehaviour
         if (time > 0)
         {
             IsSessionStartLocationSucceed = false;
-            UICamera[] ities = FindObjectsOfType<UICamera>();
+            UICamera[] uiCameras = FindObjectsOfType<UICamera>();
 
-            foreach (UICamera rayCasterObject in ities)
+            foreach (UICamera rayCasterObject in uiCameras)
             {
                 rayCasterObject.useTouch = false;
                 rayCasterObject.useMouse = false;
