@@ -11,9 +11,7 @@ public class GameUIRandomTexture : MonoBehaviour {
 		// array fails here.
 		int index = Random.Range(0, targetTexNames.Length);
 
-		Texture tex = (Texture)Resources.Load(targetTexNames[index], typeof(Texture2D));
-
-		gameObject.GetComponent<UITexture>().mainTexture = tex;
+		gameObject.GetComponent<UITexture>().mainTexture = (Texture)Resources.Load(targetTexNames[index], typeof(Texture2D));
 
 	}
 }

@@ -95,12 +95,12 @@ public class RingProgressBar : MonoBehaviour
                 case CountType.NumCount:
                     // mStartNum is read every frame. With 3 of 5 the fill is 0.6, and 5 or more
                     // finishes the ring.
-                    float temp = mStartNum / mAllNums;
-                    if (temp >= 1f)
+                    float fill = mStartNum / mAllNums;
+                    if (fill >= 1f)
                     {
-                        temp = 1f;
+                        fill = 1f;
                     }
-                    mUISprite.fillAmount = temp;
+                    mUISprite.fillAmount = fill;
 
                     if (1f == mUISprite.fillAmount)
                     {
