@@ -1,5 +1,5 @@
 /// <summary>
-/// The kind of a scene's audio clip (GameSceneSimpleAudioData); no kind is named yet.
+/// The kind of a scene's audio clip (GameSceneSimpleAudioData); no kind is named.
 /// </summary>
 public enum GameAudioClipType
 {
