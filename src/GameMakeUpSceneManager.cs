@@ -210,10 +210,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		mCharacterAnimationPlayer.enabled = false;
 		
 		MegaMorph tCharacterMegaMorph = mCharacterTrans.GetComponentInChildren<MegaMorph>();
-		SkinnedMeshRenderer mSkinnedMeshRenderer = tCharacterMegaMorph.GetComponentInChildren<SkinnedMeshRenderer>();
+		SkinnedMeshRenderer tSkinnedMeshRenderer = tCharacterMegaMorph.GetComponentInChildren<SkinnedMeshRenderer>();
 		
-		if(mSkinnedMeshRenderer .material.HasProperty("_DetailTex3")) {
-			mSkinnedMeshRenderer.material.SetTexture("_DetailTex3", new Texture() );
+		if(tSkinnedMeshRenderer .material.HasProperty("_DetailTex3")) {
+			tSkinnedMeshRenderer.material.SetTexture("_DetailTex3", new Texture() );
 		}
 		
 		mMakeupController.SetMakeupTarget(tCharacterMegaMorph.transform);
@@ -403,8 +403,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		CleanUsingAssets();
 
 		if(mNeedMatchedUIAtlas != null) {
-			Texture tAtlasTexture = mNeedMatchedUIAtlas.texture;
-			Resources.UnloadAsset(tAtlasTexture);
+			Resources.UnloadAsset(mNeedMatchedUIAtlas.texture);
 			mNeedMatchedUIAtlas = null;
 		}
 		uiCategoryButtonObjectPrefab = null;
@@ -795,7 +794,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		TallenorDressStyleCategoryItemData itemData	= (TallenorDressStyleCategoryItemData)iconItem.ItemData;
 		
 		if(GameData.SharedData.DressUICategoryAllowMakeup (itemData.StyleItemInfo.category)) {
-			mCurMakeupModeIconItemData = itemData.itemInfo.icon;
+			mCurMakeupModeIconName = itemData.itemInfo.icon;
 			
 			if (mMakeupModeIconItemData != null) {
 				mMakeupModeIconItemData.linkedUiIconItem.Selected = false;
@@ -805,8 +804,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			// The stored makeup assets are released only when a different icon name is picked.
 			// Clicking the same icon again keeps the loaded textures and leaves mLastIconName
 			// unchanged, so LoadSwitchMakeupStep still skips the reload for that icon.
-			bool tScoreResult = mLastName != iconItem.name;
-			if (tScoreResult) {
+			if (mLastName != iconItem.name) {
 				CleanUsingAssets();
 				mLastName = iconItem.name;
 				// Resetting the last icon name makes the next drag on the newly picked icon load
@@ -834,7 +832,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			
 			OnDressupModeIconItemClicked (iconItem);
 		}
-		Debug.LogWarning ("sss " + itemData.itemInfo.icon + " -- " + mCurMakeupModeIconItemData);
+		Debug.LogWarning ("sss " + itemData.itemInfo.icon + " -- " + mCurMakeupModeIconName);
 		
 		string tCategoryName = mCurrUICategoryData.Categories[0];
 		TallenorDressGlobalCatetoryInfo catInfo = mDressAssetManager.GetDressCategoryInfo(tCategoryName);
@@ -1131,7 +1129,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 				// Only the five paintable categories get a canvas layer and an eraser button. The
 				// cleaner object is created again for each category switch and is destroyed
 				// earlier in this method together with its OnPress handler.
-				mMakeupController.SetCurrentCanvasLayerId((int)GameData.SharedData.MakeupLayerIdDictionary[tDataName]);
+				mMakeupController.SetCurrentCanvasLayerId(GameData.SharedData.MakeupLayerIdDictionary[tDataName]);
 				
 				GameObject tCleanerIconItemObject = TallenorGlobalDefs.AddChild(tUiGrid.gameObject, uiIconItemObjectPrefab_Cleaner);
 				tCleanerIconItemObject.name = "__"+tDataName+"_cleaner";
@@ -1426,10 +1424,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 	private IEnumerator DressIconPanelAppear(float pNormalizedTime, Action pEndAction) {
 		UIScrollView scrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
 		scrollView.enabled = false;
-		UIGrid pUiGrid = scrollView.GetComponentInChildren<UIGrid>();
+		UIGrid tUiGrid = scrollView.GetComponentInChildren<UIGrid>();
 		UIPanel panel = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3 pos = panel.transform.localPosition;
-		pos.y = pos.y + panel.clipOffset.y - pUiGrid.cellHeight * 0.5f;
+		pos.y = pos.y + panel.clipOffset.y - tUiGrid.cellHeight * 0.5f;
 		SpringPanel springPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 		bool finished = false;
 		springPanel.onFinished = () => { finished = true; };
@@ -1450,10 +1448,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 	private IEnumerator DressIconPanelDisappear(float pNormalizedTime, Action pEndAction) {
 		UIScrollView scrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
 		scrollView.enabled = false;
-		UIGrid pUiGrid = scrollView.GetComponentInChildren<UIGrid>();
+		UIGrid tUiGrid = scrollView.GetComponentInChildren<UIGrid>();
 		UIPanel panel = mUiDressIconTransition.GetComponent<UIPanel>();
 		Vector3 pos = panel.transform.localPosition;
-		pos.y = pos.y + panel.clipOffset.y - panel.baseClipRegion.w - pUiGrid.cellHeight;
+		pos.y = pos.y + panel.clipOffset.y - panel.baseClipRegion.w - tUiGrid.cellHeight;
 		SpringPanel springPanel = SpringPanel.Begin(mUiDressIconTransition.gameObject, pos, 13f);
 		bool finished = false;
 		springPanel.onFinished = () => { finished = true; };
@@ -1584,10 +1582,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tResult.eraseMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
 			
-			TallenorDressModelPackBundleRefData tList1 = pItemData.linkedModelPackBundleData;
-			TallenorDressMaterialInfo tMaterial1 = pItemData.linkedModelItemInfo.materialInfos[0];
-			Texture2D tTexture1 = tList1.UseTexture(tMaterial1.commonPropertyInfo.textures[0]) as Texture2D;
-			tResult.patternMask = tTexture1;
+			tResult.patternMask = pItemData.linkedModelPackBundleData.UseTexture(pItemData.linkedModelItemInfo.materialInfos[0].commonPropertyInfo.textures[0]) as Texture2D;
 			tResult.patternFillMode    = TallenorMakeupPattern.FillMode.CanvasArea;
 			break;
 		case MakeupStepType.LipStick:
@@ -1597,10 +1592,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tResult.brushMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.eraseMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
-			TallenorDressModelPackBundleRefData tList2 = pItemData.linkedModelPackBundleData;
-			TallenorDressMaterialInfo tMaterial2 = pItemData.linkedModelItemInfo.materialInfos[0];
-			Texture2D tTexture2 = tList2.UseTexture(tMaterial2.commonPropertyInfo.textures[0]) as Texture2D;
-			tResult.patternMask = tTexture2;
+			tResult.patternMask = pItemData.linkedModelPackBundleData.UseTexture(pItemData.linkedModelItemInfo.materialInfos[0].commonPropertyInfo.textures[0]) as Texture2D;
 			tResult.patternFillMode    = TallenorMakeupPattern.FillMode.CanvasArea;
 			break;
 		case MakeupStepType.Rouge:
@@ -1609,10 +1601,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tResult.brushMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.eraseMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.canvasMask = Resources.Load("Makeup/cheek_mask") as Texture2D;
-			TallenorDressModelPackBundleRefData tList3 = pItemData.linkedModelPackBundleData;
-			TallenorDressMaterialInfo tMaterial3 = pItemData.linkedModelItemInfo.materialInfos[0];
-			Texture2D tTexture3 = tList3.UseTexture(tMaterial3.commonPropertyInfo.textures[0]) as Texture2D;
-			tResult.patternMask = tTexture3;
+			tResult.patternMask = pItemData.linkedModelPackBundleData.UseTexture(pItemData.linkedModelItemInfo.materialInfos[0].commonPropertyInfo.textures[0]) as Texture2D;
 			tResult.patternFillMode    = TallenorMakeupPattern.FillMode.CanvasArea;
 			
 			break;
@@ -1622,10 +1611,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tResult.brushMask = Resources.Load("brush/brush_a10") as Texture2D;
 			tResult.eraseMask = Resources.Load("brush/brush_a10") as Texture2D;
 			tResult.canvasMask = Resources.Load("Makeup/eyeshadow_mask") as Texture2D;
-			TallenorDressModelPackBundleRefData tList4 = pItemData.linkedModelPackBundleData;
-			TallenorDressMaterialInfo tMaterial4 = pItemData.linkedModelItemInfo.materialInfos[0];
-			Texture2D tTexture4 = tList4.UseTexture(tMaterial4.commonPropertyInfo.textures[0]) as Texture2D;
-			tResult.patternMask = tTexture4;
+			tResult.patternMask = pItemData.linkedModelPackBundleData.UseTexture(pItemData.linkedModelItemInfo.materialInfos[0].commonPropertyInfo.textures[0]) as Texture2D;
 			tResult.patternFillMode    = TallenorMakeupPattern.FillMode.CanvasArea;
 			break;
 		case MakeupStepType.EyeLine:
@@ -1634,10 +1620,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tResult.brushMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.eraseMask = Resources.Load("brush/brush") as Texture2D;
 			tResult.canvasMask = Resources.Load("Makeup/eyeline_mask") as Texture2D;
-			TallenorDressModelPackBundleRefData tList5 = pItemData.linkedModelPackBundleData;
-			TallenorDressMaterialInfo tMaterial5 = pItemData.linkedModelItemInfo.materialInfos[0];
-			Texture2D tTexture5 = tList5.UseTexture(tMaterial5.commonPropertyInfo.textures[0]) as Texture2D;
-			tResult.patternMask = tTexture5;
+			tResult.patternMask = pItemData.linkedModelPackBundleData.UseTexture(pItemData.linkedModelItemInfo.materialInfos[0].commonPropertyInfo.textures[0]) as Texture2D;
 			tResult.patternFillMode    = TallenorMakeupPattern.FillMode.CanvasArea;
 			break;
 		}
@@ -1760,10 +1743,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		yield return new WaitForSeconds(0.1f);
 		string tCategoryName = tItemData.StyleItemInfo.category;
 		MakeupStepType tType = GameData.SharedData.GetMakeupType(tCategoryName);
-		MakeupStepData tStepData = GetMakeUpStepData(tType,tItemData);
-		mMakeupController.SetMakeupData(tStepData);
-		float tFloat = GetMakeUpBrushSize(tType);
-		mMakeupController.UpdateBrushSize(tFloat);
+		mMakeupController.SetMakeupData(GetMakeUpStepData(tType,tItemData));
+		mMakeupController.UpdateBrushSize(GetMakeUpBrushSize(tType));
 		// The item was added only to load its assets; it is dropped from the pending add list once
 		// the step data holds the texture.
 		mDressController.removePrepareAddStyleItem(tItemData.itemInfo.name);
@@ -1776,12 +1757,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 	}
 	
 	private void OnStartDragItem(GameMakeupToolController pGoController){
-		GameObject pGo = pGoController.TargetButtonRecord.gameObject;
-		if(!CheckItemHasRemainingCount(pGo)) {
+		GameObject tGo = pGoController.TargetButtonRecord.gameObject;
+		if(!CheckItemHasRemainingCount(tGo)) {
 			return;
 		}
 		CleanSigns(true);
-		GameUIDressIconSpriteButton iconItem = pGo.GetComponent<GameUIDressIconSpriteButton>();
+		GameUIDressIconSpriteButton iconItem = tGo.GetComponent<GameUIDressIconSpriteButton>();
 		
 		StartCoroutine(LoadSwitchMakeupStep(iconItem));
 		mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterSpaEyeAnimPlayerData, true, true);
@@ -1806,7 +1787,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 		SetOptionResult(tItemData.StyleItemInfo.category);
 	}
 	
-	private void OnPressItem(GameMakeupToolController pGo, bool isPressed){
+	private void OnPressItem(GameMakeupToolController pGoController, bool isPressed){
 		if(isPressed){
 			mCharacterAnimationPlayer.UpdateAnimationDatas(mData.CharacterSpaEyeAnimPlayerData, true, true);
 			if(mCurrUICategoryData != null) {
@@ -1896,7 +1877,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 	
 	private bool mLastIsMakeupMode											= false;
 	private TallenorDressStyleCategoryItemData mMakeupModeIconItemData			= null;
-	private string mCurMakeupModeIconItemData								= null;
+	private string mCurMakeupModeIconName									= null;
 	private GameUIDressIconSpriteButton mMakeupModeIconButton				= null;
 
 	private bool mUiDraging													= false;
