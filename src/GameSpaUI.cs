@@ -70,11 +70,11 @@ return mSpaCategoryPropModels;
 public int CategoryItemNum(string pCategoty)
 {
 int itemNum=0;
-foreach(SpaCategoryPropModel itemModels in mSpaCategoryPropModels)
+foreach(SpaCategoryPropModel categoryModel in mSpaCategoryPropModels)
 {
-if(itemModels.category==pCategoty)
+if(categoryModel.category==pCategoty)
 {
-itemNum=itemModels.mItems.Count;
+itemNum=categoryModel.mItems.Count;
 return itemNum;
 }
 }
@@ -303,11 +303,11 @@ if(posStrings != null)
 
 // Expects "x,y,z", such as "0,1.5,-2". Fewer than three parts throws, and empty entries are
 // dropped, so "1,,2" has only two parts.
-string[] mAxis = (posStrings).Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
+string[] axisValues = (posStrings).Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
 
-pos.x = float.Parse(mAxis[0], CultureInfo.InvariantCulture);
-pos.y = float.Parse(mAxis[1], CultureInfo.InvariantCulture);
-pos.z = float.Parse(mAxis[2], CultureInfo.InvariantCulture);
+pos.x = float.Parse(axisValues[0], CultureInfo.InvariantCulture);
+pos.y = float.Parse(axisValues[1], CultureInfo.InvariantCulture);
+pos.z = float.Parse(axisValues[2], CultureInfo.InvariantCulture);
 
 return pos;
 }
@@ -344,27 +344,27 @@ XmlNodeList tXmlNodeList = pNode.SelectNodes("item");
 
 foreach(XmlNode tXmlNode in tXmlNodeList)
 {
-SpaItemPropModel pSPM = new SpaItemPropModel();
+SpaItemPropModel tItemModel = new SpaItemPropModel();
 
-pSPM.name = StringNodeValue(tXmlNode, "name");
-pSPM.operateMode = OperateModeNodeValue(tXmlNode, "operateMode");
-pSPM.brushSize = FloatNodeValue(tXmlNode, "brushsize");
-pSPM.paintMask = StringNodeValue(tXmlNode, "maskpath");
+tItemModel.name = StringNodeValue(tXmlNode, "name");
+tItemModel.operateMode = OperateModeNodeValue(tXmlNode, "operateMode");
+tItemModel.brushSize = FloatNodeValue(tXmlNode, "brushsize");
+tItemModel.paintMask = StringNodeValue(tXmlNode, "maskpath");
 // Erase mode is derived from operateMode "delete", not from its own attribute.
-pSPM.erase = OperateModeNodeValue(tXmlNode, "operateMode")==OperateMode.delete;
-pSPM.textureUI = StringNodeValue(tXmlNode, "uiname");
-pSPM.textureProp  = StringNodeValue(tXmlNode, "propname");
-pSPM.texturePos  = Vector3NodeValue(tXmlNode, "proppos");
-pSPM.resPointPos = Vector3NodeValue(tXmlNode, "pointpos");
-pSPM.voice = StringNodeValue(tXmlNode, "voice");
+tItemModel.erase = OperateModeNodeValue(tXmlNode, "operateMode")==OperateMode.delete;
+tItemModel.textureUI = StringNodeValue(tXmlNode, "uiname");
+tItemModel.textureProp  = StringNodeValue(tXmlNode, "propname");
+tItemModel.texturePos  = Vector3NodeValue(tXmlNode, "proppos");
+tItemModel.resPointPos = Vector3NodeValue(tXmlNode, "pointpos");
+tItemModel.voice = StringNodeValue(tXmlNode, "voice");
 // The item's layer is read from the item itself and is not inherited from the category. A missing
 // layer gives 0.
-pSPM.layer = IntNodeValue(tXmlNode, "layer");
-pSPM.texLayer = IntNodeValue(tXmlNode, "tex_layer");
-pSPM.mFillMode = FillModeNodeValue(tXmlNode,"fillMode");
+tItemModel.layer = IntNodeValue(tXmlNode, "layer");
+tItemModel.texLayer = IntNodeValue(tXmlNode, "tex_layer");
+tItemModel.mFillMode = FillModeNodeValue(tXmlNode,"fillMode");
 
-pSPM.mSpaCategoryPropModel = pSCPM;
-pSCPM.mItems.Add(pSPM);
+tItemModel.mSpaCategoryPropModel = pSCPM;
+pSCPM.mItems.Add(tItemModel);
 }
 }
 
@@ -376,15 +376,15 @@ tXmlNodeList = pNode.SelectNodes("category");
 
 foreach(XmlNode tXmlNode in tXmlNodeList)
 {
-SpaCategoryPropModel pSCPM = new SpaCategoryPropModel();
+SpaCategoryPropModel tCategoryModel = new SpaCategoryPropModel();
 
-pSCPM.category = StringNodeValue(tXmlNode, "name");
-pSCPM.layer = IntNodeValue(tXmlNode, "layer");
-pSCPM.texLayer = IntNodeValue(tXmlNode, "tex_layer");
-pSCPM.initPaint = StringNodeValue(tXmlNode, "initPaint");
-LoadSpaItemPropInfoDataFromXmlFile(pSCPM, tXmlNode);
+tCategoryModel.category = StringNodeValue(tXmlNode, "name");
+tCategoryModel.layer = IntNodeValue(tXmlNode, "layer");
+tCategoryModel.texLayer = IntNodeValue(tXmlNode, "tex_layer");
+tCategoryModel.initPaint = StringNodeValue(tXmlNode, "initPaint");
+LoadSpaItemPropInfoDataFromXmlFile(tCategoryModel, tXmlNode);
 
-pListSCPM.Add(pSCPM);
+pListSCPM.Add(tCategoryModel);
 }
 }
 }
