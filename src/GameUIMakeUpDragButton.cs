@@ -139,18 +139,14 @@ public class GameUIMakeUpDragButton : MonoBehaviour {
 			return;
 		}
 		
-		Vector3 v = UICamera.currentTouch.pos;
-		
-		Vector2 v1 = new Vector2(v.x,v.y);
+		Vector3 touchPos = UICamera.currentTouch.pos;
 		
 		// Clamped to the left 80% and bottom 95% of the screen, e.g. on a 1000x800 screen x stays
 		// in 0..800 and y in 0..760.
-		Vector2 mMoveRange = LimitRange(v1);
+		Vector2 clampedPos = LimitRange(new Vector2(touchPos.x,touchPos.y));
 		
 		//移动点击到的icon
-		Vector3 worldPos = mUICamera.ScreenToWorldPoint(mDragPositionOffset + mMoveRange);
-		
-		propIcon.transform.position = worldPos;
+		propIcon.transform.position = mUICamera.ScreenToWorldPoint(mDragPositionOffset + clampedPos);
 	}
 	
 	public virtual void OnDragItemEnd(GameObject go)
@@ -168,7 +164,7 @@ public class GameUIMakeUpDragButton : MonoBehaviour {
 
 	protected virtual void InitTarget()
 	{
-		UISprite[] sprite = gameObject.GetComponentsInChildren<UISprite>();
+		UISprite[] sprites = gameObject.GetComponentsInChildren<UISprite>();
 	}
 	
 	public UISprite IconSprite 

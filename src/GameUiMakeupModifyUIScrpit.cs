@@ -8,8 +8,7 @@ public class GameUiMakeupModifyUIScrpit : MonoBehaviour {
     void Start()
     {
         //modify ui
-        GameUIMakeUpDragButton temp = transform.GetComponentInParent<GameUIMakeUpDragButton>();
-        mParentUISprite = temp.gameObject.GetComponent<UISprite>();
+        mParentUISprite = transform.GetComponentInParent<GameUIMakeUpDragButton>().gameObject.GetComponent<UISprite>();
 
         mUISprite = transform.GetComponent<UISprite>();
         transform.GetComponent<UISprite>().spriteName = mParentUISprite.spriteName;
