@@ -1223,17 +1223,17 @@ public class GameMakeUpSceneManager : GameSceneManagerBase {
 			tUiGrid.sorting = UIGrid.Sorting.Alphabetic;
 			tUiGrid.repositionNow = true;
 			
-			Vector3 tPanelLocalPos = tUiGrid.transform.localPosition;
+			Vector3 tGridLocalPos = tUiGrid.transform.localPosition;
 
-			tPanelLocalPos.x = 0;
+			tGridLocalPos.x = 0;
 			
-			tUiGrid.transform.localPosition = tPanelLocalPos;
+			tUiGrid.transform.localPosition = tGridLocalPos;
 			
-			Vector3 tUiDressCategoryPos = pUIPanel.transform.localPosition;
+			Vector3 tUiDressIconPanelPos = pUIPanel.transform.localPosition;
 
-			tUiDressCategoryPos.x = mCategoryUiPanelSpringPosition[tDataName].x;
+			tUiDressIconPanelPos.x = mCategoryUiPanelSpringPosition[tDataName].x;
 
-			pUIPanel.transform.localPosition = tUiDressCategoryPos;
+			pUIPanel.transform.localPosition = tUiDressIconPanelPos;
 		}
 		// Bundle refs are gathered from the destroyed buttons before their ItemData is cleared, so
 		// their unused data can be released after the grid is rebuilt.
