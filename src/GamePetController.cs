@@ -192,7 +192,7 @@ public class GamePetController : MonoBehaviour
         dicPetSpriteName.Add(PetType.Puppy, "bella_x");
     }
 
-    public bool mIsSuitDress { get; set; }
+    public bool IsSuitDress { get; set; }
 
     public bool IsPetInitFinished
     {
@@ -212,21 +212,21 @@ public class GamePetController : MonoBehaviour
             Destroy(mCurPetTrans.gameObject);
         }
 
-        GameObject pPetPrefab = Resources.Load(dicPetResourcePath[pTargetPetType], typeof(GameObject)) as GameObject;
-        if (pPetPrefab == null) return;
+        GameObject petPrefab = Resources.Load(dicPetResourcePath[pTargetPetType], typeof(GameObject)) as GameObject;
+        if (petPrefab == null) return;
 
         mCurPetRootTrans.gameObject.SetActive(true);
 
-        mCurPetTrans = Instantiate(pPetPrefab).transform;
+        mCurPetTrans = Instantiate(petPrefab).transform;
         // Instantiate appends "(Clone)", which is cut here, so "puppy(Clone)" becomes "puppy".
         // That plain name is passed to SetDressCharacter. A name without "(" would make Substring
         // throw.
-        int pIndexNum = mCurPetTrans.name.LastIndexOf("(");
-        mCurPetTrans.name = mCurPetTrans.name.Substring(0, pIndexNum);
+        int cloneSuffixIndex = mCurPetTrans.name.LastIndexOf("(");
+        mCurPetTrans.name = mCurPetTrans.name.Substring(0, cloneSuffixIndex);
         mCurPetTrans.parent = mCurPetRootTrans;
         mCurPetTrans.localPosition = Vector3.zero;
         mCurPetType = pTargetPetType;
-        // Taken on every load, so a pet loaded without its outfit (the first) has its player too.
+        // Taken on every load, so a pet loaded without its outfit has its player too.
         mCharacterAnimPlayer = mCurPetTrans.GetComponent<RenreRia.GlobalCommon.TallenorRoleIdleAnimationPlayer>();
 
         SetPetCapsuleCollider();
@@ -248,10 +248,10 @@ public class GamePetController : MonoBehaviour
 
     private IEnumerator InitPetBasicDressData()
     {
-        Dictionary<string, string> pTargetPetBasicDress;
-        if (dicPetBasicDress.TryGetValue(mCurPetType, out pTargetPetBasicDress))
+        Dictionary<string, string> basicDress;
+        if (dicPetBasicDress.TryGetValue(mCurPetType, out basicDress))
         {
-            mPetDressController.PrepareDesignStyleItems(pTargetPetBasicDress);
+            mPetDressController.PrepareDesignStyleItems(basicDress);
             // The loop waits one frame at a time with no timeout, until every prepared item is
             // ready.
             while (!mPetDressController.AllWillAddedStyleItemsIsReady)
@@ -304,23 +304,23 @@ public class GamePetController : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite its name, true shows the pet and false hides it.
+    /// True shows the pet and false hides it.
     /// </summary>
-    public void SetPetActive(bool pIsHide)
+    public void SetPetActive(bool pIsShow)
     {
         if (mCurPetRootTrans != null)
         {
-            mCurPetRootTrans.gameObject.SetActive(pIsHide);
+            mCurPetRootTrans.gameObject.SetActive(pIsShow);
         }
 
         if (mCurPetTrans != null)
         {
-            mCurPetTrans.gameObject.SetActive(pIsHide);
+            mCurPetTrans.gameObject.SetActive(pIsShow);
         }
 
         // On hiding, both transforms are reset, so the next showing starts at the origin with unit
         // scale and no rotation.
-        if (!pIsHide)
+        if (!pIsShow)
         {
             mCurPetRootTrans.localScale = Vector3.one;
             mCurPetRootTrans.localPosition = Vector3.zero;
@@ -414,39 +414,39 @@ public class GamePetController : MonoBehaviour
     /// Only the pony is handled, and true means show. When hiding, the count stays 0, so item _009
     /// is always turned off.
     /// </summary>
-    public void SetPetBasicDressStatus(bool pIsHide)
+    public void SetPetBasicDressStatus(bool pIsShow)
     {
-        int pNum = 0;
+        int hairCount = 0;
         switch (mCurPetType)
         {
             case PetType.Pony:
-                if (pIsHide)
+                if (pIsShow)
                 {
                     // GetComponentsInChildren skips inactive objects by default. Item _009 is
                     // switched back on only when no active object named like
                     // "asset_pony_hair_001_item" is found, so it is not shown next to hair that is
                     // already present.
-                    Transform[] pPetTrans = mCurPetTrans.GetComponentsInChildren<Transform>();
-                    foreach (var trans in pPetTrans)
+                    Transform[] petTransforms = mCurPetTrans.GetComponentsInChildren<Transform>();
+                    foreach (var trans in petTransforms)
                     {
                         if (trans.name.Contains("asset_pony_hair_001_item"))
                         {
-                            pNum++;
+                            hairCount++;
                         }
                     }
                 }
-                Debug.LogWarning("pNum " + pNum);
-                if (pNum < 1)
+                Debug.LogWarning("pNum " + hairCount);
+                if (hairCount < 1)
                 {
-                    var pTrans = mCurPetTrans.Find("asset_pony_hair_001_item_009");
-                    pTrans.gameObject.SetActive(pIsHide);
+                    var basicHairTrans = mCurPetTrans.Find("asset_pony_hair_001_item_009");
+                    basicHairTrans.gameObject.SetActive(pIsShow);
                 }
                 break;
         }
     }
 
     /// <summary>
-    /// An unknown type returns an empty string, never null.
+    /// An unknown type returns null, as TryGetValue clears the empty string it was given.
     /// </summary>
     public string GetTargetPetAppUrl(PetType pTargetPetType)
     {
@@ -460,7 +460,7 @@ public class GamePetController : MonoBehaviour
     }
 
     /// <summary>
-    /// An unknown type returns an empty string, never null.
+    /// An unknown type returns null, as TryGetValue clears the empty string it was given.
     /// </summary>
     public string GetTargetPetSpriteName(PetType pTargetPetType)
     {

@@ -570,9 +570,9 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                     }
                     //if pony and kitty mesh switch,we should clear dress
                     if (mCurPetType == PetType.Kitty || mCurPetType == PetType.Pony) {
-                        if (GamePetController.ShareController.mIsSuitDress == true && mIsSingleDress == true) {
+                        if (GamePetController.ShareController.IsSuitDress == true && mIsSingleDress == true) {
                             mPetDressController.CleanCharacterCloth(mPetTrans);
-                            GamePetController.ShareController.mIsSuitDress = false;
+                            GamePetController.ShareController.IsSuitDress = false;
                             mIsSingleDress = false;
                         }
                     }
@@ -645,7 +645,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         GamePetController.ShareController.InitPetBoneData(mCurPetType, true);
         mPetTrans = GamePetController.ShareController.CurPetTrans;
         mPetDressController.CleanCharacterCloth(mPetTrans);
-        GamePetController.ShareController.mIsSuitDress = false;
+        GamePetController.ShareController.IsSuitDress = false;
         ScalePetTrans();
         mPetTrans.localEulerAngles = Vector3.zero;
         mCurrDressUICategoryStepIndex = -1;
@@ -1129,7 +1129,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         if (mPreSuitButton == pStyleSuitItemButton) {
             mPetDressController.CleanCharacterCloth(mPetTrans);
             pStyleSuitItemButton.Selected = false;
-            GamePetController.ShareController.mIsSuitDress = false;
+            GamePetController.ShareController.IsSuitDress = false;
             mIsSingleDress = false;
             mPreSuitButton = null;
             GamePetController.ShareController.SetPetBasicDressStatus(true);
@@ -1147,7 +1147,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
             return;
         }
         //打开底层展示
-        GamePetController.ShareController.mIsSuitDress = true;
+        GamePetController.ShareController.IsSuitDress = true;
         mIsSingleDress = false;
         mIsResume = false;
 
