@@ -129,7 +129,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
 
     //Pet Auto Yaw
     private WindowAutoYaw mCharacterAutoYaw;
-    private float pAutoYawX = 7;
+    private float mAutoYawX = 7;
 
     //Pet
     private Transform mPetTrans;
@@ -293,7 +293,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
             Debug.Log(mCharacterAutoYaw);
             if (mCharacterAutoYaw != null) {
                 mCharacterAutoYaw.enabled = true;
-                mCharacterAutoYaw.xawAmount = pAutoYawX;
+                mCharacterAutoYaw.xawAmount = mAutoYawX;
             }
             MakeCharacterFaceToCamera();
             mRoleShadow = mPetRootTrans.gameObject.GetComponentInChildren<TallenorSceneObjectShadow>();
@@ -722,8 +722,8 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
 
 
         // Setup temp bakemesh colliders for dressed items to avoid wrong on tap object raycast
-        foreach (var hVar in mPetDressController.mDressedSytleItemLinkedRenderers) {
-            var hItemCategory = hVar.Key;
+        foreach (var hLinkedRenderer in mPetDressController.mDressedSytleItemLinkedRenderers) {
+            var hItemCategory = hLinkedRenderer.Key;
             var hItemData = mPetDressController.CurrStyleItemData(hItemCategory);
             if (hItemData == null) {
                 continue;
@@ -734,7 +734,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                 continue;
             }
 
-            var hRenderer = hVar.Value;
+            var hRenderer = hLinkedRenderer.Value;
             var hMeshCollider = hRenderer.gameObject.GetComponent<MeshCollider>();
             // Only colliders created here are listed for removal; colliders already on the
             // renderer stay, and their baked mesh is only replaced.
@@ -759,7 +759,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         // Resume content root scale
         mContentRootTrans.localScale = hOriginContentRootScale;
 
-        // Disable mesh collider of character
+        // Disable capsule collider of character
         var hCapsuleCollider = mPetRootTrans.gameObject.GetComponent<CapsuleCollider>();
         var hCapsuleColliderPrevIsOn = hCapsuleCollider.enabled;
         hCapsuleCollider.enabled = false;
@@ -767,7 +767,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         // Pick tapped game object
         var hPickedObject = TallenorGlobalDefs.PickObject(mMainCamera, pTapGesture.Position, mMainCamera.cullingMask);
 
-        // Resume enabled states of mesh collider of character
+        // Resume enabled states of capsule collider of character
         hCapsuleCollider.enabled = hCapsuleColliderPrevIsOn;
 
         // Cleanup temp bake mesh colliders
@@ -1067,7 +1067,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                 }
                 else {
                     mIsResume = false;
-                    mDressAssetManager.DressStylePackCancelNewUnlockFlag((TallenorDressStylePackInfo)hCategoryItemData
+                    mDressAssetManager.DressStylePackCancelNewUnlockFlag(hCategoryItemData
                             .linkedIconPackBundleData.IconPackInfo
                             , hCategoryItemData.StyleItemInfo.id);
                     iconItem.IsNew = false;
@@ -1089,8 +1089,8 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                             }
                             mPetDressController.PrepareAddStyleItem(hSuit.Key, (TallenorDressStyleCategoryItemData)hSuit.Value);
                         }
-                        foreach (var VARIABLE in mPetDressController.mDressedSytleItemLinkedRenderers) {
-                            var hItemCategory = VARIABLE.Key;
+                        foreach (var hLinkedRenderer in mPetDressController.mDressedSytleItemLinkedRenderers) {
+                            var hItemCategory = hLinkedRenderer.Key;
                             var hItemData = mPetDressController.CurrStyleItemData(hItemCategory);
                             if (hItemData == null) {
                                 continue;
@@ -1167,12 +1167,11 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                 foreach (var hButton in hButtons) {
                     var hButtonData = hButton.ItemData;
                     if (hButtonData is TallenorDressStyleCategoryItemData) {
-                        var hStyleItem = (TallenorDressStyleItemInfo)(hButtonData as TallenorDressStyleCategoryItemData).StyleItemInfo;
+                        var hStyleItem = (hButtonData as TallenorDressStyleCategoryItemData).StyleItemInfo;
                         // An item is locked only if it is marked locked for pets, pets are not
                         // bought, and no rewarded ad has unlocked it.
                         hButton.Locked = mData.GetLockedPetDress(hStyleItem.icon)
-                                         ? !mData.PetsIsUnlock && !mPetDressController.DressItemIsRewardUnlocked(hStyleItem.icon)
-                                         : false;
+                                         && !mData.PetsIsUnlock && !mPetDressController.DressItemIsRewardUnlocked(hStyleItem.icon);
                     }
                 }
             }
@@ -1263,9 +1262,9 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                 {
                     PSDKPromoSuccess();
                     CloseShowDownloadPopup();
-                    var hAppUrlPrefix = GamePetController.ShareController.GetTargetPetAppUrl(mCurPetType);
-                    if (!string.IsNullOrEmpty(hAppUrlPrefix)) {
-                        Application.OpenURL(hAppUrlPrefix);
+                    var hAppUrl = GamePetController.ShareController.GetTargetPetAppUrl(mCurPetType);
+                    if (!string.IsNullOrEmpty(hAppUrl)) {
+                        Application.OpenURL(hAppUrl);
                     }
 
                     break;
@@ -1508,13 +1507,12 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
                 hIconObj.name = (hIconItem.Locked ? string.Empty : "_") + hItemData.itemInfo.name;
                 if (hItemData is TallenorDressStyleCategoryItemData) {
                     var hCategoryItemData = hItemData as TallenorDressStyleCategoryItemData;
-                    var hStyleItem = (TallenorDressStyleItemInfo)(hItemData as TallenorDressStyleCategoryItemData).StyleItemInfo;
+                    var hStyleItem = (hItemData as TallenorDressStyleCategoryItemData).StyleItemInfo;
                     hIconItem.Selected = mPetDressController.StyleItemIsDressed(hItemData.itemInfo.name);
                     hIconItem.Locked = mData.GetLockedPetDress(hCategoryItemData.StyleItemInfo.icon)
-                                       ? !mData.PetsIsUnlock && !mPetDressController.DressItemIsRewardUnlocked(hCategoryItemData.StyleItemInfo.icon)
-                                       : false;
+                                       && !mData.PetsIsUnlock && !mPetDressController.DressItemIsRewardUnlocked(hCategoryItemData.StyleItemInfo.icon);
                     hIconItem.IsNew = !hIconItem.Locked
-                                      && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)hCategoryItemData
+                                      && mDressAssetManager.DressStylePackIsItemNewUnlocked(hCategoryItemData
                                               .linkedIconPackBundleData.IconPackInfo
                                               , hStyleItem.id);
                     if (hIconItem.Selected) {
@@ -1869,8 +1867,8 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
     private void UpdatePopularValue() {
         var hDressedItemCategory = new List<string>();
 
-        foreach (var hVar in mPetDressController.mDressedSytleItemLinkedRenderers) {
-            var hItemCategory = hVar.Key;
+        foreach (var hLinkedRenderer in mPetDressController.mDressedSytleItemLinkedRenderers) {
+            var hItemCategory = hLinkedRenderer.Key;
             var hItemData = mPetDressController.CurrStyleItemData(hItemCategory);
             if (hItemData != null) {
                 hDressedItemCategory.Add(hItemData.StyleItemInfo.category);
@@ -1944,7 +1942,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
             mPetTrans.localEulerAngles = hEulerAngles;
 
             FitToBackgroundEdges();
-            mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, pAutoYawX, Time.deltaTime * 3);
+            mCharacterAutoYaw.xawAmount = Mathf.Lerp(mCharacterAutoYaw.xawAmount, mAutoYawX, Time.deltaTime * 3);
 
             // A drag or pinch that starts during a focus ends it at once, leaving the content
             // where the user took over.
@@ -2087,9 +2085,9 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
     }
 
     public void ShowColorButtons(bool status) {
-        var colorBtn = mUiRootTrans.GetComponentsInChildren<GameDressColorButton>();
-        foreach (var value in colorBtn) {
-            value.ShowColorButton(status);
+        var colorBtns = mUiRootTrans.GetComponentsInChildren<GameDressColorButton>();
+        foreach (var colorBtn in colorBtns) {
+            colorBtn.ShowColorButton(status);
         }
     }
 
@@ -2223,8 +2221,7 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
         mShowDownloadPopupObj = TallenorGlobalDefs.AddChild(hScreenRoot, string.Empty, hResourcePopup_PetDownload);
         var scaleParent = mShowDownloadPopupObj.transform.Find("ScaleParent");
         UITexture content = scaleParent.GetChild(0).FindChild("Texture_Content").GetComponent<UITexture>();
-        Texture imageTexture = (Texture)Resources.Load(GetResTextureNameByType(mCurPetType), typeof(Texture2D));
-        content.mainTexture = imageTexture;
+        content.mainTexture = (Texture)Resources.Load(GetResTextureNameByType(mCurPetType), typeof(Texture2D));
         UILabel title = scaleParent.GetChild(0).FindChild("Label_Title").GetComponent<UILabel>();
         string hKey = "txt_pet_download_title_" + mCurPetType.ToString().ToLower();
         title.text = Localization.Get(hKey);
@@ -2342,21 +2339,21 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
     }
 
     void PSDKPromoLink() {
-        var pController = GamePetController.ShareController;
-        var appUrlPrefix = pController.GetTargetPetAppUrl(pController.CurPetType);
-        if (string.IsNullOrEmpty(appUrlPrefix)) {
+        var petController = GamePetController.ShareController;
+        var appUrl = petController.GetTargetPetAppUrl(petController.CurPetType);
+        if (string.IsNullOrEmpty(appUrl)) {
             return;
         }
         var controller = TallenorAdRewardController.SharedController;
         var foldName = "Promo_Link";
         var hDic = new Dictionary<string, string>();
-        hDic.Add("Impression", appUrlPrefix);
+        hDic.Add("Impression", appUrl);
         controller.ActivitiesNumberCount(foldName, hDic);
     }
 
     void PSDKPromoOfferImpression() {
-        var pController = GamePetController.ShareController;
-        string hOffer = pController.GetPetPromoOfferName(pController.CurPetType);
+        var petController = GamePetController.ShareController;
+        string hOffer = petController.GetPetPromoOfferName(petController.CurPetType);
         if (string.IsNullOrEmpty(hOffer)) {
             return;
         }
@@ -2368,8 +2365,8 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
     }
 
     void PSDKPromoOfferClose() {
-        var pController = GamePetController.ShareController;
-        string hOffer = pController.GetPetPromoOfferName(pController.CurPetType);
+        var petController = GamePetController.ShareController;
+        string hOffer = petController.GetPetPromoOfferName(petController.CurPetType);
         if (string.IsNullOrEmpty(hOffer)) {
             return;
         }
@@ -2381,8 +2378,8 @@ public class GamePetDressSceneManager : GameSceneManagerBase {
     }
 
     void PSDKPromoSuccess() {
-        var pController = GamePetController.ShareController;
-        string hOffer = pController.GetPetPromoOfferName(pController.CurPetType);
+        var petController = GamePetController.ShareController;
+        string hOffer = petController.GetPetPromoOfferName(petController.CurPetType);
         if (string.IsNullOrEmpty(hOffer)) {
             return;
         }
