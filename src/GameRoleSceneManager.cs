@@ -208,9 +208,9 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		mUiRootTrans.gameObject.name = "UI Root - Role";
 
 		mNeedMatchedUIAtlas = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(needMatchedUIAtlasResourceName);
-		UISprite[] mSprites = mUiRootTrans.GetComponentsInChildren<UISprite>(true);
-		if(mSprites != null && mSprites.Length > 0) {
-			foreach(UISprite sprite in mSprites) {
+		UISprite[] sprites = mUiRootTrans.GetComponentsInChildren<UISprite>(true);
+		if(sprites != null && sprites.Length > 0) {
+			foreach(UISprite sprite in sprites) {
 				if(sprite.atlas == null) {
 					sprite.atlas = mNeedMatchedUIAtlas;
 				}
@@ -239,8 +239,8 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		mUiRoleIconTransition.disappearCoroutneFunc = DressIconPanelDisappear;
 
 		bool isMusicOn = mMainController.MusicIsOn;
-		GameUISpriteIDButton[] mSpriteButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach(GameUISpriteIDButton button in mSpriteButtons) {
+		GameUISpriteIDButton[] spriteButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+		foreach(GameUISpriteIDButton button in spriteButtons) {
 			button.onWidgetClicked += OnSpriteButtonClicked;
 			button.onWidgetPressed += OnSpriteButtonPressed;
 
@@ -249,8 +249,8 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 				playSound.enabled = isMusicOn;
 			}
 		}
-		GameUISwitchSpriteIDButton[] mSwitchSpriteButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach(GameUISwitchSpriteIDButton button in mSwitchSpriteButtons) {
+		GameUISwitchSpriteIDButton[] switchSpriteButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
+		foreach(GameUISwitchSpriteIDButton button in switchSpriteButtons) {
 			button.onWidgetClicked += OnSwitchSpriteButtonClicked;
 			button.onWidgetPressed += OnSwitchSpriteButtonPressed;
 
@@ -403,7 +403,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 				// Halving the horizontal movement slows the turn. The minus sign turns the
 				// character the same way the finger moves.
 				mCharacterTrans.Rotate(0f, -pDragGesture.DeltaMove.x / 2, 0f);
-			}else if(!mAniPlayed == true){
+			}else if(!mAniPlayed){
 				if(mDelataMoveY >= 0){
 					StopAniPlayOperationAni(mData.mCharacterLookUp.AnimName);
 				}else{
@@ -416,7 +416,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 			mGameMainController.GesturePromptGestureUsed(SceneId, TallenorGestureType.Drag);
 			// The matching "return" animation plays only if a look-up or bow was actually started
 			// in this gesture. Afterwards PalyOperationAnimation turns the idle player back on.
-			if(!mIsDragRotating && mAniPlayed == true){
+			if(!mIsDragRotating && mAniPlayed){
 				if(mDelataMoveY >= 0){
 					StartCoroutine(PalyOperationAnimation(mData.mCharacterReLookUp.AnimName));
 				}else{
@@ -431,10 +431,10 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 	//playAniTimeDown
 	private IEnumerator PalyOperationAnimation(string pAnimationName) {
 		mCharacterTrans.GetComponent<Animation>().Play(pAnimationName);
-		AnimationClip mAnimationClip =  mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
+		AnimationClip animationClip =  mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
 		// Waits the clip's full length, at normal speed, before returning control to the idle
 		// animation player.
-		yield return new WaitForSeconds(mAnimationClip.length);
+		yield return new WaitForSeconds(animationClip.length);
 		mCharacterAnimationPlayer.enabled = true;
 		mCharacterAnimationPlayer.SwitchAnimation(true);
 	}
@@ -703,7 +703,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		GameUIDressIconSpriteButton[] uiIconBtns = uiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
 		foreach(GameUIDressIconSpriteButton button in uiIconBtns) {
 			if(button.ItemData != null && button.ItemData.linkedIconPackBundleData != null) {
-				icon_bundle_listOfItemData.Add((TallenorAssetBundleRefData)button.ItemData.linkedIconPackBundleData);
+				icon_bundle_listOfItemData.Add(button.ItemData.linkedIconPackBundleData);
 				// Setting ItemData to null lets the button drop its references before its
 				// GameObject is destroyed. Destroy only takes effect at the end of the frame.
 				button.ItemData = null;
@@ -768,7 +768,7 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 					iconButton.Locked = mDressAssetManager.DressModelPackIsLocked(styleItemInfo.modelPack) &&
 						!mDressController.DressItemIsRewardUnlocked(styleItemInfo.modelItem);
 					iconButton.IsNew = (!iconButton.Locked
-						&& mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemInfo.id));
+						&& mDressAssetManager.DressStylePackIsItemNewUnlocked(styleItemData.linkedIconPackBundleData.IconPackInfo, styleItemInfo.id));
 				}
 				// 设置音效播放开启状态
 				UIPlaySound playSound = iconButton.GetComponent<UIPlaySound>();
@@ -818,9 +818,9 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 	/// Maps a category name to the morph slot it drives. Any name not listed here falls back to the
 	/// mouth type.
 	/// </summary>
-	private RoleTypes GetRoleItemType(string mCategorieName){
+	private RoleTypes GetRoleItemType(string pCategoryName){
 
-		switch (mCategorieName) {
+		switch (pCategoryName) {
 		case "rolenose":
 			return  RoleTypes.BiZi;
 		case "roleface":
@@ -1025,9 +1025,9 @@ public class GameRoleSceneManager : GameSceneManagerBase {
 		// Skin colour writes to both stored material instances, so it assumes InitContent found
 		// both the body and face renderers.
 		if ((pItem.GetComponent<RoleItemData>().RoleType) == RoleTypes.SkinColor) {
-			Color xColor = mData.GetRoleSkinColor(pItem.gameObject.GetComponent<RoleItemData> ().index);
-			mBodyMaterial.color = xColor;
-			mFaceMaterial.color = xColor;
+			Color skinColor = mData.GetRoleSkinColor(pItem.gameObject.GetComponent<RoleItemData> ().index);
+			mBodyMaterial.color = skinColor;
+			mFaceMaterial.color = skinColor;
 		}else if(pItem.GetComponent<RoleItemData> ().RoleType == RoleTypes.Dress){
 			if (pItem.GetComponent<RoleItemData> ().index == 0) {
 				mData.CurrentPlayerType = GamePlayerTypes.Face1;
