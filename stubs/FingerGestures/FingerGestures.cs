@@ -10,13 +10,9 @@ public abstract class Gesture
 {
 	public Vector2 Position { get; set; }
 	public Vector2 StartPosition { get; set; }
-	public GameObject Selection { get; set; }
 }
 
-public class TapGesture : Gesture
-{
-	public int Taps { get; set; } = 1;
-}
+public class TapGesture : Gesture { }
 
 public abstract class ContinuousGesture : Gesture
 {
@@ -26,7 +22,6 @@ public abstract class ContinuousGesture : Gesture
 public class DragGesture : ContinuousGesture
 {
 	public Vector2 DeltaMove { get; set; }
-	public Vector2 TotalMove { get { return Position - StartPosition; } }
 	/// <summary>One finger, or two for a two-finger drag.</summary>
 	public int Fingers { get; set; } = 1;
 }
@@ -34,25 +29,16 @@ public class DragGesture : ContinuousGesture
 public class PinchGesture : ContinuousGesture
 {
 	public float Delta { get; set; }
-	public float Gap { get; set; }
 }
 
 public class SwipeGesture : Gesture
 {
 	public FingerGestures.SwipeDirection Direction { get; set; }
-	public Vector2 Move { get { return Position - StartPosition; } }
-	public float Velocity { get; set; }
 }
 
-public abstract class FingerEvent
-{
-	public Vector2 Position { get; set; }
-	public GameObject Selection { get; set; }
-}
+public abstract class FingerEvent { }
 
 public class FingerDownEvent : FingerEvent { }
-
-public class FingerUpEvent : FingerEvent { }
 
 public static class FingerGestures
 {

@@ -4,10 +4,7 @@ using UnityEngine;
 
 public class MegaModifyObject : MonoBehaviour { }
 
-public class MegaModifier : MonoBehaviour
-{
-	public bool ModEnabled = true;
-}
+public class MegaModifier : MonoBehaviour { }
 
 public class MegaStretch : MegaModifier
 {

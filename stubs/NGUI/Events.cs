@@ -8,8 +8,6 @@ public class UICamera : MonoBehaviour
 {
 	/// <summary>The object under the current touch, while NGUI sends it an event.</summary>
 	public static GameObject hoveredObject;
-	public static GameObject selectedObject;
-	public static Vector2 lastTouchPosition;
 	public bool useTouch = true;
 	public bool useMouse = true;
 	public bool allowMultiTouch = true;
@@ -79,15 +77,7 @@ public class UICamera : MonoBehaviour
 }
 
 /// <summary>Plays its clip on click; the stand-in plays no sound.</summary>
-public class UIPlaySound : MonoBehaviour
-{
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
-
-	public AudioClip audioClip;
-	public Trigger trigger = Trigger.OnClick;
-	public float volume = 1f;
-	public float pitch = 1f;
-}
+public class UIPlaySound : MonoBehaviour { }
 
 public static class NGUITools
 {
@@ -119,8 +109,6 @@ public static class NGUITools
 		}
 		return go;
 	}
-
-	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 
 	/// <summary>Plays the clip once; the stand-in plays no sound.</summary>
 	public static AudioSource PlaySound(AudioClip clip) { return null; }

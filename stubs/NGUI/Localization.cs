@@ -9,8 +9,6 @@ public static class Localization
 	static string[] sLanguages;
 	static string sLanguage = "English";
 
-	public static string language { get { return sLanguage; } set { sLanguage = value; } }
-
 	public static string Get(string key)
 	{
 		if (sTable == null) Load();
@@ -19,8 +17,6 @@ public static class Localization
 		if (key != null && sTable.TryGetValue(key, out values) && column >= 0 && column < values.Length) return values[column];
 		return key;
 	}
-
-	public static bool Exists(string key) { if (sTable == null) Load(); return key != null && sTable.ContainsKey(key); }
 
 	static void Load()
 	{

@@ -29,8 +29,6 @@ public abstract class UITweener : MonoBehaviour
 	float mFactor;
 	bool mPlaying;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	public void PlayForward() { mPlaying = true; }
 
 	public void ResetToBeginning() { mFactor = 0f; OnUpdate(0f); }

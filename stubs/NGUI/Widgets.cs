@@ -17,7 +17,6 @@ public class UIWidget : MonoBehaviour
 	public int height { get { return mHeight; } set { mHeight = value; } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public Color color { get { return mColor; } set { mColor = value; } }
-	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
 	public virtual Texture mainTexture { get { return null; } set { } }
 
 	public void SetDimensions(int w, int h) { mWidth = w; mHeight = h; }
@@ -34,13 +33,10 @@ public class UIWidget : MonoBehaviour
 public class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[SerializeField] protected Type mType = Type.Simple;
 	[SerializeField] protected float mFillAmount = 1f;
-	public FillDirection fillDirection = FillDirection.Radial360;
-	public bool invert;
 	public Flip flip = Flip.Nothing;
 
 	public virtual Type type { get { return mType; } set { mType = value; } }
@@ -131,8 +127,6 @@ public class UISpriteAnimation : MonoBehaviour
 	protected int mIndex = 0;
 	protected bool mActive = true;
 	protected List<string> mSpriteNames = new List<string>();
-
-	public bool isPlaying { get { return mActive; } }
 
 	protected virtual void Start() { RebuildSpriteList(); }
 

@@ -13,11 +13,8 @@ namespace UnityEngine
 		public AnimationClip clip { get; internal set; }
 		public float length { get { return clip.length; } }
 		public float speed { get; set; } = 1f;
-		public bool enabled { get { return mPlaying; } set { mPlaying = value; } }
-		public float weight { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 		public float time { get { return (Time.time - mStart) * speed; } set { mStart = Time.time - value / (speed == 0f ? 1f : speed); } }
-		public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
 
 		internal bool IsPlaying()
 		{
@@ -36,7 +33,6 @@ namespace UnityEngine
 		List<string> mAddedNames = new List<string>();
 		List<AnimationClip> mAddedClips = new List<AnimationClip>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		/// <summary>Each clip the animation holds; a clip asked for by name and not held is a blank one second long.</summary>
@@ -57,10 +53,8 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip pClip, string name) { mAddedNames.Add(name); mAddedClips.Add(pClip); mStates[name] = new AnimationState { name = name, clip = pClip, wrapMode = wrapMode }; }
 		public AnimationClip GetClip(string name) { AnimationState s; return mStates.TryGetValue(name, out s) || mAddedNames.Contains(name) ? State(name).clip : null; }
-		public int GetClipCount() { return mStates.Count; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 
 		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
 		{
@@ -72,10 +66,7 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string name, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name, mode); }
-		public AnimationState PlayQueued(string name) { Play(name); return State(name); }
 		public void Stop() { foreach (AnimationState s in mStates.Values) s.mPlaying = false; }
-		public void Stop(string name) { State(name).mPlaying = false; }
-		public void Sample() { }
 		public bool IsPlaying(string name) { AnimationState s; return mStates.TryGetValue(name, out s) && s.IsPlaying(); }
 
 		public bool isPlaying

@@ -8,8 +8,6 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
@@ -17,8 +15,6 @@ namespace UnityEngine
 		internal int mWidth, mHeight;
 		public virtual int width { get { return mWidth; } set { mWidth = value; } }
 		public virtual int height { get { return mHeight; } set { mHeight = value; } }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -44,32 +40,11 @@ namespace UnityEngine
 
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < mWidth && y < mHeight) mPixels[y * mWidth + x] = c; }
 
-		public Color[] GetPixels() { return (Color[])mPixels.Clone(); }
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = mPixels[(y + j) * mWidth + x + i];
-			return block;
-		}
-
-		public void SetPixels(Color[] colors) { Array.Copy(colors, mPixels, Math.Min(colors.Length, mPixels.Length)); }
-
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			for (int j = 0; j < blockHeight; j++)
 				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
-
-		public Color32[] GetPixels32()
-		{
-			Color32[] result = new Color32[mPixels.Length];
-			for (int i = 0; i < result.Length; i++) result[i] = mPixels[i];
-			return result;
-		}
-
-		public void SetPixels32(Color32[] colors) { for (int i = 0; i < colors.Length && i < mPixels.Length; i++) mPixels[i] = colors[i]; }
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
@@ -195,7 +170,6 @@ namespace UnityEngine
 		readonly byte[] mBytes;
 		public TextAsset(byte[] bytes) { mBytes = bytes; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -229,7 +203,6 @@ namespace UnityEngine
 		readonly Dictionary<string, Color> mColors = new Dictionary<string, Color>();
 
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
 			name = source.name; shader = source.shader;
@@ -252,7 +225,6 @@ namespace UnityEngine
 		public Material sharedMaterial;
 		[NonSerialized] Material mInstance;
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		/// <summary>Like Unity, the first read gives this renderer its own copy of the shared material.</summary>
 		public Material material
@@ -264,9 +236,6 @@ namespace UnityEngine
 			}
 			set { mInstance = value; sharedMaterial = value; }
 		}
-
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -277,12 +246,6 @@ namespace UnityEngine
 
 		/// <summary>The skinned mesh in its current pose; the stand-in's mesh has no pose, so its bounds are copied.</summary>
 		public void BakeMesh(Mesh mesh) { mesh.bounds = sharedMesh != null ? sharedMesh.bounds : new Bounds(); }
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh;
-		public Mesh sharedMesh;
 	}
 
 	public static class Resources
@@ -345,12 +308,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		static readonly List<GameObject> sSceneObjects = new List<GameObject>();
 		static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> sInvokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> sDestroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> sRegistered = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Action> sScenes = new Dictionary<string, Action>();
@@ -36,10 +35,10 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in sSceneObjects.ToArray()) DestroyNow(go);
-			sSceneObjects.Clear(); sBehaviours.Clear(); sCoroutines.Clear(); sInvokes.Clear(); sDestroyQueue.Clear();
+			sSceneObjects.Clear(); sBehaviours.Clear(); sCoroutines.Clear(); sDestroyQueue.Clear();
 			sRegistered.Clear(); sScenes.Clear(); Exceptions.Clear();
 			sPendingLevel = null; QuitRequested = false; onMissingLevel = null;
-			Time.Reset(); Input.Reset(); Application.ResetLevel();
+			Time.Reset(); Input.Reset(); Application.Reset();
 			TabTale.Plugins.PSDK.PsdkTestControl.Reset(); DeviceWebView.Reset(); DeviceLocalNotification.Reset();
 			WebCamTexture.Reset(); DevicePhotoAlbum.Reset(); DeviceAlertView.Reset(); DeviceBrowser.Reset();
 		}
@@ -63,7 +62,7 @@ namespace UnityEngine
 		/// <summary>Registers the builder of a scene (a level) by its name.</summary>
 		public static void RegisterScene(string name, Action build) { sScenes[name] = build; }
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame.</summary>
+		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame.</summary>
 		public static void RunFrame()
 		{
 			Time.Advance();
@@ -72,7 +71,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Live()) if (mb.isActiveAndEnabled && mb.mStarted) Invoke(mb, "FixedUpdate", null);
 			foreach (MonoBehaviour mb in Live()) if (mb.isActiveAndEnabled && mb.mStarted) Invoke(mb, "Update", null);
 			RunCoroutines(false);
-			RunInvokes();
 			foreach (MonoBehaviour mb in Live()) if (mb.isActiveAndEnabled && mb.mStarted) Invoke(mb, "LateUpdate", null);
 			RunCoroutines(true);
 			ProcessDestroyQueue();
@@ -113,7 +111,6 @@ namespace UnityEngine
 			if (!additive)
 				foreach (GameObject go in sSceneObjects.ToArray())
 					if (go.transform.parent == null && !go.mKeepOnLoad) DestroyNow(go);
-			Application.SetLevel(name);
 			build();
 			foreach (MonoBehaviour mb in Live()) if (mb.isActiveAndEnabled && !mb.mDestroyed) Invoke(mb, "OnLevelWasLoaded", 0);
 		}
@@ -272,7 +269,6 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				StopAllCoroutines(mb);
-				CancelInvoke(mb, null);
 				if (active && mb.mEnabled && mb.mAwoken) Invoke(mb, "OnDisable", null);
 				if (mb.mAwoken) Invoke(mb, "OnDestroy", null);
 			}
@@ -355,7 +351,7 @@ namespace UnityEngine
 
 		#endregion
 
-		#region Coroutines and Invoke
+		#region Coroutines
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -365,10 +361,10 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, object routine)
+		internal static void StopCoroutine(MonoBehaviour owner, string methodName)
 		{
 			foreach (Coroutine c in sCoroutines.ToArray())
-				if (c.mOwner == owner && (c == routine || c.mRoot == routine || (routine is string s && c.mName == s))) Stop(c);
+				if (c.mOwner == owner && c.mName == methodName) Stop(c);
 		}
 
 		internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -414,40 +410,6 @@ namespace UnityEngine
 			c.mDone = true;
 		}
 
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-			public float repeat;
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			sInvokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			sInvokes.RemoveAll(e => e.owner == owner && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return sInvokes.Exists(e => e.owner == owner && e.method == method);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in sInvokes.ToArray())
-			{
-				if (e.owner.mDestroyed) { sInvokes.Remove(e); continue; }
-				if (e.time > Time.time || !e.owner.gameObject.activeInHierarchy) continue;
-				if (e.repeat > 0f) e.time += e.repeat; else sInvokes.Remove(e);
-				Invoke(e.owner, e.method, null);
-			}
-		}
-
 		#endregion
 
 		internal static bool LevelIsPending { get { return sPendingLevel != null; } }
@@ -458,7 +420,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour mOwner;
-		internal readonly IEnumerator mRoot;
 		internal readonly string mName;
 		internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal bool mDone;
@@ -470,7 +431,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			mOwner = owner;
-			mRoot = routine;
 			string typeName = routine.GetType().Name;
 			mName = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
 			mStack.Push(routine);
@@ -493,8 +453,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -506,6 +464,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 }

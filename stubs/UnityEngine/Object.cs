@@ -16,10 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return mName; } set { mName = value; } }
 
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID() { return mInstanceId; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public override bool Equals(object other) { return other is Object o ? this == o : (other == null && mDestroyed); }
@@ -41,8 +37,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0f) { Host.QueueDestroy(obj, t); }
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { Host.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -59,14 +53,6 @@ namespace UnityEngine
 			copy.mDestroyed = false;
 			copy.name = original.name + "(Clone)";
 			return copy;
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Instantiate(original);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -90,12 +76,7 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-
-		internal object ShallowCopy() { return MemberwiseClone(); }
 	}
-
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -124,7 +105,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public bool activeInHierarchy
 		{
@@ -135,8 +115,6 @@ namespace UnityEngine
 				return parent == null ? !mIsAsset : parent.gameObject.activeInHierarchy;
 			}
 		}
-
-		public bool CompareTag(string pTag) { return tag == pTag; }
 
 		// Active up the hierarchy, whether in the scene or a registered prefab.
 		internal bool ActiveInTree { get { return mActiveSelf && !mDestroyed && (mTransform.parent == null || mTransform.parent.gameObject.ActiveInTree); } }
@@ -167,26 +145,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents) if (!c.mDestroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() { return Collect<T>(this, false, false, false).ToArray(); }
-
-		public Component[] GetComponents(Type type) { return GetComponentsInChildren(type, true, false); }
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = Collect<T>(this, true, includeInactive, true);
 			return list.Count > 0 ? list[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			Component[] list = GetComponentsInChildren(type, includeInactive, true);
-			return list.Length > 0 ? list[0] : null;
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect<T>(this, true, includeInactive, false).ToArray(); }
@@ -200,22 +164,6 @@ namespace UnityEngine
 				if (c != null) return c;
 			}
 			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = mTransform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
-
-		Component[] GetComponentsInChildren(Type type, bool includeInactive, bool children)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in Collect<Component>(this, children, includeInactive, false))
-				if (type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
 		}
 
 		static List<T> Collect<T>(GameObject go, bool children, bool includeInactive, bool firstOnly)
@@ -266,13 +214,6 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Host.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) list.Add(go);
-			return list.ToArray();
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
@@ -280,15 +221,6 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && !mb.mDestroyed) received |= Host.Invoke(mb, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in mTransform.mChildren.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -299,21 +231,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject != null ? mGameObject.name : base.name; } set { if (mGameObject != null) mGameObject.name = value; else base.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
-		public bool CompareTag(string pTag) { return mGameObject.tag == pTag; }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return mGameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return mGameObject.GetComponentInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return mGameObject.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { mGameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { mGameObject.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -340,8 +262,6 @@ namespace UnityEngine
 		internal bool mAwoken;
 		internal bool mStarted;
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
@@ -351,18 +271,8 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)result);
 		}
 
-		public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(this, routine); }
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
 		public void StopCoroutine(string methodName) { Host.StopCoroutine(this, methodName); }
 		public void StopAllCoroutines() { Host.StopAllCoroutines(this); }
-
-		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -400,12 +310,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
-		public void SetSiblingIndex(int index) { if (mParent == null) return; mParent.mChildren.Remove(this); mParent.mChildren.Insert(Math.Min(index, mParent.mChildren.Count), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 
 		public Transform Find(string n)
 		{
@@ -445,25 +350,15 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
 			Vector3 local = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)

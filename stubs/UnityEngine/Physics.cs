@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's physics (UnityEngine.Physics): colliders as boxes, spheres and
-// capsules in world space, and ray and line casts against them. Nothing moves by physics.
+// Stand-in for the Unity engine's physics (UnityEngine.Physics): colliders as boxes and capsules in
+// world space, and ray and line casts against them. Nothing moves by physics.
 using System;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -65,13 +64,6 @@ namespace UnityEngine
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		internal override Bounds WorldBounds { get { return new Bounds(transform.TransformPoint(center), BoxCollider.Abs(transform.lossyScale * radius * 2f)); } }
-	}
-
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center = Vector3.zero;
@@ -108,11 +100,6 @@ namespace UnityEngine
 				hit.textureCoord = c.TextureCoord(hit.point);
 			}
 			return found;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers)

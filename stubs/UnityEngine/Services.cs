@@ -18,18 +18,12 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - sLevelStart; } }
 		public static float deltaTime { get { return Step * timeScale; } }
-		public static float unscaledDeltaTime { get { return Step; } }
 		public static float fixedDeltaTime { get; set; } = Step;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get; private set; }
-		static float sLevelStart;
 
 		internal static void Advance() { frameCount++; time += deltaTime; unscaledTime += Step; }
-		internal static void LevelLoaded() { sLevelStart = time; }
-		internal static void Reset() { timeScale = 1f; time = 0f; unscaledTime = 0f; frameCount = 0; sLevelStart = 0f; fixedDeltaTime = Step; Random.Reset(); }
+		internal static void Reset() { timeScale = 1f; time = 0f; unscaledTime = 0f; frameCount = 0; fixedDeltaTime = Step; Random.Reset(); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -38,22 +32,10 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string sLevel = string.Empty;
-		static int sLevelIndex = -1;
-
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static string loadedLevelName { get { return sLevel; } }
-		public static int loadedLevel { get { return sLevelIndex; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string persistentDataPath { get { return RunFolder("persistent"); } }
 		public static string temporaryCachePath { get { return RunFolder("cache"); } }
-		public static string systemLanguage { get { return "English"; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		/// <summary>This machine's network is closed: the game sees no internet unless a test says otherwise.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
@@ -73,19 +55,14 @@ namespace UnityEngine
 
 		public static void LoadLevelAdditive(string name) { Host.RequestLevel(name, true); }
 
-		public static AsyncOperation LoadLevelAsync(string name) { Host.RequestLevel(name, false); return new AsyncOperation(); }
-
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { Host.RequestLevel(name, true); return new AsyncOperation(); }
-
-		internal static void SetLevel(string name) { sLevel = name; sLevelIndex++; Time.LevelLoaded(); }
-		internal static void ResetLevel() { sLevel = string.Empty; sLevelIndex = -1; internetReachability = NetworkReachability.NotReachable; }
+		internal static void Reset() { internetReachability = NetworkReachability.NotReachable; }
 
 		/// <summary>A level asked for is still to load (it loads at the end of the frame).</summary>
 		public static bool isLoadingLevel { get { return Host.LevelIsPending; } }
 	}
 
 	/// <summary>Kept in the file run/PlayerPrefs.json beside the program, as on a device from one start to the next: read at
-	/// the first use, written when a value changes; DeleteAll empties it. Each value is kept with its type ("i:", "f:", "s:").</summary>
+	/// the first use, written when a value changes; DeleteAll empties it. Each value is kept with its type ("i:", "s:").</summary>
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> sValues;
@@ -118,66 +95,34 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i:"); return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f:"); return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "s:" + value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
 		public static void DeleteAll() { Values.Clear(); Write(); }
 		public static void Save() { }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
-	}
-
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> sPending = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> sDown = new HashSet<KeyCode>();
-		static readonly List<Touch> sTouches = new List<Touch>();
 
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 mousePosition { get; set; }
 		public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return sDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return sDown.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static int touchCount { get { return sTouches.Count; } }
-		public static Touch[] touches { get { return sTouches.ToArray(); } }
-		public static Touch GetTouch(int index) { return sTouches[index]; }
 
 		internal static void Press(KeyCode key) { sPending.Add(key); }
 		internal static void BeginFrame() { sDown.Clear(); sDown.UnionWith(sPending); sPending.Clear(); }
 		internal static void EndFrame() { sDown.Clear(); }
-		internal static void Reset() { sPending.Clear(); sDown.Clear(); sTouches.Clear(); }
+		internal static void Reset() { sPending.Clear(); sDown.Clear(); }
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 1366; } }
 		public static int height { get { return 768; } }
-		public static float dpi { get { return 160f; } }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	public static class Debug
 	{
@@ -185,15 +130,9 @@ namespace UnityEngine
 		public static bool Enabled { get; set; }
 
 		public static void Log(object message) { Write("Log", message); }
-		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 		public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine("[Exception] " + e); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-		public static void Break() { }
 
 		static void Write(string kind, object message)
 		{
@@ -201,20 +140,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 1f;
 		public bool orthographic = true;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor;
-		public CameraClearFlags clearFlags;
-		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main
 		{
@@ -227,11 +159,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera[] allCameras { get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
-
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public float pixelWidth { get { return Screen.width * rect.width; } }
-		public float pixelHeight { get { return Screen.height * rect.height; } }
 
 		/// <summary>An orthographic projection: the screen's height spans twice orthographicSize around the camera.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -264,24 +192,15 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public bool mute;
 		public float volume = 1f;
-		public float pitch = 1f;
 		bool mPlaying;
 		float mStartTime;
 
 		public bool isPlaying { get { return mPlaying && clip != null && (loop || Time.time - mStartTime < clip.length); } }
-		public float time { get { return isPlaying ? Time.time - mStartTime : 0f; } set { mStartTime = Time.time - value; } }
 
 		public void Play() { mPlaying = true; mStartTime = Time.time; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { mPlaying = false; }
 		public void Pause() { mPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
 		public float spatialBlend;
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

@@ -32,8 +32,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public override bool keepWaiting { get { return false; } }
 		public byte[] bytes { get { return mBytes ?? new byte[0]; } }
 		public string text { get { return mBytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(mBytes).TrimStart('\uFEFF'); } }

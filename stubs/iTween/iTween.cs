@@ -7,8 +7,6 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutExpo, linear, easeOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInOutElastic }
 
-	public enum LoopType { none, loop, pingPong }
-
 	string mType;
 	Vector3 mFrom, mTo;
 	float mTime = 1f, mDelay, mElapsed;
