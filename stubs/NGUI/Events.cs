@@ -94,7 +94,7 @@ public static class NGUITools
 
 	public static GameObject AddChild(GameObject parent, GameObject prefab = null)
 	{
-		GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject("GameObject");
+		GameObject go = prefab != null ? Object.Instantiate(prefab) : new GameObject("GameObject");
 		if (parent != null)
 		{
 			go.transform.SetParent(parent.transform, false);

@@ -267,8 +267,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			MethodInfo m = Host.FindMethod(GetType(), methodName);
-			object result = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			return StartCoroutine((IEnumerator)result);
+			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
 		}
 
 		public void StopCoroutine(string methodName) { Host.StopCoroutine(this, methodName); }
@@ -285,21 +284,21 @@ namespace UnityEngine
 
 		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform parent) { SetParent(parent, true); }
 
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			if (ReferenceEquals(p, mParent)) return;
+			if (ReferenceEquals(parent, mParent)) return;
 			bool wasActive = gameObject.activeInHierarchy;
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			if (mParent != null) mParent.mChildren.Remove(this);
-			mParent = p;
-			if (p != null) p.mChildren.Add(this);
+			mParent = parent;
+			if (parent != null) parent.mChildren.Add(this);
 			if (worldPositionStays)
 			{
 				position = pos; rotation = rot;
-				Vector3 ps = p != null ? p.lossyScale : Vector3.one;
-				mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Vector3 parentScale = parent != null ? parent.lossyScale : Vector3.one;
+				mLocalScale = new Vector3(Div(scale.x, parentScale.x), Div(scale.y, parentScale.y), Div(scale.z, parentScale.z));
 			}
 			bool isActive = gameObject.activeInHierarchy;
 			if (wasActive != isActive) Host.ActivationChanged(gameObject, isActive);
@@ -312,10 +311,10 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return mChildren[index]; }
 		public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.parent = null; }
 
-		public Transform Find(string n)
+		public Transform Find(string path)
 		{
 			Transform t = this;
-			foreach (string part in n.Split('/'))
+			foreach (string part in path.Split('/'))
 			{
 				Transform next = null;
 				foreach (Transform c in t.mChildren) if (c.name == part && !c.mDestroyed) { next = c; break; }
@@ -325,7 +324,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string n) { return Find(n); }
+		public Transform FindChild(string path) { return Find(path); }
 
 		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
