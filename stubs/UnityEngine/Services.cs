@@ -17,13 +17,12 @@ namespace UnityEngine
 
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get { return Step * timeScale; } }
 		public static float fixedDeltaTime { get; set; } = Step;
 		public static int frameCount { get; private set; }
 
-		internal static void Advance() { frameCount++; time += deltaTime; unscaledTime += Step; }
-		internal static void Reset() { timeScale = 1f; time = 0f; unscaledTime = 0f; frameCount = 0; fixedDeltaTime = Step; Random.Reset(); }
+		internal static void Advance() { frameCount++; time += deltaTime; }
+		internal static void Reset() { timeScale = 1f; time = 0f; frameCount = 0; fixedDeltaTime = Step; Random.Reset(); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
